@@ -77,6 +77,14 @@ public class GameData
     public static float bgmStartTime = 0;
     public static float bossBgmStartTime = 0;
 
+    public static bool BgOn = true;
+    public static bool SfxOn = true;
+    public static float BgVol = 1f;
+    public static float SfxVol = 1f;
+    public static bool IsCloud = false;
+    public static bool isScoreOn = false;
+    public static bool isAchievOn = false;
+
     public static void randomizeBGM()
     {
         // Music start offsets in seconds, picked at random.

@@ -78,7 +78,7 @@ public class IntroBoardAnimation : MonoBehaviour {
 		if (GameData.StartTutorial) {
 			StartCoroutine(animateRemainingBlocksIn(2.0f));
 			StartCoroutine(startGame(3.2f));
-		} else if (GameData.StartColumnsTutorial && GameData.gameMode == GameData.GameMode.Classic && GameData.boardMode == "columns") {
+		} else if (GameData.StartColumnsTutorial && GameData.gameMode == GameMode.Classic && GameData.boardMode == "columns") {
 			SendMessage("animateBlocksIn", 1.0f);
 		} else {
 			startIntroAnimation();

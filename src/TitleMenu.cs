@@ -1,8 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Trollpants.CloudOnce.Leaderboards;
-using Trollpants.CloudOnce.Achievements;
-using Trollpants.CloudOnce.Saves;
 using System.Collections.Generic;
 using UnityEngine.Analytics;
 

@@ -749,7 +749,7 @@ public class VersusBar : MonoBehaviour {
 		if(!truncating && (!board.gameOver || !animate)){
 			// The first animated truncate in Classic mode switches to boss music for the rest of
 			// the match.
-			if(!playBossMusic && GameData.gameMode == GameData.GameMode.Classic && truncated == 0 && animate){
+			if(!playBossMusic && GameData.gameMode == GameMode.Classic && truncated == 0 && animate){
 				playBossMusic = true;
 				bgmAudio.Stop();
 				bgmAudio.time = GameData.bossBgmStartTime;

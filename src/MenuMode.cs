@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public enum MenuMode {
+	twopPaused,
+	endGame,
+	onePwon,
+	DefaultPaused,
+	ArcadeLose,
+	ArcadePaused,
+	MainMenuOnly,
+	ArcadeWin
+}

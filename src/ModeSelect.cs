@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public enum ModeSelect {
+	none,
+	onePlayer,
+	twoPlayer,
+	onePlayerMatch,
+	survival,
+	Back
+}
