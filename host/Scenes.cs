@@ -7,6 +7,9 @@ public static partial class Scenes
     public static void Register()
     {
         Engine.RegisterScene("title", Title);
+        Engine.RegisterScene("main", MainScene);
+        Engine.RegisterScene("charSelectv2", CharSelect);
+        Engine.RegisterScene("survival", Survival);
     }
 
     /// <summary>A new object under parent (a root when null) at a local position.</summary>

@@ -18,7 +18,7 @@ public class BootTests
         Assert.Equal(1, PlayerPrefs.GetInt("AdSupport"));
         Assert.Equal(0, PlayerPrefs.GetInt("mobileMode"));
         Assert.True(GameData.StartTutorial);
-        Assert.Contains("no scene with build index 1", lines);
+        Assert.Contains("scene loaded: main (index 1)", lines);
     }
 
     [Fact]

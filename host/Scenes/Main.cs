@@ -1,0 +1,374 @@
+// Scene 1, "main": the board for a versus match on one device (and its columns and tutorial
+// variants), the versus bar, the countdown, the pause buttons and the in-game menu.
+using System.Reflection;
+using UnityEngine;
+
+public static partial class Scenes
+{
+    // The board is 8x14 on a tablet; its centre sits at y -1.45, where the menu and the win text
+    // are placed (Board.cs, MenuManager.cs), so the camera looks there.
+    const float MainCentreY = -1.45f;
+
+    static void MainScene()
+    {
+        Camera cam = MainCamera();
+        cam.transform.position = new Vector3(0, MainCentreY, -10);
+        cam.gameObject.AddComponent<AudioListener>();
+        cameraShake shake = cam.gameObject.AddComponent<cameraShake>();
+        shake.shake_decay = 2f;
+        Persistent();
+
+        // Looked up by the blocks as they wake, so it comes before the board.
+        SpriteDictionary dictionary = Obj("SpriteDictionary").AddComponent<SpriteDictionary>();
+        for (int i = 0; i < dictionary.facesBasic.Length; i++)
+        {
+            dictionary.facesBasic[i] = new RuntimeAnimatorController("face" + i);
+        }
+        Obj("CPU").AddComponent<ComputerPlayer>().enabled = false;
+
+        VersusBar bar = MainVersusBar();
+        MainBackgrounds();
+        Transform[] pauseButtons = { MainPauseButton(0, 5f, 5.6f), MainPauseButton(1, -5f, -8.5f) };
+        MenuManager menu = MainMenu(pauseButtons);
+        MainCover();
+        GameObject countdown = MainCountdown();
+        MainWinLose();
+
+        GameObject difficulty = Obj("DifficultyDisplay", null, 5f, MainCentreY, -1);
+        difficulty.AddComponent<DifficultyDisplay>().text = difficulty.AddComponent<TMPro.TextMeshPro>();
+
+        // The board: its local origin is the top-left corner of the grid (row i at y -i).
+        GameObject boardObject = Obj("Board", null, -4f, MainCentreY + 7f, 0);
+        Board board = boardObject.AddComponent<Board>();
+        board.SlotsRoot = Obj("SlotsRoot", boardObject.transform).transform;
+        board.BlocksRoot = Obj("BlocksRoot", boardObject.transform).transform;
+        MainFloor(board.BlocksRoot, 0, 2f);
+        MainFloor(board.BlocksRoot, 1, -16f);
+        GameObject slot = Engine.CreatePrefab("Slot");
+        slot.AddComponent<SlotBehavior>();
+        board.SlotPrefab = slot;
+        board.BlockPrefab = MainBlockAsset("Block", 0);
+        board.BlockPlaceholderPrefab = MainBlockAsset("BlockPlaceholder", -1);
+        board.poofEffect = MainFx("poof");
+        board.explosionClip = new AudioClip("explosion", 1.5f);
+
+        TutorialManager tutorial = boardObject.AddComponent<TutorialManager>();
+        ComputerPlayer cpu = GameObject.Find("CPU").GetComponent<ComputerPlayer>();
+        MainSet(tutorial, "CPU", cpu);
+        MainSet(tutorial, "versusBar", bar);
+        MainSet(tutorial, "tutorialClip", new AudioClip("tutorial", 60f));
+        // The alert icons hear "barStopped" in every match, so they exist outside the tutorial too.
+        Transform[] alerts = new Transform[2];
+        for (int i = 0; i < 2; i++)
+        {
+            GameObject alert = Obj("alertIcon" + i, null, 0, MainCentreY, -2.5f);
+            alert.SetActive(false);
+            alerts[i] = alert.transform;
+        }
+        MainSet(tutorial, "alertIcons", alerts);
+
+        IntroBoardAnimation intro = boardObject.AddComponent<IntroBoardAnimation>();
+        intro.countdown = countdown;
+        intro.bar = bar.transform.Find("bar").gameObject;
+        intro.halfCircles = new[] { bar.transform.Find("halfCircle0").gameObject, bar.transform.Find("halfCircle1").gameObject };
+        intro.stripes = new[] { bar.targets[0].Find("Stripes").gameObject, bar.targets[1].Find("Stripes").gameObject };
+        intro.stripeHalfCircs = new GameObject[4];
+        for (int i = 0; i < 4; i++)
+        {
+            GameObject half = Obj("stripeHalfCirc" + i, bar.targets[i / 2]);
+            half.AddComponent<MeshRenderer>();
+            intro.stripeHalfCircs[i] = half;
+        }
+        intro.checkerMat = new Material();
+        intro.pauseButtons = pauseButtons;
+    }
+
+    /// <summary>Sets a serialized private field of a game script, as the inspector would.</summary>
+    static void MainSet(object target, string field, object value)
+    {
+        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+    }
+
+    static ParticleSystem MainParticles(string name, Transform parent, float x = 0, float y = 0)
+    {
+        GameObject go = Obj(name, parent, x, y);
+        ParticleSystem ps = go.AddComponent<ParticleSystem>();
+        ps.playOnAwake = false;
+        return ps;
+    }
+
+    /// <summary>A spawned effect: particles, plus the receivers that its senders message.</summary>
+    static GameObject MainFx(string name)
+    {
+        GameObject fx = Engine.CreatePrefab(name);
+        fx.AddComponent<ParticleSystem>().playOnAwake = false;
+        fx.AddComponent<MeshRenderer>().sharedMaterial = new Material();
+        return fx;
+    }
+
+    static void MainFloor(Transform blocksRoot, int player, float y)
+    {
+        // Landings past the last row freeze against these; the loser's blocks fall toward them.
+        GameObject floor = Obj("floor" + player, blocksRoot, 0, y);
+        floor.tag = "Block";
+        floor.layer = player == 0 ? 13 : 15;
+        floor.AddComponent<Rigidbody2D>().isKinematic = true;
+        BoxCollider2D box = floor.AddComponent<BoxCollider2D>();
+        box.size = new Vector2(8f, 1f);
+        box.offset = new Vector2(4f, 0f);
+    }
+
+    /// <summary>The block prefab (character 0) or the drag placeholder (character -1).</summary>
+    static GameObject MainBlockAsset(string name, int character)
+    {
+        GameObject block = Engine.CreatePrefab(name);
+        block.tag = "Block";
+        block.layer = 13;
+        Rigidbody2D body = block.AddComponent<Rigidbody2D>();
+        body.isKinematic = true;
+        body.gravityScale = 0;
+        BoxCollider2D box = block.AddComponent<BoxCollider2D>();
+        box.isTrigger = true;
+        box.size = new Vector2(0.9f, 0.99f);
+        box.offset = new Vector2(0.45f, -0.495f);
+        Animation poke = block.AddComponent<Animation>();
+        poke.playAutomatically = false;
+        poke.AddClip("BlockPoked", 0.3f);
+        Block script = block.AddComponent<Block>();
+        script.character = character;
+        script.swipeClip = new[] { new AudioClip("swipe", 0.2f), new AudioClip("swipe fireball", 0.3f) };
+        script.crashClip = new AudioClip("crash", 0.5f);
+        script.fallClip = new AudioClip("fall", 1f);
+        script.poofClip = new AudioClip("poof", 0.5f);
+        script.growClip = new AudioClip("grow", 0.5f);
+        script.clickClip = new AudioClip("click", 0.1f);
+        script.hitEffect = MainFx("hit");
+        script.ringEffect = MainFx("stun ring");
+        script.ringEffect.AddComponent<fxRingController>();
+        Animation ring = script.ringEffect.AddComponent<Animation>();
+        ring.playAutomatically = false;
+        ring.AddClip("StunRingShort", 0.3f);
+        ring.AddClip("StunRingLong", 0.5f);
+        script.circleParticles = MainFx("circle particles");
+        script.circleParticles.AddComponent<CircleParticlesController>();
+        script.shatterEffect = MainFx("shatter");
+        script.shatterEffect.AddComponent<ParticleController>();
+
+        // Pivot: the sliced body, its face, drag trail and highlight (tk2dSlice.Awake).
+        GameObject pivot = Obj("Pivot", block.transform);
+        tk2dSlicedSprite sprite = pivot.AddComponent<tk2dSlicedSprite>();
+        intermediateAnimatorSliced animator = pivot.AddComponent<intermediateAnimatorSliced>();
+        animator.sprite = sprite;
+        tk2dSlice slice = pivot.AddComponent<tk2dSlice>();
+        slice.nineslice = sprite;
+        if (character < 0)
+        {
+            // The placeholder is never coloured by the board; its slice still needs a set to darken.
+            slice.characterSet = "basic";
+            slice.character = 0;
+        }
+        GameObject face = Obj("face", pivot.transform, 0.45f, -0.45f, -0.1f);
+        GameObject faceSprite = Obj("faceSprite", face.transform);
+        faceSprite.AddComponent<SpriteRenderer>();
+        faceSprite.AddComponent<Animator>();
+        faceSprite.AddComponent<FaceController>();
+        MainParticles("BlockDragTrail", pivot.transform, 0.45f, -0.45f);
+        Obj("highlight", pivot.transform, 0.45f, -0.45f, 0.05f).AddComponent<Animator>();
+
+        GameObject buttonBase = Obj("ButtonBase", block.transform, 0, 0, 0.1f);
+        MainSet(slice, "buttonBase", buttonBase.AddComponent<tk2dSlicedSprite>());
+        MainSet(script, "buttonBase", buttonBase);
+
+        Obj("StunCount", block.transform, 0.45f, -0.45f, -0.2f).AddComponent<TMPro.TextMeshPro>();
+        GameObject stunRing = Obj("StunRing", block.transform, 0.45f, -0.45f, -0.2f);
+        GameObject arc = Obj("arc", stunRing.transform);
+        arc.AddComponent<MeshRenderer>().sharedMaterial = new Material();
+        Obj("lock", stunRing.transform).AddComponent<tk2dSprite>();
+        MainSet(stunRing.AddComponent<StunBehavior>(), "arc", arc);
+        return block;
+    }
+
+    /// <summary>The dividing line that the sent groups push: slider, goal targets, music.</summary>
+    static VersusBar MainVersusBar()
+    {
+        GameObject root = Obj("VersusBar", null, 0, MainCentreY + 6.3f, -0.5f);
+        AudioSource music = root.AddComponent<AudioSource>();
+        music.playOnAwake = false;
+        music.loop = true;
+        VersusBar bar = root.AddComponent<VersusBar>();
+        // The first overtime truncate comes after one play of bgm.
+        bar.bgm = new AudioClip("bgm", 90f);
+        bar.bgmFast = new AudioClip("bgm fast", 60f);
+        bar.bossBgm = new AudioClip("boss bgm", 90f);
+        bar.bossBgmFast = new AudioClip("boss bgm fast", 60f);
+        bar.TruncateClip = new AudioClip("truncate", 0.5f);
+        music.clip = bar.bgm;
+        bar.explodeFX = MainFx("explode");
+        bar.hitFX = MainFx("bar hit");
+        MainSet(bar, "barMat", new Material());
+
+        Obj("bar", root.transform, 0, -6.3f).AddComponent<MeshRenderer>();
+        Obj("halfCircle0", root.transform, 0, -0.26f).AddComponent<MeshRenderer>();
+        Obj("halfCircle1", root.transform, 0, -12.35f).AddComponent<MeshRenderer>();
+        for (int i = 0; i < 2; i++)
+        {
+            Transform target = Obj("target" + i, root.transform, 0, i == 0 ? -0.2574613f : -12.34606f).transform;
+            target.gameObject.AddComponent<TargetBehavior>().versusbar = bar;
+            Obj("Stripes", target).AddComponent<MeshRenderer>().sharedMaterial = new Material();
+            bar.targets[i] = target;
+        }
+
+        GameObject slider = Obj("slider", root.transform, 0, -6.3f, -0.1f);
+        slider.AddComponent<tk2dSprite>();
+        Animation ping = slider.AddComponent<Animation>();
+        ping.playAutomatically = false;
+        ping.AddClip("slider_ping", 0.5f);
+        bar.slider = slider.transform;
+        Obj("StretchLine", slider.transform).AddComponent<MeshRenderer>();
+        GameObject line = Obj("line", slider.transform);
+        line.AddComponent<MeshRenderer>();
+        bar.line = line.transform;
+        Obj("slider_ping", slider.transform).AddComponent<MeshRenderer>();
+        Obj("Clipped Slider1", slider.transform).AddComponent<MeshRenderer>();
+
+        for (int i = 0; i < 2; i++)
+        {
+            bar.playerHPtext[i] = Obj("HP" + i, root.transform, 5f, i == 0 ? -1f : -11.6f).AddComponent<TextMesh>();
+        }
+        ParticleSystem[] panic = new ParticleSystem[16];
+        for (int i = 0; i < panic.Length; i++)
+        {
+            // One per column and side: 0-7 on player 0's wall, 8-15 on player 1's.
+            panic[i] = MainParticles("columnPanic" + i, root.transform, -3.5f + i % 8, i < 8 ? -0.3f : -12.3f);
+            panic[i].gameObject.SetActive(false);
+        }
+        MainSet(bar, "columnPanicParticles", panic);
+        ParticleSystem[] hits = new ParticleSystem[8];
+        for (int i = 0; i < hits.Length; i++)
+        {
+            hits[i] = MainParticles("lineHit" + i, line.transform, -3.5f + i, 0);
+            hits[i].gameObject.SetActive(false);
+        }
+        MainSet(bar, "lineHitParticles", hits);
+        return bar;
+    }
+
+    /// <summary>The player backgrounds and the per-column backgrounds of the columns board.</summary>
+    static void MainBackgrounds()
+    {
+        Obj("p0_bg", null, 0, MainCentreY + 3.5f, 2).AddComponent<SpriteRenderer>();
+        Obj("p1_bg", null, 0, MainCentreY - 3.5f, 2).AddComponent<SpriteRenderer>();
+        for (int i = 0; i < 8; i++)
+        {
+            Obj("p1_bg" + i, null, -3.5f + i, MainCentreY - 3.5f, 1.9f).AddComponent<SpriteRenderer>();
+            GameObject column = Obj("columnsBG" + i, null, -3.5f + i, MainCentreY, 1.8f);
+            column.AddComponent<SpriteRenderer>();
+            MainParticles("columnParticle0", column.transform, 0, 6.5f);
+            MainParticles("columnParticle1", column.transform, 0, -6.5f);
+        }
+    }
+
+    static Transform MainPauseButton(int player, float x, float y)
+    {
+        GameObject go = Obj("PauseButton" + player, null, x, y, -2);
+        if (player == 0)
+        {
+            go.transform.localEulerAngles = new Vector3(0, 0, 180);
+        }
+        go.AddComponent<tk2dSprite>();
+        go.AddComponent<SimpleButton>().touchRect = new Rect(0, 0, 1.5f, 1.5f);
+        go.AddComponent<PauseButton>().player = player;
+        LerpToTarget lerp = go.AddComponent<LerpToTarget>();
+        lerp.ignoreTimeScale = true;
+        return go.transform;
+    }
+
+    static GameObject MainMenuItem(Transform menu, string name, float x)
+    {
+        GameObject item = Obj(name, menu, x, 0);
+        item.AddComponent<tk2dSprite>();
+        item.AddComponent<SimpleButton>().touchRect = new Rect(0, 0, 2f, 2f);
+        item.AddComponent<GenericButtonBehavior>();
+        return item;
+    }
+
+    static void MainMenuButton(GameObject item, string loadLevel)
+    {
+        MenuButton button = item.AddComponent<MenuButton>();
+        button.loadLevel = loadLevel;
+        button.gameMode = GameMode.Versus;
+    }
+
+    /// <summary>The pause and game-over menu, parked off screen until it opens.</summary>
+    static MenuManager MainMenu(Transform[] pauseButtons)
+    {
+        GameObject menu = Obj("Menu", null, -18.24f, MainCentreY, -2);
+        menu.transform.localScale = new Vector3(0.9f, 0.9f, 1);
+        MenuManager manager = menu.AddComponent<MenuManager>();
+        manager.pauseButtons = pauseButtons;
+
+        GameObject play = MainMenuItem(menu.transform, "play", 0);
+        Obj("arrow", play.transform, 0.07f, 0);
+        play.AddComponent<PauseButton>();
+        MainMenuButton(MainMenuItem(menu.transform, "main menu", -2.5f), "title");
+        GameObject rematch = MainMenuItem(menu.transform, "rematch", 2.5f);
+        MainMenuButton(rematch, "reset");
+        Obj("sprite", rematch.transform).AddComponent<tk2dSprite>();
+        MainMenuButton(MainMenuItem(menu.transform, "character select", 2.5f), "charSelectv2");
+        MainMenuItem(menu.transform, "nextLevel", 0).AddComponent<NextLevelButton>();
+        MainMenuItem(menu.transform, "share image", 0).AddComponent<ShareButton>();
+        MainMenuItem(menu.transform, "share video", 0);
+        Obj("Ads Buttons", menu.transform, 0, -3f);
+        Obj("finalscore", menu.transform, 0, 2f).AddComponent<TextMesh>();
+        Obj("highscore", menu.transform, 0, 3f).AddComponent<TextMesh>();
+        Obj("Leaderboard", menu.transform, 0, -3f);
+        return manager;
+    }
+
+    static void MainCover()
+    {
+        GameObject cover = Obj("GameOverCover", null, 0, MainCentreY, -1.9f);
+        tk2dSlicedSprite sprite = cover.AddComponent<tk2dSlicedSprite>();
+        sprite.color = new Color(0, 0, 0, 0);
+        cover.AddComponent<intermediateAnimatorSliced>().sprite = sprite;
+        cover.AddComponent<MeshRenderer>().enabled = false;
+    }
+
+    /// <summary>3, 2, 1, go: the clip's events start the music and then the match.</summary>
+    static GameObject MainCountdown()
+    {
+        GameObject countdown = Obj("countdown", null, 0, MainCentreY, -3);
+        Obj("text", countdown.transform).AddComponent<TextMesh>();
+        AudioSource intro = countdown.AddComponent<AudioSource>();
+        intro.playOnAwake = false;
+        intro.clip = new AudioClip("intro", 3f);
+        countdown.AddComponent<ParticleSystem>().playOnAwake = false;
+        countdown.AddComponent<Countdown>();
+        Animator clip = countdown.AddComponent<Animator>();
+        clip.AddEvent(null, 0f, "playIntroMusic");
+        clip.AddEvent(null, 0f, "setText", "3");
+        clip.AddEvent(null, 1f, "setText", "2");
+        clip.AddEvent(null, 2f, "setText", "1");
+        clip.AddEvent(null, 3f, "setText", "GO!");
+        clip.AddEvent(null, 3f, "particleBurst");
+        clip.AddEvent(null, 3f, "gameStart");
+        clip.AddEvent(null, 3.5f, "disable");
+        countdown.SetActive(false);
+        return countdown;
+    }
+
+    static void MainWinLose()
+    {
+        GameObject root = Obj("winloseRoot", null, 0, MainCentreY, -2);
+        string[] names = { "WinText", "LoseText" };
+        string[] words = { "WIN!", "LOSE" };
+        for (int i = 0; i < 2; i++)
+        {
+            GameObject text = Obj(names[i], root.transform, 0, 0, -1);
+            text.transform.localScale = Vector3.zero;
+            text.AddComponent<TextMesh>().text = words[i];
+            // Board sets the "Win" or "Lose" trigger; the clips only animate the text.
+            text.AddComponent<Animator>();
+        }
+    }
+}

@@ -1,0 +1,10 @@
+// The scene "survival": falling half-rows on one board.
+using UnityEngine;
+
+public static partial class Scenes
+{
+    static void Survival()
+    {
+        MainCamera();
+    }
+}
