@@ -5,7 +5,7 @@ public class BoardModeSwitch : MonoBehaviour
 	public string mode = "versus";
 	private bool transitioning = false;
 
-	void Start ()
+	void Awake ()
 	{
 		if (GameData.boardMode != string.Empty) {
 			mode = GameData.boardMode;

@@ -168,7 +168,7 @@ public class CharacterSlider : MonoBehaviour {
 		int inputted = Mathf.RoundToInt( Mathf.Clamp(invert * getNearestX(inputTemp.x, false) / xIncrements, 0, characters.Length-1) );
 		
 		// Taps are ignored while the row is still coasting fast, so a fling is not read as a pick.
-		if (velocity < 2) {
+		if (Mathf.Abs (velocity) < 2) {
 			//Change selection to slider clicked
 			for (int i = 0; i < characters.Length; i++) {
 				characters [i].setSelected (false);

@@ -66,6 +66,8 @@ public class TeamLabelBehavior : MonoBehaviour {
 		triggerTime = Time.time;
 	}
 
+	void setActive (bool active) { if (active) OnEnable (); }
+
 	void OnDisable ()
 	{
 		targetPos = new Vector3(float.PositiveInfinity, float.PositiveInfinity, float.PositiveInfinity);
