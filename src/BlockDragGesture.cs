@@ -625,17 +625,17 @@ public class BlockDragGesture{
 			Block block = thisBlock.GetComponent<Block>();
 			block.setSwitching(false, new Vector3(-100, -100, -100));
 			
-			// This assumes a switch block and switchx/switchy were set; nothing in this class
-			// assigns them.
+			if(switchBlock != null){
 			switchBlock.localPosition = new Vector3(switchx, -switchy, 0);
 			Block switchBlock2 = switchBlock.GetComponent<Block>();
 			switchBlock2.setSwitching(false, new Vector3(-100, -100, -100));
+			}
 			
 			//cancel current placeholders
 			returnPlaceholders();
 			
 			board.grid[y, x].getOverlap();
-			board.grid[switchy, switchx].getOverlap();
+			if(switchBlock != null) board.grid[switchy, switchx].getOverlap();
 						
 			isActive = false;
 			thisBlock.SendMessage("setHighlight", false);
@@ -652,7 +652,7 @@ public class BlockDragGesture{
 		}
 	}
 	
-	float maxOverPull;
+	float maxOverPull = 0.35f;
 	
 	float timeOfLastSwitch;
 	float timeOfLastSwitchNoise;

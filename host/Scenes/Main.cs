@@ -1,5 +1,5 @@
-// Scene 1, "main": the board for a versus match on one device (and its columns and tutorial
-// variants), the versus bar, the countdown, the pause buttons and the in-game menu.
+// Scene 1, "main": the board for a versus match on one device (and its columns variant), the
+// versus bar, the countdown, the pause buttons, the in-game menu and the new-team unlock panel.
 using System.Reflection;
 using UnityEngine;
 
@@ -24,12 +24,13 @@ public static partial class Scenes
         {
             dictionary.facesBasic[i] = new RuntimeAnimatorController("face" + i);
         }
-        Obj("CPU").AddComponent<ComputerPlayer>().enabled = false;
+        ComputerPlayer cpu = Obj("CPU").AddComponent<ComputerPlayer>();
+        cpu.enabled = false;
 
         VersusBar bar = MainVersusBar();
         MainBackgrounds();
-        Transform[] pauseButtons = { MainPauseButton(0, 5f, 5.6f), MainPauseButton(1, -5f, -8.5f) };
-        MenuManager menu = MainMenu(pauseButtons);
+        Transform[] pauseButtons = { MainPauseButton(0, 5f, 5.6f, 3.8f), MainPauseButton(1, -5f, -8.5f, -3.8f) };
+        MainMenu(pauseButtons);
         MainCover();
         GameObject countdown = MainCountdown();
         MainWinLose();
@@ -53,7 +54,6 @@ public static partial class Scenes
         board.explosionClip = new AudioClip("explosion", 1.5f);
 
         TutorialManager tutorial = boardObject.AddComponent<TutorialManager>();
-        ComputerPlayer cpu = GameObject.Find("CPU").GetComponent<ComputerPlayer>();
         MainSet(tutorial, "CPU", cpu);
         MainSet(tutorial, "versusBar", bar);
         MainSet(tutorial, "tutorialClip", new AudioClip("tutorial", 60f));
@@ -81,6 +81,8 @@ public static partial class Scenes
         }
         intro.checkerMat = new Material();
         intro.pauseButtons = pauseButtons;
+
+        Engine.RegisterResource("GameObjects/new character unlock", MainUnlockAsset());
     }
 
     /// <summary>Sets a serialized private field of a game script, as the inspector would.</summary>
@@ -97,7 +99,8 @@ public static partial class Scenes
         return ps;
     }
 
-    /// <summary>A spawned effect: particles, plus the receivers that its senders message.</summary>
+    /// <summary>A spawned effect (particles and a renderer); callers add the receivers that its
+    /// senders message.</summary>
     static GameObject MainFx(string name)
     {
         GameObject fx = Engine.CreatePrefab(name);
@@ -197,7 +200,7 @@ public static partial class Scenes
         music.loop = true;
         VersusBar bar = root.AddComponent<VersusBar>();
         // The first overtime truncate comes after one play of bgm.
-        bar.bgm = new AudioClip("bgm", 90f);
+        bar.bgm = new AudioClip("bgm", 60f);
         bar.bgmFast = new AudioClip("bgm fast", 60f);
         bar.bossBgm = new AudioClip("boss bgm", 90f);
         bar.bossBgmFast = new AudioClip("boss bgm fast", 60f);
@@ -268,13 +271,18 @@ public static partial class Scenes
         }
     }
 
-    static Transform MainPauseButton(int player, float x, float y)
+    /// <summary>A corner pause button (x on a tablet, phoneX on a phone), which the intro and the
+    /// menu slide off and back.</summary>
+    static Transform MainPauseButton(int player, float x, float y, float phoneX)
     {
         GameObject go = Obj("PauseButton" + player, null, x, y, -2);
         if (player == 0)
         {
             go.transform.localEulerAngles = new Vector3(0, 0, 180);
         }
+        PhoneModePosition place = go.AddComponent<PhoneModePosition>();
+        MainSet(place, "defaultPos", new Vector3(x, y, -2));
+        MainSet(place, "phonePos", new Vector3(phoneX, y, -2));
         go.AddComponent<tk2dSprite>();
         go.AddComponent<SimpleButton>().touchRect = new Rect(0, 0, 1.5f, 1.5f);
         go.AddComponent<PauseButton>().player = player;
@@ -300,7 +308,7 @@ public static partial class Scenes
     }
 
     /// <summary>The pause and game-over menu, parked off screen until it opens.</summary>
-    static MenuManager MainMenu(Transform[] pauseButtons)
+    static void MainMenu(Transform[] pauseButtons)
     {
         GameObject menu = Obj("Menu", null, -18.24f, MainCentreY, -2);
         menu.transform.localScale = new Vector3(0.9f, 0.9f, 1);
@@ -322,7 +330,6 @@ public static partial class Scenes
         Obj("finalscore", menu.transform, 0, 2f).AddComponent<TextMesh>();
         Obj("highscore", menu.transform, 0, 3f).AddComponent<TextMesh>();
         Obj("Leaderboard", menu.transform, 0, -3f);
-        return manager;
     }
 
     static void MainCover()
@@ -370,5 +377,53 @@ public static partial class Scenes
             // Board sets the "Win" or "Lose" trigger; the clips only animate the text.
             text.AddComponent<Animator>();
         }
+    }
+
+    /// <summary>The panel that reveals a team earned by match count: its team of four blocks
+    /// behind a lock; a tap opens the lock, the next tap opens the menu.</summary>
+    static GameObject MainUnlockAsset()
+    {
+        GameObject unlock = Engine.CreatePrefab("new character unlock");
+        unlock.AddComponent<SimpleButton>().touchRect = new Rect(0, 0, 6f, 6f);
+        NewCharacterUnlock script = unlock.AddComponent<NewCharacterUnlock>();
+
+        GameObject team = Obj("group", unlock.transform);
+        team.AddComponent<CharacterSliderCharacter>().characterSet = "basic";
+        Animation picked = team.AddComponent<Animation>();
+        picked.playAutomatically = false;
+        picked.AddClip("SelectGroupTapped", 0.3f);
+        picked.AddClip("SelectGroupFlicked", 0.3f);
+        Obj("Stripes", team.transform, 0, 0, 0.2f).AddComponent<MeshRenderer>();
+        Obj("graybg", team.transform, 0, 0, 0.3f).AddComponent<tk2dSprite>();
+        GameObject blocks = Obj("Blocks", team.transform);
+        for (int c = 0; c < 4; c++)
+        {
+            GameObject block = Obj("Block" + c, blocks.transform, c % 2 == 0 ? -1f : 0f, c < 2 ? 1f : 0f);
+            Obj("StunCount", block.transform).SetActive(false);
+            GameObject pivot = Obj("Pivot", block.transform);
+            tk2dSlicedSprite sprite = pivot.AddComponent<tk2dSlicedSprite>();
+            pivot.AddComponent<intermediateAnimatorSliced>().sprite = sprite;
+            tk2dSlice slice = pivot.AddComponent<tk2dSlice>();
+            slice.character = c;
+            slice.nineslice = sprite;
+            MainSet(slice, "buttonBase", Obj("ButtonBase", block.transform, 0, 0, 0.1f).AddComponent<tk2dSlicedSprite>());
+            GameObject faceSprite = Obj("faceSprite", Obj("face", pivot.transform, 0.45f, -0.45f, -0.1f).transform);
+            faceSprite.AddComponent<SpriteRenderer>();
+            faceSprite.AddComponent<Animator>();
+            faceSprite.AddComponent<FaceController>();
+        }
+        MainSet(script, "group", team.GetComponent<CharacterSliderCharacter>());
+
+        GameObject lockSprite = Obj("lock", unlock.transform, 0, 0, -0.5f);
+        lockSprite.AddComponent<tk2dSprite>();
+        MainSet(script, "lockSprite", lockSprite.transform);
+        ParticleSystem[] particles = new ParticleSystem[4];
+        for (int i = 0; i < particles.Length; i++)
+        {
+            particles[i] = MainParticles("particles" + i, unlock.transform);
+            particles[i].gameObject.SetActive(false);
+        }
+        MainSet(script, "particles", particles);
+        return unlock;
     }
 }

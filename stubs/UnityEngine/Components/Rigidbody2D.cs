@@ -21,12 +21,12 @@ namespace UnityEngine
 
         protected internal override void EngineFrame()
         {
-            if (isKinematic)
-            {
-                return;
-            }
+            // A kinematic body still moves by its velocity; only gravity leaves it alone.
             float dt = Time.deltaTime;
-            velocity = velocity + Physics2D.gravity * (gravityScale * dt);
+            if (!isKinematic)
+            {
+                velocity = velocity + Physics2D.gravity * (gravityScale * dt);
+            }
             Vector2 step = velocity * dt;
             transform.position = transform.position + new Vector3(step.x, step.y, 0f);
         }

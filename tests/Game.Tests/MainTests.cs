@@ -1,0 +1,250 @@
+using System.Collections.Generic;
+using System.Globalization;
+using UnityEngine;
+using Xunit;
+
+// The board scene "main": a versus match on one device, its columns variant and its menu.
+public class MainTests
+{
+    static List<string> StartMatch(string boardMode)
+    {
+        List<string> lines = World.New();
+        GameData.gameMode = GameMode.Versus;
+        GameData.boardMode = boardMode;
+        GameData.playerSelects = new[] { "icecream", "basic" };
+        GameData.CPUplayer = false;
+        GameData.StartTutorial = false;
+        GameData.StartColumnsTutorial = false;
+        PlayerPrefs.SetInt("playedTutorial", 1);
+        PlayerPrefs.SetInt("playedColumnsTutorial", 1);
+        Engine.Boot(1);
+        World.Run("wait 5.5");
+        return lines;
+    }
+
+    static Board TheBoard()
+    {
+        return GameObject.Find("Board").GetComponent<Board>();
+    }
+
+    static Vector3 Cell(Board board, int x, int y)
+    {
+        return board.transform.position + new Vector3(x + 0.5f, -y - 0.5f, 0);
+    }
+
+    static string At(Vector3 p)
+    {
+        return p.x.ToString(CultureInfo.InvariantCulture) + " " + p.y.ToString(CultureInfo.InvariantCulture);
+    }
+
+    /// <summary>The colour of a player's settled, free single block at a cell, or -1.</summary>
+    static int FreeColour(Board board, int player, int x, int y)
+    {
+        Block b = board.getGridBlock(y, x);
+        bool free = b != null && b.player == player && b.isSingle() && !b.isStunned() && !b.falling && !b.switchingSides;
+        return free ? b.character : -1;
+    }
+
+    /// <summary>Whether four of a colour make a square; when deep, only a square with a block of
+    /// the colours beyond it (player 1's side, rows above) counts.</summary>
+    static bool HasSquare(int[,] c, bool deep)
+    {
+        for (int y = 0; y + 1 < c.GetLength(0); y++)
+        {
+            for (int x = 0; x + 1 < c.GetLength(1); x++)
+            {
+                if (c[y, x] >= 0 && c[y + 1, x] == c[y, x] && c[y, x + 1] == c[y, x] && c[y + 1, x + 1] == c[y, x] && (!deep || (y > 0 && c[y - 1, x] >= 0)))
+                {
+                    return true;
+                }
+            }
+        }
+        return false;
+    }
+
+    /// <summary>Up to `depth` swaps of neighbouring colours (x1, y1, x2, y2) that make a square.</summary>
+    static List<int[]> Swaps(int[,] c, int depth, bool deep)
+    {
+        for (int y = 0; y < c.GetLength(0); y++)
+        {
+            for (int x = 0; x < c.GetLength(1); x++)
+            {
+                for (int d = 0; d < 2; d++)
+                {
+                    int x2 = x + 1 - d, y2 = y + d;
+                    if (x2 >= c.GetLength(1) || y2 >= c.GetLength(0) || c[y, x] < 0 || c[y2, x2] < 0 || c[y, x] == c[y2, x2])
+                    {
+                        continue;
+                    }
+                    int[,] s = (int[,])c.Clone();
+                    s[y, x] = c[y2, x2];
+                    s[y2, x2] = c[y, x];
+                    List<int[]> rest = HasSquare(s, deep) ? new List<int[]>() : depth > 1 ? Swaps(s, depth - 1, deep) : null;
+                    if (rest != null)
+                    {
+                        rest.Insert(0, new[] { x, y, x2, y2 });
+                        return rest;
+                    }
+                }
+            }
+        }
+        return null;
+    }
+
+    static Vector2 Screen(Vector3 world)
+    {
+        return Camera.main.WorldToScreenPoint(world);
+    }
+
+    static Block held;
+
+    /// <summary>Drags the player's blocks so that four of a colour make a square, then taps that
+    /// group to send it. With hold, another finger first drags player 1's front block in the group's
+    /// column against the empty cell beyond it (it over-pulls by 0.35) and keeps holding it while
+    /// the group goes, which cancels that drag. Returns the group block.</summary>
+    static Block MakeAndSendGroup(Board board, int player, bool hold = false)
+    {
+        int[,] colour = new int[board.getGridLength(0), board.getGridLength(1)];
+        for (int y = 0; y < colour.GetLength(0); y++)
+        {
+            for (int x = 0; x < colour.GetLength(1); x++)
+            {
+                colour[y, x] = FreeColour(board, player, x, y);
+            }
+        }
+        List<int[]> swaps = null;
+        for (int depth = 1; swaps == null && depth <= 3; depth++)
+        {
+            swaps = Swaps(colour, depth, hold);
+        }
+        foreach (int[] s in swaps)
+        {
+            World.Run("drag " + At(Cell(board, s[0], s[1])) + " " + At(Cell(board, s[2], s[3])), "wait 0.3");
+        }
+        foreach (Block group in board.BlocksRoot.GetComponentsInChildren<Block>())
+        {
+            if (group.player == player && !group.isSingle() && !group.switchingSides)
+            {
+                int gx = Mathf.RoundToInt(group.transform.localPosition.x), row = -Mathf.RoundToInt(group.transform.localPosition.y) - 1;
+                int finger = -1;
+                if (hold)
+                {
+                    while (FreeColour(board, 1, gx, row - 1) >= 0)
+                    {
+                        row--;
+                    }
+                    held = board.getGridBlock(row, gx);
+                    finger = Engine.FingerDown(Screen(Cell(board, gx, row)));
+                    Engine.Step();
+                    Engine.FingerMove(finger, Screen(Cell(board, gx, row) + new Vector3(0, 0.6f, 0)));
+                    Engine.Step();
+                    Assert.Equal(0.35f - row, held.transform.localPosition.y, 2);
+                }
+                World.Run("tap " + At(group.transform.position + new Vector3(0.5f, -0.5f, 0)));
+                if (hold)
+                {
+                    Engine.FingerUp(finger);
+                    Engine.Step();
+                }
+                return group;
+            }
+        }
+        return null;
+    }
+
+    [Fact]
+    public void VersusSwapsMakeGroupsThatStunTheOtherSideAndTheBarEndsTheMatch()
+    {
+        List<string> lines = StartMatch("versus");
+        Board board = TheBoard();
+        VersusBar bar = board.versusBar;
+        Assert.False(board.InputDisabled);
+
+        lines.Clear();
+        Assert.Equal(new Vector2(2, 2), MakeAndSendGroup(board, 1, true).getSize());
+        World.Run("wait 0.1");
+        Assert.Equal(36, bar.currentNum);
+        World.Run("wait 1.4");
+        Assert.False(held.falling);
+        Assert.Same(held, board.getGridBlock(-Mathf.RoundToInt(held.transform.localPosition.y), Mathf.RoundToInt(held.transform.localPosition.x)));
+        Block stunned = null;
+        foreach (Block b in board.BlocksRoot.GetComponentsInChildren<Block>())
+        {
+            stunned = b.player == 0 && b.isStunned() ? b : stunned;
+        }
+        Assert.True(stunned.getStunTime() > 0.5f);
+        World.Run("tap " + At(stunned.transform.position + new Vector3(0.5f, -0.5f, 0)));
+        Assert.False(stunned.isStunned());
+        Assert.DoesNotContain(lines, line => line.Contains("Exception"));
+
+        // Overtime: after one play of the song the goals close in by one step.
+        World.Run("wait " + (bar.bgm.length + 0.1f - board.timeSinceGameStart));
+        Assert.Equal(1, bar.truncated);
+        Assert.Equal(new[] { 22f, 42f }, new[] { bar.winNum, bar.loseNum });
+
+        while (bar.currentNum < bar.loseNum)
+        {
+            Assert.Equal(new Vector2(2, 2), MakeAndSendGroup(board, 1).getSize());
+            World.Run("wait 1");
+        }
+        World.Run("wait 4");
+        Assert.True(board.gameOver);
+        Assert.Equal(1, board.getWinner());
+        Assert.Equal(1, PlayerPrefs.GetInt("num matches"));
+        Assert.True(GameObject.Find("WinText").transform.localPosition.y < 0);
+        Assert.True(GameObject.Find("LoseText").transform.localPosition.y > 0);
+        Assert.Equal(-0.013f, GameObject.Find("Menu").transform.position.x, 3);
+        World.Run("tap Menu/character select");
+        Assert.Equal("charSelectv2", Engine.LoadedSceneName);
+    }
+
+    [Fact]
+    public void ColumnsFullColumnsDriftTheBarUntilTheMatchEnds()
+    {
+        StartMatch("columns");
+        Board board = TheBoard();
+        VersusBar bar = board.versusBar;
+        while (System.Array.IndexOf(board.players[0].lowestOpening, 8f) < 0)
+        {
+            MakeAndSendGroup(board, 1);
+            World.Run("wait 1.5");
+        }
+        Assert.Equal(32, bar.currentNum);
+        float y = bar.slider.position.y;
+        World.Run("wait 1");
+        Assert.True(bar.slider.position.y > y);
+        World.Run("wait 15");
+        Assert.True(board.gameOver);
+        Assert.Equal(1, board.getWinner());
+        Assert.Equal(1, PlayerPrefs.GetInt("num matches"));
+    }
+
+    [Fact]
+    public void PauseOpensTheMenuWhoseItemsResumeReloadOrLeave()
+    {
+        List<string> lines = StartMatch("versus");
+        World.Run("tap PauseButton1", "wait 0.5");
+        Assert.Equal(0f, Time.timeScale);
+        Assert.NotNull(GameObject.Find("Menu/play"));
+        Assert.NotNull(GameObject.Find("Menu/rematch"));
+        Assert.Null(GameObject.Find("Menu/character select"));
+        float t = TheBoard().timeSinceGameStart;
+        World.Run("wait 1");
+        Assert.Equal(t, TheBoard().timeSinceGameStart);
+        World.Run("tap Menu/play", "wait 0.5");
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Equal(-18.24f, GameObject.Find("Menu").transform.position.x, 2);
+
+        World.Run("tap PauseButton0", "wait 0.5", "tap Menu/rematch");
+        Assert.Equal(9, ZPlayerPrefs.GetInt("PlaysLeft"));
+        Assert.Equal(2, lines.FindAll(line => line == "scene loaded: main (index 1)").Count);
+        Assert.Equal(1f, Time.timeScale);
+
+        ZPlayerPrefs.SetInt("PlaysLeft", 0);
+        World.Run("wait 5.5", "tap PauseButton1", "wait 0.5", "tap Menu/rematch");
+        Assert.Contains("ads: show rewardedVideo -> Skipped", lines);
+        Assert.Equal(2, lines.FindAll(line => line == "scene loaded: main (index 1)").Count);
+        World.Run("tap Menu/main menu");
+        Assert.Equal("title", Engine.LoadedSceneName);
+    }
+}
