@@ -307,7 +307,7 @@ public class SurvivalMode : MonoBehaviour
 			UnityEngine.Mathf.Pow((float)groupSize, 2f);
 		float levelMultiplier = 1f + ((float)level-1f) * 0.5f;
 		pointsGiven *= levelMultiplier;
-		timer.SendMessage("explodedGroup", pointsGiven);
+		timer.SendMessage("explodedGroup", Mathf.RoundToInt(pointsGiven));
 
 		numBlocksSent += groupSize;
 		// Only one level is gained per group even if the count passes several thresholds; the
