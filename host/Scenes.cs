@@ -39,17 +39,109 @@ public static partial class Scenes
     /// GameManager (with its arcade and stripe cover children) and the touch input.</summary>
     static void Persistent()
     {
+        if (GameManager.manager != null)
+        {
+            // Already carried over from an earlier scene; a second copy would only destroy itself,
+            // after its arcade had moved a second Lives into this scene's menu.
+            return;
+        }
         GameObject manager = Obj("GameManager");
         GameManager gm = manager.AddComponent<GameManager>();
         manager.AddComponent<Screenshot>();
-        GameObject arcade = Obj("ArcadeMode", manager.transform);
+        // The arcade ladder sits right of the board, where the camera goes to show the challengers.
+        GameObject arcade = Obj("ArcadeMode", manager.transform, 17f, -3f);
         gm.arcade = arcade.AddComponent<ArcadeMode>();
         Obj("Blocks", arcade.transform);
-        Obj("ArcadeWinScreen", arcade.transform).SetActive(false);
-        gm.arcade.blockPrefab = Engine.CreatePrefab("ArcadeBlock");
+        gm.arcade.blockPrefab = MainBlockAsset("ArcadeBlock", 0);
+        gm.arcade.LineTick = Engine.CreatePrefab("LineTick");
+        gm.arcade.Line = Obj("Line", arcade.transform, 0, -0.5f).AddComponent<tk2dSlicedSprite>();
+
+        // Three lives: each a small block whose face hears setNumBlocks and whose clip drops it.
         gm.arcade.Lives = Obj("Lives", arcade.transform);
-        gm.stripeCover = Obj("StripeCover", manager.transform).AddComponent<StripeCover>();
+        GameObject[] lives = new GameObject[3];
+        for (int i = 0; i < 3; i++)
+        {
+            lives[i] = ArcadeSliceBlock("life" + i, gm.arcade.Lives.transform, -1.2f + 1.2f * i, 0).gameObject;
+            Animation drop = lives[i].AddComponent<Animation>();
+            drop.playAutomatically = false;
+            drop.AddClip("LoseLife", 1f);
+        }
+        TitleSet(gm.arcade.Lives.AddComponent<ArcadeLivesManager>(), "livesObjects", lives);
+
+        ArcadeWinScreen(arcade.transform);
+        GameObject stripes = Obj("StripeCover", manager.transform, 0, 0, -5f);
+        for (int i = 0; i < 4; i++)
+        {
+            Obj("stripe" + i, stripes.transform, 0, -6f + 4f * i).transform.localScale = new Vector3(0, 1, 1);
+        }
+        gm.stripeCover = stripes.AddComponent<StripeCover>();
         GameObject input = Obj("VoInput");
         input.AddComponent<VoInput>().dontDestroy = true;
+    }
+
+    /// <summary>The arcade's win screen: clear badge, tier, run time, best time, new record,
+    /// meteors; its clip's events count the time up, launch the meteors and shake the camera.</summary>
+    static void ArcadeWinScreen(Transform arcade)
+    {
+        GameObject win = Obj("ArcadeWinScreen", arcade, 0, 1.55f, -1f);
+        ArcadeWinScreenController controller = win.AddComponent<ArcadeWinScreenController>();
+        TitleSet(controller, "clearBadge", Obj("clearBadge", win.transform, 0, 4f));
+        TitleSet(controller, "difficultyText", Obj("difficulty", win.transform, 0, 3f).AddComponent<TextMesh>());
+        TitleSet(controller, "clearText", Obj("clear", win.transform, 0, 2f));
+        GameObject time = Obj("time", win.transform, 0, 0.5f);
+        TitleSet(controller, "timeRoot", time);
+        TitleSet(controller, "timeText", Obj("text", time.transform).AddComponent<TextMesh>());
+        TitleSet(controller, "timeTextCenti", Obj("centi", time.transform, 1.5f, 0).AddComponent<TextMesh>());
+        GameObject best = Obj("bestTime", win.transform, 0, -0.5f);
+        best.SetActive(false);
+        best.AddComponent<Animation>().AddClip("bestTime", 0.5f);
+        TitleSet(controller, "bestTimeIcon", best);
+        TitleSet(controller, "bestTimeText", Obj("text", best.transform).AddComponent<TextMesh>());
+        TitleSet(controller, "bestTimeTextCenti", Obj("centi", best.transform, 1.5f, 0).AddComponent<TextMesh>());
+        GameObject record = Obj("newRecord", win.transform, 0, -0.5f);
+        record.SetActive(false);
+        record.AddComponent<TextMesh>().text = "new record";
+        record.AddComponent<Animation>().AddClip("newRecord", 0.5f);
+        Obj("star", record.transform, 1.5f, 0);
+        TitleSet(controller, "newRecordGameObject", record);
+        GameObject meteors = Obj("meteors", win.transform, 0, -3f);
+        meteors.SetActive(false);
+        for (int i = 0; i < 3; i++)
+        {
+            // They wake in the board scene when launched; the meteor script sits after the
+            // slice on the pivot, so the slice wakes before it hears setCharacterSet.
+            TitleSet(ArcadeSliceBlock("meteor" + i, meteors.transform, -1.5f + 1.5f * i, 0).gameObject.AddComponent<ArcadeMeteorBlock>(), "delay", 0.2f * i);
+        }
+        TitleSet(controller, "meteorRoot", meteors);
+        Animation clip = win.AddComponent<Animation>();
+        clip.playAutomatically = false;
+        clip.AddClip("ArcadeWinScreen", 3f);
+        clip.AddEvent("ArcadeWinScreen", 0.5f, "animateTime");
+        clip.AddEvent("ArcadeWinScreen", 1.5f, "launchMeteors");
+        clip.AddEvent("ArcadeWinScreen", 2f, "camShake");
+    }
+
+    /// <summary>A lone coloured block (no Block script): the slice on its "Pivot", which hears
+    /// setCharacterSet, and the face that hears setNumBlocks. Returns the slice.</summary>
+    static tk2dSlice ArcadeSliceBlock(string name, Transform parent, float x, float y)
+    {
+        GameObject block = Obj(name, parent, x, y);
+        block.AddComponent<BoxCollider2D>().size = new Vector2(0.9f, 0.99f);
+        Obj("StunCount", block.transform);
+        GameObject pivot = Obj("Pivot", block.transform);
+        tk2dSlicedSprite sprite = pivot.AddComponent<tk2dSlicedSprite>();
+        intermediateAnimatorSliced animator = pivot.AddComponent<intermediateAnimatorSliced>();
+        animator.sprite = sprite;
+        tk2dSlice slice = pivot.AddComponent<tk2dSlice>();
+        slice.nineslice = sprite;
+        slice.intermediate = animator;
+        TitleSet(slice, "buttonBase", Obj("ButtonBase", block.transform, 0, 0, 0.1f).AddComponent<tk2dSlicedSprite>());
+        GameObject faceSprite = Obj("faceSprite", Obj("face", pivot.transform, 0.45f, -0.45f, -0.1f).transform);
+        faceSprite.AddComponent<SpriteRenderer>();
+        faceSprite.AddComponent<Animator>();
+        faceSprite.AddComponent<FaceController>();
+        // No set yet (the sprite dictionary may wake later): setCharacterSet colours it.
+        slice.character = 0;
+        return slice;
     }
 }

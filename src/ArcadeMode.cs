@@ -35,9 +35,8 @@ public class ArcadeMode : MonoBehaviour
 	
 	void OnLevelWasLoaded(int levelLoaded) 
 	{
-		// board is only looked up in the scene named "main"; on any other scene it keeps its old
-		// value, which may still be null.
-		if(Application.loadedLevelName == "main")
+		// board is looked up, and the lives placed, only in the scene named "main".
+		if(Application.loadedLevelName != "main") return;
 			board = GameObject.Find("Board").GetComponent<Board>();
 		
 		Lives.transform.parent = board.menu.transform;

@@ -793,6 +793,10 @@ public class Block : MonoBehaviour {
         nineSlice.setFaceActive(false);
         buttonBase.SetActive(true);
         nineSlice.buttonPress(player, false);
+
+        if (GameData.StartTutorial) {
+            board.SendMessage("TutorialBlockWasStunned", this);
+        }
     }
 
     private void updateStun(float newVal) {

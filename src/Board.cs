@@ -155,7 +155,7 @@ public class Board : MonoBehaviour {
 			setupGrid(); // this creates and lays out all the regular blocks
 			if (GameData.gameMode != GameMode.Arcade) {
 				SendMessage("beginAnimation");
-			}
+			} else { GameManager.manager.arcade.startArcade(); }
       // Blocks are put to sleep at end of frame, after all Start calls have placed them.
       StartCoroutine("setAllBlocksAsleepAtEndFrame", true);
 		} else if (mode == "survival") {

@@ -5,7 +5,8 @@ using System.Collections.Generic;
 // drags blocks with player 0's gesture 0 (ended through the board's stopCPUGesture), sends its
 // groups with Board.sendGroup and taps stunned blocks free with reduceStun. It sits disabled on
 // the object "CPU" until Board.startGame enables it. Level 1 to 10, 12 for "X": a higher level
-// thinks and drags faster, looks further and makes fewer mistakes. Level 0 makes no moves.
+// thinks and drags faster, looks further and makes fewer mistakes. Level 0 (the tutorial's) is
+// the weakest.
 public class ComputerPlayer : MonoBehaviour {
 
     // Never a real touch's fingerId (Board ends gestures whose fingerId matches a lifted touch),
@@ -68,7 +69,7 @@ public class ComputerPlayer : MonoBehaviour {
             }
             return;
         }
-        if (board.InputDisabled || Time.timeScale <= 0f || difficulty <= 0f) {
+        if (board.InputDisabled || Time.timeScale <= 0f) {
             return;
         }
 

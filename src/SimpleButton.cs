@@ -31,6 +31,7 @@ public class SimpleButton : MonoBehaviour {
 	
 	protected Transform trans;
 	public bool soundless;
+	public string sendUpwards = "";
 	private AudioSource audio;
 	protected Slide usingSlide;
 	
@@ -136,6 +137,7 @@ public class SimpleButton : MonoBehaviour {
 						}
 						
 						BroadcastMessage("ButtonUp", SendMessageOptions.DontRequireReceiver);
+						if (sendUpwards != "") SendMessageUpwards(sendUpwards);
 					}
 				}
 			}

@@ -66,6 +66,7 @@ public static partial class Scenes
             alerts[i] = alert.transform;
         }
         MainSet(tutorial, "alertIcons", alerts);
+        MainTutorial(tutorial, alerts);
 
         IntroBoardAnimation intro = boardObject.AddComponent<IntroBoardAnimation>();
         intro.countdown = countdown;

@@ -41,6 +41,7 @@ public static partial class Scenes
         GameObject onePlayer = Obj("1player", root.transform);
         TitleMode("match", onePlayer.transform, -2.5f, -3f, ModeSelect.onePlayerMatch);
         TitleMode("survival", onePlayer.transform, 2.5f, -3f, ModeSelect.survival).AddComponent<GenericButtonBehavior>();
+        TitleArcade(onePlayer.transform);
 
         GameObject back = TitleMode("back", root.transform, -4.6f, -7f, ModeSelect.Back);
         back.AddComponent<LerpToTarget>();
@@ -57,6 +58,35 @@ public static partial class Scenes
         TitleSet(menu, "cover", cover.transform);
         TitleSet(menu, "onePlayerMenu", onePlayer.transform);
         TitleSet(menu, "adsMenu", ads.transform);
+    }
+
+    /// <summary>The arcade in the one-player menu: five tier buttons (each shows its best time)
+    /// and the button that starts the ladder against the CPU on the versus board.</summary>
+    static void TitleArcade(Transform onePlayer)
+    {
+        for (int i = 0; i < GameData.arcadeLevelStrings.Length; i++)
+        {
+            GameObject tier = TitleButton(GameData.arcadeLevelStrings[i], onePlayer, -4f + 2f * i, 0.5f);
+            tier.AddComponent<TextMesh>().text = GameData.arcadeLevelStrings[i];
+            tier.AddComponent<LerpToScale>();
+            tier.AddComponent<GenericButtonBehavior>();
+            Obj("button", tier.transform).AddComponent<LerpToScale>();
+            GameObject best = Obj("best", tier.transform, 0, -0.8f);
+            best.AddComponent<LerpToScale>();
+            ArcadeDifficultyButton button = tier.AddComponent<ArcadeDifficultyButton>();
+            button.difficulty = i;
+            TitleSet(button, "displayBlock", best);
+            TitleSet(button, "time", Obj("time", best.transform).AddComponent<TextMesh>());
+            TitleSet(button, "timeCenti", Obj("centi", best.transform, 0.6f, 0).AddComponent<TextMesh>());
+        }
+        GameObject start = TitleButton("arcade", onePlayer, 0, -3f);
+        start.AddComponent<TextMesh>().text = "arcade";
+        start.AddComponent<GenericButtonBehavior>();
+        MenuButton run = start.AddComponent<MenuButton>();
+        run.gameMode = GameMode.Arcade;
+        run.boardMode = "versus";
+        run.CPUon = true;
+        run.loadLevel = "main";
     }
 
     /// <summary>The shelf left of the title: both open/close pairs, the switches, the survival colours.</summary>

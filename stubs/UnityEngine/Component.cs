@@ -67,6 +67,10 @@ namespace UnityEngine
         public void SendMessage(string methodName) => owner.SendMessage(methodName);
         public void SendMessage(string methodName, object value) => owner.SendMessage(methodName, value);
         public void SendMessage(string methodName, SendMessageOptions options) => owner.SendMessage(methodName, options);
+        // This compiler turns a constant zero of any numeric type into an enum, which Unity's did
+        // not: these keep SendMessage(name, 0f) a value instead of SendMessageOptions.
+        public void SendMessage(string methodName, float value) => owner.SendMessage(methodName, (object)value);
+        public void SendMessage(string methodName, int value) => owner.SendMessage(methodName, (object)value);
         public void SendMessage(string methodName, object value, SendMessageOptions options) => owner.SendMessage(methodName, value, options);
         public void BroadcastMessage(string methodName) => owner.BroadcastMessage(methodName);
         public void BroadcastMessage(string methodName, object parameter) => owner.BroadcastMessage(methodName, parameter);
