@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// The tutorials of the board scene "main": the first-launch lesson.
+// The tutorials of the board scene "main": the first-launch lesson and the columns comic.
 public class TutorialTests
 {
     [Fact]
@@ -54,5 +54,45 @@ public class TutorialTests
         World.Run("wait 1");
         Assert.Equal("title", Engine.LoadedSceneName);
         File.Delete(prefs);
+
+        // On a phone the lesson opens with the small board and the mobile step-1 layout.
+        World.New(1080, 1920, 400);
+        Engine.Boot(0);
+        World.Run("wait 6");
+        board = GameObject.Find("Board").GetComponent<Board>();
+        Assert.Equal(6, board.getGridLength(1));
+        Assert.Equal(1, board.getGridBlock(2, 1).character);
+        Assert.Equal(0, board.getGridBlock(2, 4).character);
+    }
+
+    [Fact]
+    public void TheFirstColumnsMatchOpensAComicForEachPlayerAndItsEndMarksItPlayed()
+    {
+        List<string> lines = World.New();
+        GameData.gameMode = GameMode.Versus;
+        GameData.boardMode = "columns";
+        GameData.CPUplayer = false;
+        PlayerPrefs.SetInt("playedTutorial", 1);
+        PlayerPrefs.SetInt("playedColumnsTutorial", 0);
+        Engine.Boot(1);
+        World.Run("wait 5");
+        Assert.Equal(2, Object.FindObjectsOfType<TutorialComic>().Length);
+        Assert.Equal("clear columns to push the red marker", GameObject.Find("tutorial comic root(Clone)/text0").GetComponent<TMPro.TextMeshPro>().text);
+
+        // Each player pages on and closes their comic (the top one is turned round); then the countdown.
+        World.Run("tap -2.5 4.05", "wait 0.5", "tap -2.5 4.05", "wait 1");
+        Assert.Single(Object.FindObjectsOfType<TutorialComic>());
+        Assert.Null(GameObject.Find("countdown"));
+        World.Run("tap 2.5 -6.95", "wait 0.5", "tap 2.5 -6.95", "wait 3");
+        Assert.Empty(Object.FindObjectsOfType<TutorialComic>());
+        Assert.NotNull(GameObject.Find("countdown"));
+        World.Run("wait 4");
+        Assert.Contains("analytics: start game {players=two player, mode=Versus, board mode=columns}", lines);
+
+        // The match ends the way the bar ends it; the comic is then marked as played.
+        Assert.Equal(0, PlayerPrefs.GetInt("playedColumnsTutorial"));
+        GameObject.Find("Board").GetComponent<Board>().startGameOver(1);
+        World.Run("wait 2");
+        Assert.Equal(1, PlayerPrefs.GetInt("playedColumnsTutorial"));
     }
 }
