@@ -6,6 +6,8 @@ public static partial class Scenes
 {
     public static void Register()
     {
+        // The project's script execution order: a block's slice is set up before the block uses it.
+        Engine.SetExecutionOrder(typeof(tk2dSlice), -100);
         Engine.RegisterScene("title", Title);
         Engine.RegisterScene("main", MainScene);
         Engine.RegisterScene("charSelectv2", CharSelect);

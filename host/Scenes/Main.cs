@@ -1,5 +1,6 @@
 // Scene 1, "main": the board for a versus match on one device (and its columns variant), the
-// versus bar, the countdown, the pause buttons, the in-game menu and the new-team unlock panel.
+// versus bar, the countdown, the pause buttons, the in-game menu, the new-team unlock panel and the
+// phone/tablet layout parts (camera fitting, frame, pause button places).
 using System.Reflection;
 using UnityEngine;
 
@@ -17,6 +18,7 @@ public static partial class Scenes
         cameraShake shake = cam.gameObject.AddComponent<cameraShake>();
         shake.shake_decay = 2f;
         Persistent();
+        MainCameraResize();
 
         // Looked up by the blocks as they wake, so it comes before the board.
         SpriteDictionary dictionary = Obj("SpriteDictionary").AddComponent<SpriteDictionary>();
@@ -29,6 +31,7 @@ public static partial class Scenes
 
         VersusBar bar = MainVersusBar();
         MainBackgrounds();
+        MainFrame();
         Transform[] pauseButtons = { MainPauseButton(0, 5f, 5.6f, 3.8f), MainPauseButton(1, -5f, -8.5f, -3.8f) };
         MainMenu(pauseButtons);
         MainCover();
@@ -43,8 +46,9 @@ public static partial class Scenes
         Board board = boardObject.AddComponent<Board>();
         board.SlotsRoot = Obj("SlotsRoot", boardObject.transform).transform;
         board.BlocksRoot = Obj("BlocksRoot", boardObject.transform).transform;
-        MainFloor(board.BlocksRoot, 0, 2f);
-        MainFloor(board.BlocksRoot, 1, -16f);
+        // Beside BlocksRoot, whose children all go back to the pool when the board resets.
+        MainFloor(boardObject.transform, 0, 2f);
+        MainFloor(boardObject.transform, 1, -16f);
         GameObject slot = Engine.CreatePrefab("Slot");
         slot.AddComponent<SlotBehavior>();
         board.SlotPrefab = slot;
@@ -86,6 +90,38 @@ public static partial class Scenes
         Engine.RegisterResource("GameObjects/new character unlock", MainUnlockAsset());
     }
 
+    /// <summary>The corners that the camera must show: the tablet board with the pause buttons
+    /// beside it, or the narrower phone board with the buttons above and below it. It comes after
+    /// the manager, which decides the phone layout (mobileMode) on the first launch.</summary>
+    static void MainCameraResize()
+    {
+        GameObject resize = Obj("CameraResize", null, 0, MainCentreY);
+        Obj("top", resize.transform, 0, 8f);
+        Obj("bottom", resize.transform, 0, -8f);
+        Obj("left", resize.transform, -6f, 0);
+        Obj("right", resize.transform, 6f, 0);
+        Obj("mobile top", resize.transform, 0, 8f);
+        Obj("mobile bottom", resize.transform, 0, -8f);
+        Obj("mobile left", resize.transform, -4.75f, 0);
+        Obj("mobile right", resize.transform, 4.75f, 0);
+        resize.AddComponent<CameraResize>();
+    }
+
+    /// <summary>The frame around the board, one drawing for each layout.</summary>
+    static void MainFrame()
+    {
+        GameObject frame = Obj("BoardFrame", null, 0, MainCentreY, 1.5f);
+        GameObject phone = Obj("phone", frame.transform);
+        phone.AddComponent<SpriteRenderer>();
+        phone.transform.localScale = new Vector3(6.4f, 11.4f, 1);
+        GameObject tablet = Obj("tablet", frame.transform);
+        tablet.AddComponent<SpriteRenderer>();
+        tablet.transform.localScale = new Vector3(8.4f, 14.4f, 1);
+        PhoneTabletVersions versions = frame.AddComponent<PhoneTabletVersions>();
+        MainSet(versions, "phoneVersion", phone);
+        MainSet(versions, "defaultVersion", tablet);
+    }
+
     /// <summary>Sets a serialized private field of a game script, as the inspector would.</summary>
     static void MainSet(object target, string field, object value)
     {
@@ -110,10 +146,10 @@ public static partial class Scenes
         return fx;
     }
 
-    static void MainFloor(Transform blocksRoot, int player, float y)
+    static void MainFloor(Transform parent, int player, float y)
     {
         // Landings past the last row freeze against these; the loser's blocks fall toward them.
-        GameObject floor = Obj("floor" + player, blocksRoot, 0, y);
+        GameObject floor = Obj("floor" + player, parent, 0, y);
         floor.tag = "Block";
         floor.layer = player == 0 ? 13 : 15;
         floor.AddComponent<Rigidbody2D>().isKinematic = true;
@@ -158,8 +194,10 @@ public static partial class Scenes
         script.shatterEffect = MainFx("shatter");
         script.shatterEffect.AddComponent<ParticleController>();
 
-        // Pivot: the sliced body, its face, drag trail and highlight (tk2dSlice.Awake).
-        GameObject pivot = Obj("Pivot", block.transform);
+        // Pivot: the sliced body, its face, drag trail and highlight (tk2dSlice.Awake). Its place
+        // is the anchor that resize scales by the block's size (0.5, -0.5: the centre); the face
+        // rests at the pivot, where FaceController leans it from.
+        GameObject pivot = Obj("Pivot", block.transform, 0.5f, -0.5f);
         tk2dSlicedSprite sprite = pivot.AddComponent<tk2dSlicedSprite>();
         intermediateAnimatorSliced animator = pivot.AddComponent<intermediateAnimatorSliced>();
         animator.sprite = sprite;
@@ -171,13 +209,13 @@ public static partial class Scenes
             slice.characterSet = "basic";
             slice.character = 0;
         }
-        GameObject face = Obj("face", pivot.transform, 0.45f, -0.45f, -0.1f);
+        GameObject face = Obj("face", pivot.transform, 0, 0, -0.1f);
         GameObject faceSprite = Obj("faceSprite", face.transform);
         faceSprite.AddComponent<SpriteRenderer>();
         faceSprite.AddComponent<Animator>();
         faceSprite.AddComponent<FaceController>();
-        MainParticles("BlockDragTrail", pivot.transform, 0.45f, -0.45f);
-        Obj("highlight", pivot.transform, 0.45f, -0.45f, 0.05f).AddComponent<Animator>();
+        MainParticles("BlockDragTrail", pivot.transform);
+        Obj("highlight", pivot.transform, 0, 0, 0.05f).AddComponent<Animator>();
 
         GameObject buttonBase = Obj("ButtonBase", block.transform, 0, 0, 0.1f);
         MainSet(slice, "buttonBase", buttonBase.AddComponent<tk2dSlicedSprite>());
@@ -362,7 +400,7 @@ public static partial class Scenes
         clip.AddEvent(null, 3f, "particleBurst");
         clip.AddEvent(null, 3f, "gameStart");
         clip.AddEvent(null, 3.5f, "disable");
-        countdown.SetActive(false);
+        // Active in the scene: the intro (or the arcade) hides it before its clip plays.
         return countdown;
     }
 
@@ -402,14 +440,14 @@ public static partial class Scenes
         {
             GameObject block = Obj("Block" + c, blocks.transform, c % 2 == 0 ? -1f : 0f, c < 2 ? 1f : 0f);
             Obj("StunCount", block.transform).SetActive(false);
-            GameObject pivot = Obj("Pivot", block.transform);
+            GameObject pivot = Obj("Pivot", block.transform, 0.5f, -0.5f);
             tk2dSlicedSprite sprite = pivot.AddComponent<tk2dSlicedSprite>();
             pivot.AddComponent<intermediateAnimatorSliced>().sprite = sprite;
             tk2dSlice slice = pivot.AddComponent<tk2dSlice>();
             slice.character = c;
             slice.nineslice = sprite;
             MainSet(slice, "buttonBase", Obj("ButtonBase", block.transform, 0, 0, 0.1f).AddComponent<tk2dSlicedSprite>());
-            GameObject faceSprite = Obj("faceSprite", Obj("face", pivot.transform, 0.45f, -0.45f, -0.1f).transform);
+            GameObject faceSprite = Obj("faceSprite", Obj("face", pivot.transform, 0, 0, -0.1f).transform);
             faceSprite.AddComponent<SpriteRenderer>();
             faceSprite.AddComponent<Animator>();
             faceSprite.AddComponent<FaceController>();

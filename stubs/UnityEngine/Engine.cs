@@ -120,6 +120,9 @@ namespace UnityEngine
             set => PlayerPrefs.File = value;
         }
 
+        // The project's script execution order: components of a lower order wake first.
+        public static void SetExecutionOrder(Type type, int order) => Lifecycle.executionOrder[type] = order;
+
         public static object PrefValue(string key) => PlayerPrefs.Value(key);
 
         public static void SetScreen(int width, int height, float dpi) => Screen.Set(width, height, dpi);
@@ -273,16 +276,18 @@ namespace UnityEngine
         // Awake (and OnEnable) for every active scene object not woken yet.
         private static void WakeAll()
         {
+            List<Component> woken = new List<Component>();
             foreach (GameObject go in SceneObjects())
             {
                 foreach (Component c in go.components.ToArray())
                 {
                     if (!c.awoken && go.IsAlive && go.activeInHierarchy && IsInScene(go))
                     {
-                        Lifecycle.Wake(c);
+                        woken.Add(c);
                     }
                 }
             }
+            Lifecycle.WakeInOrder(woken);
         }
 
         public static void Run(float seconds)

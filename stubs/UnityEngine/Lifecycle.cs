@@ -1,6 +1,7 @@
 // Stand-in for Unity's object lifecycle: Awake, OnEnable/OnDisable, Start scheduling and destruction with OnDestroy.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -8,6 +9,22 @@ namespace UnityEngine
     {
         // MonoBehaviours that became live and wait for Start.
         internal static readonly List<MonoBehaviour> startQueue = new List<MonoBehaviour>();
+
+        // The project's script execution order (Engine.SetExecutionOrder): lower wakes first.
+        internal static readonly Dictionary<Type, int> executionOrder = new Dictionary<Type, int>();
+
+        // Wakes components that became live together, in the script execution order, keeping the
+        // hierarchy order among equals; one that an earlier Awake deactivated waits.
+        internal static void WakeInOrder(List<Component> woken)
+        {
+            foreach (Component c in woken.OrderBy(x => executionOrder.TryGetValue(x.GetType(), out int o) ? o : 0))
+            {
+                if (c.IsAlive && (object)c.owner != null && c.owner.activeInHierarchy)
+                {
+                    Wake(c);
+                }
+            }
+        }
 
         private static void Safe(Action a)
         {
@@ -91,6 +108,7 @@ namespace UnityEngine
                 return;
             }
             bool anyInactive = false;
+            List<Component> woken = new List<Component>();
             foreach (GameObject go in root.Subtree())
             {
                 if (!go.IsAlive)
@@ -109,7 +127,7 @@ namespace UnityEngine
                         {
                             if (!Engine.building)
                             {
-                                Wake(c);
+                                woken.Add(c);
                             }
                         }
                         else
@@ -124,6 +142,7 @@ namespace UnityEngine
                 }
                 anyInactive |= !go.activeInHierarchy;
             }
+            WakeInOrder(woken);
             if (anyInactive)
             {
                 Coroutines.StopInactive();
@@ -233,6 +252,7 @@ namespace UnityEngine
         internal static void Reset()
         {
             startQueue.Clear();
+            executionOrder.Clear();
         }
     }
 }

@@ -6,9 +6,9 @@ using Xunit;
 // The board scene "main": a versus match on one device, its columns variant and its menu.
 public class MainTests
 {
-    static List<string> StartMatch(string boardMode)
+    static List<string> StartMatch(string boardMode, int matches = 0, bool phone = false)
     {
-        List<string> lines = World.New();
+        List<string> lines = phone ? World.New(1080, 1920, 400) : World.New();
         GameData.gameMode = GameMode.Versus;
         GameData.boardMode = boardMode;
         GameData.playerSelects = new[] { "icecream", "basic" };
@@ -17,6 +17,7 @@ public class MainTests
         GameData.StartColumnsTutorial = false;
         PlayerPrefs.SetInt("playedTutorial", 1);
         PlayerPrefs.SetInt("playedColumnsTutorial", 1);
+        PlayerPrefs.SetInt("num matches", matches);
         Engine.Boot(1);
         World.Run("wait 5.5");
         return lines;
@@ -116,6 +117,10 @@ public class MainTests
         for (int depth = 1; swaps == null && depth <= 3; depth++)
         {
             swaps = Swaps(colour, depth, hold);
+        }
+        if (swaps == null)
+        {
+            return null;
         }
         foreach (int[] s in swaps)
         {
@@ -246,5 +251,88 @@ public class MainTests
         Assert.Equal(2, lines.FindAll(line => line == "scene loaded: main (index 1)").Count);
         World.Run("tap Menu/main menu");
         Assert.Equal("title", Engine.LoadedSceneName);
+    }
+
+    /// <summary>Player 1 sends three squares; on a tablet that pushes the bar to player 0's end.</summary>
+    static void PlayerOneWins(Board board)
+    {
+        for (int i = 0; i < 3; i++)
+        {
+            MakeAndSendGroup(board, 1);
+            World.Run("wait 1");
+        }
+        World.Run("wait 4");
+        Assert.True(board.gameOver);
+        Assert.Equal(1, board.getWinner());
+    }
+
+    [Fact]
+    public void TheMatchThatBringsTheCountToFiveUnlocksForestWhichATapOpens()
+    {
+        List<string> lines = StartMatch("versus", 4);
+        Board board = TheBoard();
+        PlayerOneWins(board);
+        Assert.Equal(5, PlayerPrefs.GetInt("num matches"));
+        Assert.Equal("basic,icecream,ice,fire,forest", PlayerPrefs.GetString("our characters"));
+        Assert.Contains("forest", GameData.ourCharacters);
+        Assert.Equal(-18.24f, GameObject.Find("Menu").transform.position.x, 2);
+
+        World.Run("tap new character unlock(Clone)", "wait 0.5");
+        Assert.Contains("cloudonce: achievement MoreFriends unlocked", lines);
+        Color first = board.spriteDictionary.charactercol["forest"][0];
+        Assert.Equal(first, GameObject.Find("new character unlock(Clone)/group/Blocks/Block0/Pivot").GetComponent<tk2dSlicedSprite>().color);
+        World.Run("tap new character unlock(Clone)", "wait 1");
+        Assert.Null(GameObject.Find("new character unlock(Clone)"));
+        Assert.Equal(-0.013f, GameObject.Find("Menu").transform.position.x, 3);
+    }
+
+    [Fact]
+    public void APhoneScreenGetsTheSmallBoardAndThePhoneLayout()
+    {
+        StartMatch("versus", 0, true);
+        Board board = TheBoard();
+        VersusBar bar = board.versusBar;
+        Assert.Equal(new[] { 11, 6 }, new[] { board.getGridLength(0), board.getGridLength(1) });
+        Assert.Equal(new Vector3(-2.95f, 4f, 0), board.transform.position);
+        // The phone anchors span 9.5 units of the 9 that the screen shows at size 8.
+        Assert.Equal(8f * 9.5f / 9f, Camera.main.orthographicSize, 3);
+        Assert.NotNull(GameObject.Find("BoardFrame/phone"));
+        Assert.Null(GameObject.Find("BoardFrame/tablet"));
+        Assert.Equal(3.8f, GameObject.Find("PauseButton0").transform.position.x, 2);
+        Assert.Equal(new[] { 22f, 42f }, new[] { bar.winNum, bar.loseNum });
+
+        for (int i = 0; i < 2; i++)
+        {
+            MakeAndSendGroup(board, 1);
+            World.Run("wait 1");
+        }
+        Assert.Equal(40, bar.currentNum);
+        // The first overtime step brings player 0's goal to the bar.
+        World.Run("wait " + (bar.bgm.length + 2f - board.timeSinceGameStart));
+        Assert.True(board.gameOver);
+        Assert.Equal(1, board.getWinner());
+        Assert.Equal(-5f, GameObject.Find("WinText").transform.localPosition.y, 2);
+    }
+
+    [Fact]
+    public void FacesLeanWithTheTiltWhichAfterTheEndMovesTheFallenBlocks()
+    {
+        StartMatch("versus");
+        Board board = TheBoard();
+        Transform face = board.getGridBlock(13, 0).transform.Find("Pivot/face");
+        Assert.Equal(0f, face.localPosition.x, 3);
+        World.Run("tilt 0.8 0 0", "wait 1");
+        Assert.Equal(-0.5f * 0.085f * face.localScale.x, face.localPosition.x, 3);
+
+        World.Run("tilt 0 0 0");
+        PlayerOneWins(board);
+        Rigidbody2D fallen = null;
+        foreach (Rigidbody2D body in board.BlocksRoot.GetComponentsInChildren<Rigidbody2D>())
+        {
+            fallen = body.isKinematic ? fallen : body;
+        }
+        float x = fallen.transform.position.x;
+        World.Run("tilt -1 0 0", "wait 1");
+        Assert.True(fallen.transform.position.x < x - 5f);
     }
 }

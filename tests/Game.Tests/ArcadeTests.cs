@@ -1,0 +1,112 @@
+// The arcade ladder, started from the title by typed commands: challengers, lives, the win and
+// its best time, and the video recording of a match.
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.iOS;
+using Xunit;
+
+public class ArcadeTests
+{
+    // Title -> one player -> a tier -> arcade; then the challengers show and the wipe starts the match.
+    static List<string> StartRun(string tier, bool video = false)
+    {
+        List<string> lines = World.New();
+        GameData.gameMode = GameMode.Versus;
+        GameData.boardMode = "";
+        GameData.CPUplayer = false;
+        GameData.StartTutorial = false;
+        GameData.StartColumnsTutorial = false;
+        GameData.arcadeLevel = 0;
+        GameData.playerSelects = new[] { "icecream", "basic" };
+        PlayerPrefs.SetInt("playedTutorial", 1);
+        PlayerPrefs.SetInt("video sharing", video ? 1 : 0);
+        Engine.Boot(0);
+        World.Run("wait 1", "tap TitleMenu/mainButtons/onePlayer", "wait 1", "tap TitleMenu/1player/" + tier, "wait 1",
+            "tap TitleMenu/1player/arcade", "wait 0.5");
+        return lines;
+    }
+
+    static Board TheBoard()
+    {
+        return GameObject.Find("Board").GetComponent<Board>();
+    }
+
+    static float CpuDifficulty(Board board)
+    {
+        return (float)typeof(ComputerPlayer).GetField("difficulty", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(board.CPU);
+    }
+
+    [Fact]
+    public void ARunFromTheTitleShowsTheChallengersPlaysTheCpuAndEndsAfterThreeLostLives()
+    {
+        StartRun("easy");
+        Assert.Equal("main", Engine.LoadedSceneName);
+        Assert.True(GameData.gameMode == GameMode.Arcade && GameData.CPUplayer && GameData.arcadeLevel == 1);
+        Assert.Equal(17f, Camera.main.transform.position.x);
+        Assert.Equal(7, GameObject.Find("GameManager/ArcadeMode").GetComponentsInChildren<Block>().Length);
+
+        World.Run("wait 4.5");
+        Board board = TheBoard();
+        Assert.Equal(0f, Camera.main.transform.position.x);
+        Assert.False(board.InputDisabled);
+        Assert.True(board.CPU.enabled);
+        Assert.Equal(1.5f, CpuDifficulty(board));
+        Assert.Equal("icecream", board.players[0].characterSet);
+        Assert.Same(board.menu.transform, GameManager.manager.arcade.Lives.transform.parent);
+
+        for (int lost = 1; lost <= 3; lost++)
+        {
+            board.startGameOver(1);
+            World.Run("wait 4");
+            Assert.True(board.gameOver);
+            Assert.Equal(lost < 3, GameObject.Find("Menu/rematch") != null);
+            Assert.NotNull(GameObject.Find("Menu/main menu"));
+            if (lost < 3)
+            {
+                World.Run("tap Menu/rematch", "wait 4");
+                Assert.False(board.gameOver);
+                Assert.True(board.CPU.enabled);
+            }
+        }
+        World.Run("tap Menu/main menu", "wait 1");
+        Assert.Equal("title", Engine.LoadedSceneName);
+    }
+
+    [Fact]
+    public void AWonLadderShowsTheTimeAndKeepsTheBestOnTheTierButton()
+    {
+        StartRun("beginner");
+        World.Run("wait 4.5");
+        Board board = TheBoard();
+        for (int round = 0; round < 7; round++)
+        {
+            Assert.False(board.gameOver);
+            Assert.Equal(GameData.challengers[0, round].difficulty, CpuDifficulty(board));
+            World.Run("wait 10");
+            board.startGameOver(0);
+            World.Run("wait 12");
+        }
+        Assert.True(board.versusBar.isBossMusic());
+        Assert.True(GameManager.manager.arcade.Win);
+        float best = PlayerPrefs.GetFloat("ArcadeHighScore0");
+        Assert.InRange(best, 70f, 75f);
+        // The win screen counts up to the run's time (minutes:seconds), the sum of the seven rounds.
+        Assert.Equal("01:1" + ((int)best % 10), GameManager.manager.arcade.transform.Find("ArcadeWinScreen/time/text").GetComponent<TextMesh>().text);
+
+        World.Run("tap Menu/main menu", "wait 1", "tap TitleMenu/mainButtons/onePlayer", "wait 1", "tap TitleMenu/1player/beginner", "wait 1");
+        Assert.Equal("1:1" + ((int)best % 10), GameObject.Find("TitleMenu/1player/beginner/best/time").GetComponent<TextMesh>().text);
+    }
+
+    [Fact]
+    public void WithVideoSharingAnArcadeMatchRecordsUntilTwoSecondsAfterItsEnd()
+    {
+        StartRun("beginner", true);
+        Assert.True(ReplayKit.isRecording);
+        World.Run("wait 4.5");
+        TheBoard().startGameOver(1);
+        World.Run("wait 1.5");
+        Assert.True(ReplayKit.isRecording);
+        World.Run("wait 1");
+        Assert.False(ReplayKit.isRecording);
+    }
+}
