@@ -1,5 +1,7 @@
 // The scenes of the build, in build order, each built in code with what the game's scripts look
 // up (there are no scene files); art and audio are blank placeholders.
+using System;
+using System.Reflection;
 using UnityEngine;
 
 public static partial class Scenes
@@ -24,6 +26,13 @@ public static partial class Scenes
         }
         go.transform.localPosition = new Vector3(x, y, z);
         return go;
+    }
+
+    /// <summary>Sets a serialized field of a game script (private ones too), as the inspector would.</summary>
+    static void Set(object target, string field, object value)
+    {
+        FieldInfo f = target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+        f.SetValue(target, f.FieldType.IsEnum ? Enum.ToObject(f.FieldType, value) : value);
     }
 
     /// <summary>The camera tagged MainCamera, orthographic as in every scene of the game.</summary>
@@ -68,7 +77,7 @@ public static partial class Scenes
             drop.playAutomatically = false;
             drop.AddClip("LoseLife", 1f);
         }
-        TitleSet(gm.arcade.Lives.AddComponent<ArcadeLivesManager>(), "livesObjects", lives);
+        Set(gm.arcade.Lives.AddComponent<ArcadeLivesManager>(), "livesObjects", lives);
 
         ArcadeWinScreen(arcade.transform);
         GameObject stripes = Obj("StripeCover", manager.transform, 0, 0, -5f);
@@ -87,34 +96,34 @@ public static partial class Scenes
     {
         GameObject win = Obj("ArcadeWinScreen", arcade, 0, 1.55f, -1f);
         ArcadeWinScreenController controller = win.AddComponent<ArcadeWinScreenController>();
-        TitleSet(controller, "clearBadge", Obj("clearBadge", win.transform, 0, 4f));
-        TitleSet(controller, "difficultyText", Obj("difficulty", win.transform, 0, 3f).AddComponent<TextMesh>());
-        TitleSet(controller, "clearText", Obj("clear", win.transform, 0, 2f));
+        Set(controller, "clearBadge", Obj("clearBadge", win.transform, 0, 4f));
+        Set(controller, "difficultyText", Obj("difficulty", win.transform, 0, 3f).AddComponent<TextMesh>());
+        Set(controller, "clearText", Obj("clear", win.transform, 0, 2f));
         GameObject time = Obj("time", win.transform, 0, 0.5f);
-        TitleSet(controller, "timeRoot", time);
-        TitleSet(controller, "timeText", Obj("text", time.transform).AddComponent<TextMesh>());
-        TitleSet(controller, "timeTextCenti", Obj("centi", time.transform, 1.5f, 0).AddComponent<TextMesh>());
+        Set(controller, "timeRoot", time);
+        Set(controller, "timeText", Obj("text", time.transform).AddComponent<TextMesh>());
+        Set(controller, "timeTextCenti", Obj("centi", time.transform, 1.5f, 0).AddComponent<TextMesh>());
         GameObject best = Obj("bestTime", win.transform, 0, -0.5f);
         best.SetActive(false);
         best.AddComponent<Animation>().AddClip("bestTime", 0.5f);
-        TitleSet(controller, "bestTimeIcon", best);
-        TitleSet(controller, "bestTimeText", Obj("text", best.transform).AddComponent<TextMesh>());
-        TitleSet(controller, "bestTimeTextCenti", Obj("centi", best.transform, 1.5f, 0).AddComponent<TextMesh>());
+        Set(controller, "bestTimeIcon", best);
+        Set(controller, "bestTimeText", Obj("text", best.transform).AddComponent<TextMesh>());
+        Set(controller, "bestTimeTextCenti", Obj("centi", best.transform, 1.5f, 0).AddComponent<TextMesh>());
         GameObject record = Obj("newRecord", win.transform, 0, -0.5f);
         record.SetActive(false);
         record.AddComponent<TextMesh>().text = "new record";
         record.AddComponent<Animation>().AddClip("newRecord", 0.5f);
         Obj("star", record.transform, 1.5f, 0);
-        TitleSet(controller, "newRecordGameObject", record);
+        Set(controller, "newRecordGameObject", record);
         GameObject meteors = Obj("meteors", win.transform, 0, -3f);
         meteors.SetActive(false);
         for (int i = 0; i < 3; i++)
         {
             // They wake in the board scene when launched; the meteor script sits after the
             // slice on the pivot, so the slice wakes before it hears setCharacterSet.
-            TitleSet(ArcadeSliceBlock("meteor" + i, meteors.transform, -1.5f + 1.5f * i, 0).gameObject.AddComponent<ArcadeMeteorBlock>(), "delay", 0.2f * i);
+            Set(ArcadeSliceBlock("meteor" + i, meteors.transform, -1.5f + 1.5f * i, 0).gameObject.AddComponent<ArcadeMeteorBlock>(), "delay", 0.2f * i);
         }
-        TitleSet(controller, "meteorRoot", meteors);
+        Set(controller, "meteorRoot", meteors);
         Animation clip = win.AddComponent<Animation>();
         clip.playAutomatically = false;
         clip.AddClip("ArcadeWinScreen", 3f);
@@ -137,7 +146,7 @@ public static partial class Scenes
         tk2dSlice slice = pivot.AddComponent<tk2dSlice>();
         slice.nineslice = sprite;
         slice.intermediate = animator;
-        TitleSet(slice, "buttonBase", Obj("ButtonBase", block.transform, 0, 0, 0.1f).AddComponent<tk2dSlicedSprite>());
+        Set(slice, "buttonBase", Obj("ButtonBase", block.transform, 0, 0, 0.1f).AddComponent<tk2dSlicedSprite>());
         GameObject faceSprite = Obj("faceSprite", Obj("face", pivot.transform, 0.45f, -0.45f, -0.1f).transform);
         faceSprite.AddComponent<SpriteRenderer>();
         faceSprite.AddComponent<Animator>();

@@ -195,11 +195,5 @@ public static partial class Scenes
             go.AddComponent<TMPro.TextMeshPro>().text = text;
             return go;
         }
-
-        /// <summary>Sets a private [SerializeField] inspector value.</summary>
-        static void Set(object component, string field, object value)
-        {
-            component.GetType().GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(component, value);
-        }
     }
 }

@@ -58,9 +58,9 @@ public static partial class Scenes
         board.explosionClip = new AudioClip("explosion", 1.5f);
 
         TutorialManager tutorial = boardObject.AddComponent<TutorialManager>();
-        MainSet(tutorial, "CPU", cpu);
-        MainSet(tutorial, "versusBar", bar);
-        MainSet(tutorial, "tutorialClip", new AudioClip("tutorial", 60f));
+        Set(tutorial, "CPU", cpu);
+        Set(tutorial, "versusBar", bar);
+        Set(tutorial, "tutorialClip", new AudioClip("tutorial", 60f));
         // The alert icons hear "barStopped" in every match, so they exist outside the tutorial too.
         Transform[] alerts = new Transform[2];
         for (int i = 0; i < 2; i++)
@@ -69,7 +69,7 @@ public static partial class Scenes
             alert.SetActive(false);
             alerts[i] = alert.transform;
         }
-        MainSet(tutorial, "alertIcons", alerts);
+        Set(tutorial, "alertIcons", alerts);
         MainTutorial(tutorial, alerts);
 
         IntroBoardAnimation intro = boardObject.AddComponent<IntroBoardAnimation>();
@@ -118,14 +118,8 @@ public static partial class Scenes
         tablet.AddComponent<SpriteRenderer>();
         tablet.transform.localScale = new Vector3(8.4f, 14.4f, 1);
         PhoneTabletVersions versions = frame.AddComponent<PhoneTabletVersions>();
-        MainSet(versions, "phoneVersion", phone);
-        MainSet(versions, "defaultVersion", tablet);
-    }
-
-    /// <summary>Sets a serialized private field of a game script, as the inspector would.</summary>
-    static void MainSet(object target, string field, object value)
-    {
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+        Set(versions, "phoneVersion", phone);
+        Set(versions, "defaultVersion", tablet);
     }
 
     static ParticleSystem MainParticles(string name, Transform parent, float x = 0, float y = 0)
@@ -218,15 +212,15 @@ public static partial class Scenes
         Obj("highlight", pivot.transform, 0, 0, 0.05f).AddComponent<Animator>();
 
         GameObject buttonBase = Obj("ButtonBase", block.transform, 0, 0, 0.1f);
-        MainSet(slice, "buttonBase", buttonBase.AddComponent<tk2dSlicedSprite>());
-        MainSet(script, "buttonBase", buttonBase);
+        Set(slice, "buttonBase", buttonBase.AddComponent<tk2dSlicedSprite>());
+        Set(script, "buttonBase", buttonBase);
 
         Obj("StunCount", block.transform, 0.45f, -0.45f, -0.2f).AddComponent<TMPro.TextMeshPro>();
         GameObject stunRing = Obj("StunRing", block.transform, 0.45f, -0.45f, -0.2f);
         GameObject arc = Obj("arc", stunRing.transform);
         arc.AddComponent<MeshRenderer>().sharedMaterial = new Material();
         Obj("lock", stunRing.transform).AddComponent<tk2dSprite>();
-        MainSet(stunRing.AddComponent<StunBehavior>(), "arc", arc);
+        Set(stunRing.AddComponent<StunBehavior>(), "arc", arc);
         return block;
     }
 
@@ -247,7 +241,7 @@ public static partial class Scenes
         music.clip = bar.bgm;
         bar.explodeFX = MainFx("explode");
         bar.hitFX = MainFx("bar hit");
-        MainSet(bar, "barMat", new Material());
+        Set(bar, "barMat", new Material());
 
         Obj("bar", root.transform, 0, -6.3f).AddComponent<MeshRenderer>();
         Obj("halfCircle0", root.transform, 0, -0.26f).AddComponent<MeshRenderer>();
@@ -284,14 +278,14 @@ public static partial class Scenes
             panic[i] = MainParticles("columnPanic" + i, root.transform, -3.5f + i % 8, i < 8 ? -0.3f : -12.3f);
             panic[i].gameObject.SetActive(false);
         }
-        MainSet(bar, "columnPanicParticles", panic);
+        Set(bar, "columnPanicParticles", panic);
         ParticleSystem[] hits = new ParticleSystem[8];
         for (int i = 0; i < hits.Length; i++)
         {
             hits[i] = MainParticles("lineHit" + i, line.transform, -3.5f + i, 0);
             hits[i].gameObject.SetActive(false);
         }
-        MainSet(bar, "lineHitParticles", hits);
+        Set(bar, "lineHitParticles", hits);
         return bar;
     }
 
@@ -320,8 +314,8 @@ public static partial class Scenes
             go.transform.localEulerAngles = new Vector3(0, 0, 180);
         }
         PhoneModePosition place = go.AddComponent<PhoneModePosition>();
-        MainSet(place, "defaultPos", new Vector3(x, y, -2));
-        MainSet(place, "phonePos", new Vector3(phoneX, y, -2));
+        Set(place, "defaultPos", new Vector3(x, y, -2));
+        Set(place, "phonePos", new Vector3(phoneX, y, -2));
         go.AddComponent<tk2dSprite>();
         go.AddComponent<SimpleButton>().touchRect = new Rect(0, 0, 1.5f, 1.5f);
         go.AddComponent<PauseButton>().player = player;
@@ -446,24 +440,24 @@ public static partial class Scenes
             tk2dSlice slice = pivot.AddComponent<tk2dSlice>();
             slice.character = c;
             slice.nineslice = sprite;
-            MainSet(slice, "buttonBase", Obj("ButtonBase", block.transform, 0, 0, 0.1f).AddComponent<tk2dSlicedSprite>());
+            Set(slice, "buttonBase", Obj("ButtonBase", block.transform, 0, 0, 0.1f).AddComponent<tk2dSlicedSprite>());
             GameObject faceSprite = Obj("faceSprite", Obj("face", pivot.transform, 0, 0, -0.1f).transform);
             faceSprite.AddComponent<SpriteRenderer>();
             faceSprite.AddComponent<Animator>();
             faceSprite.AddComponent<FaceController>();
         }
-        MainSet(script, "group", team.GetComponent<CharacterSliderCharacter>());
+        Set(script, "group", team.GetComponent<CharacterSliderCharacter>());
 
         GameObject lockSprite = Obj("lock", unlock.transform, 0, 0, -0.5f);
         lockSprite.AddComponent<tk2dSprite>();
-        MainSet(script, "lockSprite", lockSprite.transform);
+        Set(script, "lockSprite", lockSprite.transform);
         ParticleSystem[] particles = new ParticleSystem[4];
         for (int i = 0; i < particles.Length; i++)
         {
             particles[i] = MainParticles("particles" + i, unlock.transform);
             particles[i].gameObject.SetActive(false);
         }
-        MainSet(script, "particles", particles);
+        Set(script, "particles", particles);
         return unlock;
     }
 }

@@ -74,13 +74,13 @@ public static partial class Scenes
             board.mode = "survival";
             board.SlotsRoot = Obj("SlotsRoot", boardObject.transform).transform;
             board.BlocksRoot = Obj("BlocksRoot", boardObject.transform).transform;
-            Floor(board.BlocksRoot);
+            MainFloor(board.BlocksRoot, 1, -15f);
             GameObject slot = Engine.CreatePrefab("Slot");
             slot.AddComponent<SlotBehavior>();
             board.SlotPrefab = slot;
-            board.BlockPrefab = BlockAsset("Block", 0);
-            board.BlockPlaceholderPrefab = BlockAsset("BlockPlaceholder", -1);
-            board.poofEffect = Fx("poof");
+            board.BlockPrefab = MainBlockAsset("Block", 0);
+            board.BlockPlaceholderPrefab = MainBlockAsset("BlockPlaceholder", -1);
+            board.poofEffect = MainFx("poof");
             board.explosionClip = new AudioClip("explosion", 1.5f);
 
             SurvivalMode survival = boardObject.AddComponent<SurvivalMode>();
@@ -94,29 +94,6 @@ public static partial class Scenes
             survival.ding2 = new AudioClip("ding2", 0.8f);
             survival.bgmSrc = music;
             survival.pointsEffectPrefab = PointsEffect();
-        }
-
-        /// <summary>Sets a serialized private field of a game script, as the inspector would.</summary>
-        static void Set(object target, string field, object value)
-        {
-            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
-        }
-
-        static ParticleSystem Particles(string name, Transform parent, float x = 0, float y = 0)
-        {
-            GameObject go = Obj(name, parent, x, y);
-            ParticleSystem ps = go.AddComponent<ParticleSystem>();
-            ps.playOnAwake = false;
-            return ps;
-        }
-
-        /// <summary>A spawned effect: particles, plus the receivers that its senders message.</summary>
-        static GameObject Fx(string name)
-        {
-            GameObject fx = Engine.CreatePrefab(name);
-            fx.AddComponent<ParticleSystem>().playOnAwake = false;
-            fx.AddComponent<MeshRenderer>().sharedMaterial = new Material();
-            return fx;
         }
 
         /// <summary>The points popup: its clip per size starts the particles, then hides it for reuse.</summary>
@@ -136,87 +113,6 @@ public static partial class Scenes
             }
             popup.AddComponent<SurvivalPointsEffect>();
             return popup;
-        }
-
-        static void Floor(Transform blocksRoot)
-        {
-            // A block falling in an empty column lands on this, one row below the last.
-            GameObject floor = Obj("floor1", blocksRoot, 0, -15f);
-            floor.tag = "Block";
-            floor.layer = 15;
-            floor.AddComponent<Rigidbody2D>().isKinematic = true;
-            BoxCollider2D box = floor.AddComponent<BoxCollider2D>();
-            box.size = new Vector2(8f, 1f);
-            box.offset = new Vector2(4f, 0f);
-        }
-
-        /// <summary>The block prefab (character 0) or the drag placeholder (character -1).</summary>
-        static GameObject BlockAsset(string name, int character)
-        {
-            GameObject block = Engine.CreatePrefab(name);
-            block.tag = "Block";
-            block.layer = 13;
-            Rigidbody2D body = block.AddComponent<Rigidbody2D>();
-            body.isKinematic = true;
-            body.gravityScale = 0;
-            BoxCollider2D box = block.AddComponent<BoxCollider2D>();
-            box.isTrigger = true;
-            box.size = new Vector2(0.9f, 0.99f);
-            box.offset = new Vector2(0.45f, -0.495f);
-            Animation poke = block.AddComponent<Animation>();
-            poke.playAutomatically = false;
-            poke.AddClip("BlockPoked", 0.3f);
-            Block script = block.AddComponent<Block>();
-            script.character = character;
-            script.swipeClip = new[] { new AudioClip("swipe", 0.2f), new AudioClip("swipe fireball", 0.3f) };
-            script.crashClip = new AudioClip("crash", 0.5f);
-            script.fallClip = new AudioClip("fall", 1f);
-            script.poofClip = new AudioClip("poof", 0.5f);
-            script.growClip = new AudioClip("grow", 0.5f);
-            script.clickClip = new AudioClip("click", 0.1f);
-            script.hitEffect = Fx("hit");
-            script.ringEffect = Fx("stun ring");
-            script.ringEffect.AddComponent<fxRingController>();
-            Animation ring = script.ringEffect.AddComponent<Animation>();
-            ring.playAutomatically = false;
-            ring.AddClip("StunRingShort", 0.3f);
-            ring.AddClip("StunRingLong", 0.5f);
-            script.circleParticles = Fx("circle particles");
-            script.circleParticles.AddComponent<CircleParticlesController>();
-            script.shatterEffect = Fx("shatter");
-            script.shatterEffect.AddComponent<ParticleController>();
-
-            // Pivot: the sliced body, its face, drag trail and highlight (tk2dSlice.Awake).
-            GameObject pivot = Obj("Pivot", block.transform);
-            tk2dSlicedSprite sprite = pivot.AddComponent<tk2dSlicedSprite>();
-            intermediateAnimatorSliced animator = pivot.AddComponent<intermediateAnimatorSliced>();
-            animator.sprite = sprite;
-            tk2dSlice slice = pivot.AddComponent<tk2dSlice>();
-            slice.nineslice = sprite;
-            if (character < 0)
-            {
-                slice.characterSet = "basic";
-                slice.character = 0;
-            }
-            GameObject face = Obj("face", pivot.transform, 0.45f, -0.45f, -0.1f);
-            GameObject faceSprite = Obj("faceSprite", face.transform);
-            faceSprite.AddComponent<SpriteRenderer>();
-            faceSprite.AddComponent<Animator>();
-            faceSprite.AddComponent<FaceController>();
-            Particles("BlockDragTrail", pivot.transform, 0.45f, -0.45f);
-            Obj("highlight", pivot.transform, 0.45f, -0.45f, 0.05f).AddComponent<Animator>();
-
-            GameObject buttonBase = Obj("ButtonBase", block.transform, 0, 0, 0.1f);
-            Set(slice, "buttonBase", buttonBase.AddComponent<tk2dSlicedSprite>());
-            Set(script, "buttonBase", buttonBase);
-
-            Obj("StunCount", block.transform, 0.45f, -0.45f, -0.2f).AddComponent<TMPro.TextMeshPro>();
-            GameObject stunRing = Obj("StunRing", block.transform, 0.45f, -0.45f, -0.2f);
-            GameObject arc = Obj("arc", stunRing.transform);
-            arc.AddComponent<MeshRenderer>().sharedMaterial = new Material();
-            Obj("lock", stunRing.transform).AddComponent<tk2dSprite>();
-            Set(stunRing.AddComponent<StunBehavior>(), "arc", arc);
-            return block;
         }
 
         /// <summary>The one pause button, top left; the menu slides it off while open.</summary>

@@ -12,7 +12,7 @@ public static partial class Scenes
     {
         Camera cam = MainCamera();
         Persistent();
-        TitleSet(cam.gameObject.AddComponent<NightModeSettings>(), "type", 0);    // Camera
+        Set(cam.gameObject.AddComponent<NightModeSettings>(), "type", 0);    // Camera
         Obj("SpriteDictionary").AddComponent<SpriteDictionary>();
         GameObject background = Obj("Background", null, 0, 0, 10);
         background.AddComponent<tk2dSprite>();
@@ -53,11 +53,11 @@ public static partial class Scenes
         TitleButton("watchAd", ads.transform, 0, 0).AddComponent<WatchAd>();
 
         TitleMenu menu = root.AddComponent<TitleMenu>();
-        TitleSet(menu, "mainscreenGOs", new GameObject[] { logo, main });
-        TitleSet(menu, "backButton", back.transform);
-        TitleSet(menu, "cover", cover.transform);
-        TitleSet(menu, "onePlayerMenu", onePlayer.transform);
-        TitleSet(menu, "adsMenu", ads.transform);
+        Set(menu, "mainscreenGOs", new GameObject[] { logo, main });
+        Set(menu, "backButton", back.transform);
+        Set(menu, "cover", cover.transform);
+        Set(menu, "onePlayerMenu", onePlayer.transform);
+        Set(menu, "adsMenu", ads.transform);
     }
 
     /// <summary>The arcade in the one-player menu: five tier buttons (each shows its best time)
@@ -75,9 +75,9 @@ public static partial class Scenes
             best.AddComponent<LerpToScale>();
             ArcadeDifficultyButton button = tier.AddComponent<ArcadeDifficultyButton>();
             button.difficulty = i;
-            TitleSet(button, "displayBlock", best);
-            TitleSet(button, "time", Obj("time", best.transform).AddComponent<TextMesh>());
-            TitleSet(button, "timeCenti", Obj("centi", best.transform, 0.6f, 0).AddComponent<TextMesh>());
+            Set(button, "displayBlock", best);
+            Set(button, "time", Obj("time", best.transform).AddComponent<TextMesh>());
+            Set(button, "timeCenti", Obj("centi", best.transform, 0.6f, 0).AddComponent<TextMesh>());
         }
         GameObject start = TitleButton("arcade", onePlayer, 0, -3f);
         start.AddComponent<TextMesh>().text = "arcade";
@@ -114,7 +114,7 @@ public static partial class Scenes
         {
             sprites[i] = Obj("block" + i, colors.transform, -0.3f + 0.2f * i, 0).AddComponent<tk2dSprite>();
         }
-        TitleSet(colors.AddComponent<SurvivalColors>(), "sprites", sprites);
+        Set(colors.AddComponent<SurvivalColors>(), "sprites", sprites);
 
         string[] prefs = { "music", "nightMode", "useBGs", "2AxisDrag", "strictAxisLocking", "lock survival colors", "video sharing" };
         for (int i = 0; i < prefs.Length; i++)
@@ -127,7 +127,7 @@ public static partial class Scenes
             prefSwitch.pref = prefs[i];
             if (prefs[i] == "lock survival colors")
             {
-                TitleSet(prefSwitch, "survivalColors", colors.transform);
+                Set(prefSwitch, "survivalColors", colors.transform);
             }
             if (prefs[i] == "video sharing")
             {
@@ -162,16 +162,16 @@ public static partial class Scenes
             Obj("faceSprite", Obj("face", Obj("Pivot", keys[i].transform).transform).transform).AddComponent<Animator>();
             InstrumentKey key = keys[i].AddComponent<InstrumentKey>();
             key.touchRect = new Rect(0, 0, 1.4f, 1.4f);
-            TitleSet(key, "clip", notes[i]);
-            TitleSet(key, "id", i);
+            Set(key, "clip", notes[i]);
+            Set(key, "id", i);
         }
         GameObject egg = Obj("mystery", blocks.transform, 0, -1.6f);
         egg.AddComponent<TextMesh>().text = "?";
         egg.SetActive(false);
         InstrumentManager manager = blocks.AddComponent<InstrumentManager>();
-        TitleSet(manager, "easterEgg", egg);
-        TitleSet(manager, "hiddenKeys", new GameObject[] { keys[0], keys[7] });
-        TitleSet(manager, "keyAudio", notes);
+        Set(manager, "easterEgg", egg);
+        Set(manager, "hiddenKeys", new GameObject[] { keys[0], keys[7] });
+        Set(manager, "keyAudio", notes);
     }
 
     /// <summary>A SimpleButton whose round touch area (radius 0.6) is centred on the object.</summary>
@@ -187,12 +187,5 @@ public static partial class Scenes
         GameObject go = TitleButton(name, parent, x, y);
         go.AddComponent<ModeSelectButton>().mode = mode;
         return go;
-    }
-
-    /// <summary>An inspector value: a serialized (possibly private) field set by name.</summary>
-    static void TitleSet(object target, string field, object value)
-    {
-        FieldInfo f = target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-        f.SetValue(target, f.FieldType.IsEnum ? Enum.ToObject(f.FieldType, value) : value);
     }
 }

@@ -18,7 +18,7 @@ public static partial class Scenes
         {
             fingers[i] = TutorialFinger(Obj("fingerExample" + i, null, 0, MainCentreY, -2));
         }
-        MainSet(tutorial, "fingerExample", fingers);
+        Set(tutorial, "fingerExample", fingers);
 
         // The goal diagrams and the lane arrows (parked; the tutorial places them).
         GameObject[] diagrams = new GameObject[2];
@@ -28,7 +28,7 @@ public static partial class Scenes
             diagrams[i].AddComponent<tk2dSprite>();
             diagrams[i].SetActive(false);
         }
-        MainSet(tutorial, "diagram1", diagrams);
+        Set(tutorial, "diagram1", diagrams);
         Transform[] arrows = new Transform[4];
         for (int i = 0; i < 4; i++)
         {
@@ -37,7 +37,7 @@ public static partial class Scenes
             arrow.SetActive(false);
             arrows[i] = arrow.transform;
         }
-        MainSet(tutorial, "arrows", arrows);
+        Set(tutorial, "arrows", arrows);
 
         // The tap hint is the same finger, whose "tap" trigger plays a press.
         Engine.RegisterResource("GameObjects/finger example", TutorialFinger(Engine.CreatePrefab("finger example")).gameObject);
@@ -85,19 +85,19 @@ public static partial class Scenes
             button.AddComponent<tk2dSprite>();
             SimpleButton simple = button.AddComponent<SimpleButton>();
             simple.touchRect = new Rect(0, 0, 1.5f, 1.5f);
-            MainSet(simple, "sendUpwards", names[i]);
+            Set(simple, "sendUpwards", names[i]);
             button.AddComponent<GenericButtonBehavior>();
             buttons[i] = button.transform;
         }
         TutorialComic script = comic.AddComponent<TutorialComic>();
         // The prefab is the bottom player's; the tutorial turns the first copy to player 0.
         script.player = 1;
-        MainSet(script, "comicSprite", sprite);
-        MainSet(script, "panels", panels);
-        MainSet(script, "text", text);
-        MainSet(script, "buttons", buttons);
-        MainSet(script, "sprites", new[] { sprite.sprite, new Sprite("comic page 2") });
-        MainSet(script, "columnSprites", new[] { new Sprite("columns page 1"), new Sprite("columns page 2") });
+        Set(script, "comicSprite", sprite);
+        Set(script, "panels", panels);
+        Set(script, "text", text);
+        Set(script, "buttons", buttons);
+        Set(script, "sprites", new[] { sprite.sprite, new Sprite("comic page 2") });
+        Set(script, "columnSprites", new[] { new Sprite("columns page 1"), new Sprite("columns page 2") });
         return comic;
     }
 }
