@@ -35,8 +35,8 @@ public class ArcadeMode : MonoBehaviour
 	
 	void OnLevelWasLoaded(int levelLoaded) 
 	{
-		// board is looked up, and the lives placed, only in the scene named "main".
-		if(Application.loadedLevelName != "main") return;
+		// board is looked up, and the lives placed, only for an arcade match in the scene named "main".
+		if(Application.loadedLevelName != "main" || GameData.gameMode != GameMode.Arcade) return;
 			board = GameObject.Find("Board").GetComponent<Board>();
 		
 		Lives.transform.parent = board.menu.transform;

@@ -8,7 +8,7 @@ using Xunit;
 public class ArcadeTests
 {
     // Title -> one player -> a tier -> arcade; then the challengers show and the wipe starts the match.
-    static List<string> StartRun(string tier, bool video = false)
+    static List<string> StartRun(string tier, bool video = false, bool versusFirst = false)
     {
         List<string> lines = World.New();
         GameData.gameMode = GameMode.Versus;
@@ -21,6 +21,11 @@ public class ArcadeTests
         PlayerPrefs.SetInt("playedTutorial", 1);
         PlayerPrefs.SetInt("video sharing", video ? 1 : 0);
         Engine.Boot(0);
+        if (versusFirst)
+        {
+            World.Run("wait 1", "tap TitleMenu/mainButtons/twoPlayer", "wait 2", "tap ModeManager/CharSelectManager/StartPlate",
+                "wait 6", "tap PauseButton1", "wait 1", "tap Menu/main menu", "wait 1");
+        }
         World.Run("wait 1", "tap TitleMenu/mainButtons/onePlayer", "wait 1", "tap TitleMenu/1player/" + tier, "wait 1",
             "tap TitleMenu/1player/arcade", "wait 0.5");
         return lines;
@@ -34,6 +39,16 @@ public class ArcadeTests
     static float CpuDifficulty(Board board)
     {
         return (float)typeof(ComputerPlayer).GetField("difficulty", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(board.CPU);
+    }
+
+    [Fact]
+    public void AVersusMatchPlayedBeforeLeavesTheArcadeItsLives()
+    {
+        StartRun("easy", versusFirst: true);
+        World.Run("wait 4.5");
+        GameObject lives = GameManager.manager.arcade.Lives;
+        Assert.True(lives != null && lives.GetComponent<ArcadeLivesManager>() != null);
+        Assert.Same(TheBoard().menu.transform, lives.transform.parent);
     }
 
     [Fact]
