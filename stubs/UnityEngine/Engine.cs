@@ -336,14 +336,7 @@ namespace UnityEngine
             {
                 if (c.live && c.started && c is MonoBehaviour mb && mb.updateCall != null)
                 {
-                    try
-                    {
-                        mb.updateCall();
-                    }
-                    catch (Exception e)
-                    {
-                        LogException(e);
-                    }
+                    Lifecycle.Safe(mb.updateCall);
                 }
             }
             Coroutines.RunPhase(false);
@@ -351,14 +344,7 @@ namespace UnityEngine
             {
                 if (c.live && c.started && c is MonoBehaviour mb && mb.lateUpdateCall != null)
                 {
-                    try
-                    {
-                        mb.lateUpdateCall();
-                    }
-                    catch (Exception e)
-                    {
-                        LogException(e);
-                    }
+                    Lifecycle.Safe(mb.lateUpdateCall);
                 }
             }
             Coroutines.RunPhase(true);

@@ -26,7 +26,7 @@ namespace UnityEngine
             }
         }
 
-        private static void Safe(Action a)
+        internal static void Safe(Action a)
         {
             try
             {
