@@ -35,6 +35,25 @@ public static partial class Scenes
         f.SetValue(target, f.FieldType.IsEnum ? Enum.ToObject(f.FieldType, value) : value);
     }
 
+    /// <summary>A team as the character slider and the unlock panel show it: four blocks in its
+    /// colours (each with its slice on a centred "Pivot") over stripes and a gray plate.</summary>
+    static GameObject Team(GameObject team)
+    {
+        team.AddComponent<CharacterSliderCharacter>();
+        Animation picked = team.AddComponent<Animation>();
+        picked.playAutomatically = false;
+        picked.AddClip("SelectGroupTapped", 0.3f);
+        picked.AddClip("SelectGroupFlicked", 0.3f);
+        Obj("Stripes", team.transform, 0, 0, 0.2f).AddComponent<MeshRenderer>();
+        Obj("graybg", team.transform, 0, 0, 0.3f).AddComponent<tk2dSprite>();
+        GameObject blocks = Obj("Blocks", team.transform);
+        for (int c = 0; c < 4; c++)
+        {
+            SliceBlock("Block" + c, blocks.transform, c % 2 == 0 ? -1f : 0f, c < 2 ? 1f : 0f, c);
+        }
+        return team;
+    }
+
     /// <summary>The camera tagged MainCamera, orthographic as in every scene of the game.</summary>
     static Camera MainCamera(float size = 8f)
     {
@@ -132,27 +151,34 @@ public static partial class Scenes
         clip.AddEvent("ArcadeWinScreen", 2f, "camShake");
     }
 
-    /// <summary>A lone coloured block (no Block script): the slice on its "Pivot", which hears
-    /// setCharacterSet, and the face that hears setNumBlocks. Returns the slice.</summary>
-    static tk2dSlice ArcadeSliceBlock(string name, Transform parent, float x, float y)
+    /// <summary>A lone coloured block (no Block script): the slice on its centred "Pivot", which
+    /// hears setCharacterSet, and the face that hears setNumBlocks. Returns the slice.</summary>
+    static tk2dSlice SliceBlock(string name, Transform parent, float x, float y, int character)
     {
         GameObject block = Obj(name, parent, x, y);
-        block.AddComponent<BoxCollider2D>().size = new Vector2(0.9f, 0.99f);
-        Obj("StunCount", block.transform);
-        GameObject pivot = Obj("Pivot", block.transform);
+        Obj("StunCount", block.transform).SetActive(false);
+        GameObject pivot = Obj("Pivot", block.transform, 0.5f, -0.5f);
         tk2dSlicedSprite sprite = pivot.AddComponent<tk2dSlicedSprite>();
         intermediateAnimatorSliced animator = pivot.AddComponent<intermediateAnimatorSliced>();
         animator.sprite = sprite;
         tk2dSlice slice = pivot.AddComponent<tk2dSlice>();
         slice.nineslice = sprite;
         slice.intermediate = animator;
+        slice.character = character;
         Set(slice, "buttonBase", Obj("ButtonBase", block.transform, 0, 0, 0.1f).AddComponent<tk2dSlicedSprite>());
-        GameObject faceSprite = Obj("faceSprite", Obj("face", pivot.transform, 0.45f, -0.45f, -0.1f).transform);
+        GameObject faceSprite = Obj("faceSprite", Obj("face", pivot.transform, 0, 0, -0.1f).transform);
         faceSprite.AddComponent<SpriteRenderer>();
         faceSprite.AddComponent<Animator>();
         faceSprite.AddComponent<FaceController>();
-        // No set yet (the sprite dictionary may wake later): setCharacterSet colours it.
-        slice.character = 0;
+        return slice;
+    }
+
+    /// <summary>An arcade life or meteor: a block with its collider; no set yet (the sprite
+    /// dictionary may wake later): setCharacterSet colours it.</summary>
+    static tk2dSlice ArcadeSliceBlock(string name, Transform parent, float x, float y)
+    {
+        tk2dSlice slice = SliceBlock(name, parent, x, y, 0);
+        slice.transform.parent.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(0.9f, 0.99f);
         return slice;
     }
 }

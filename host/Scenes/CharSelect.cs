@@ -105,34 +105,7 @@ public static partial class Scenes
         /// plate; the slider instantiates one per entry of GameData.ourCharacters.</summary>
         static GameObject CharacterSetPrefab()
         {
-            GameObject set = Engine.CreatePrefab("CharacterSet");
-            set.AddComponent<CharacterSliderCharacter>();
-            Animation animation = set.AddComponent<Animation>();
-            animation.playAutomatically = false;
-            animation.AddClip("SelectGroupTapped", 0.3f);
-            animation.AddClip("SelectGroupFlicked", 0.3f);
-            Obj("Stripes", set.transform, 0, 0, 0.2f).AddComponent<MeshRenderer>();
-            Obj("graybg", set.transform, 0, 0, 0.3f).AddComponent<tk2dSprite>();
-            GameObject blocks = Obj("Blocks", set.transform);
-            for (int c = 0; c < 4; c++)
-            {
-                GameObject block = Obj("Block" + c, blocks.transform, c % 2 == 0 ? -0.5f : 0.5f, c < 2 ? 0.5f : -0.5f);
-                Obj("StunCount", block.transform).SetActive(false);
-                tk2dSlicedSprite baseSprite = Obj("base", block.transform).AddComponent<tk2dSlicedSprite>();
-                GameObject sliceObject = Obj("slice", block.transform);
-                tk2dSlicedSprite sprite = sliceObject.AddComponent<tk2dSlicedSprite>();
-                sliceObject.AddComponent<intermediateAnimatorSliced>().sprite = sprite;
-                tk2dSlice slice = sliceObject.AddComponent<tk2dSlice>();
-                slice.character = c;
-                slice.nineslice = sprite;
-                Set(slice, "buttonBase", baseSprite);
-                GameObject face = Obj("face", sliceObject.transform, 0, 0, -0.1f);
-                GameObject faceSprite = Obj("faceSprite", face.transform);
-                faceSprite.AddComponent<SpriteRenderer>();
-                faceSprite.AddComponent<Animator>();
-                faceSprite.AddComponent<FaceController>();
-            }
-            return set;
+            return Team(Engine.CreatePrefab("CharacterSet"));
         }
 
         /// <summary>The CPU level slider: the line, ten ticks and the handle (with its text) on the

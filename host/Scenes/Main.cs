@@ -44,18 +44,10 @@ public static partial class Scenes
         // The board: its local origin is the top-left corner of the grid (row i at y -i).
         GameObject boardObject = Obj("Board", null, -4f, MainCentreY + 7f, 0);
         Board board = boardObject.AddComponent<Board>();
-        board.SlotsRoot = Obj("SlotsRoot", boardObject.transform).transform;
-        board.BlocksRoot = Obj("BlocksRoot", boardObject.transform).transform;
+        MainBoardParts(board);
         // Beside BlocksRoot, whose children all go back to the pool when the board resets.
         MainFloor(boardObject.transform, 0, 2f);
         MainFloor(boardObject.transform, 1, -16f);
-        GameObject slot = Engine.CreatePrefab("Slot");
-        slot.AddComponent<SlotBehavior>();
-        board.SlotPrefab = slot;
-        board.BlockPrefab = MainBlockAsset("Block", 0);
-        board.BlockPlaceholderPrefab = MainBlockAsset("BlockPlaceholder", -1);
-        board.poofEffect = MainFx("poof");
-        board.explosionClip = new AudioClip("explosion", 1.5f);
 
         TutorialManager tutorial = boardObject.AddComponent<TutorialManager>();
         Set(tutorial, "CPU", cpu);
@@ -138,6 +130,20 @@ public static partial class Scenes
         fx.AddComponent<ParticleSystem>().playOnAwake = false;
         fx.AddComponent<MeshRenderer>().sharedMaterial = new Material();
         return fx;
+    }
+
+    /// <summary>The board's roots and prefabs: slot, block, drag placeholder, poof and explosion.</summary>
+    static void MainBoardParts(Board board)
+    {
+        board.SlotsRoot = Obj("SlotsRoot", board.transform).transform;
+        board.BlocksRoot = Obj("BlocksRoot", board.transform).transform;
+        GameObject slot = Engine.CreatePrefab("Slot");
+        slot.AddComponent<SlotBehavior>();
+        board.SlotPrefab = slot;
+        board.BlockPrefab = MainBlockAsset("Block", 0);
+        board.BlockPlaceholderPrefab = MainBlockAsset("BlockPlaceholder", -1);
+        board.poofEffect = MainFx("poof");
+        board.explosionClip = new AudioClip("explosion", 1.5f);
     }
 
     static void MainFloor(Transform parent, int player, float y)
@@ -324,20 +330,20 @@ public static partial class Scenes
         return go.transform;
     }
 
-    static GameObject MainMenuItem(Transform menu, string name, float x)
+    static GameObject MainMenuItem(Transform menu, string name, float x, float y = 0)
     {
-        GameObject item = Obj(name, menu, x, 0);
+        GameObject item = Obj(name, menu, x, y);
         item.AddComponent<tk2dSprite>();
         item.AddComponent<SimpleButton>().touchRect = new Rect(0, 0, 2f, 2f);
         item.AddComponent<GenericButtonBehavior>();
         return item;
     }
 
-    static void MainMenuButton(GameObject item, string loadLevel)
+    static void MainMenuButton(GameObject item, string loadLevel, GameMode gameMode = GameMode.Versus)
     {
         MenuButton button = item.AddComponent<MenuButton>();
         button.loadLevel = loadLevel;
-        button.gameMode = GameMode.Versus;
+        button.gameMode = gameMode;
     }
 
     /// <summary>The pause and game-over menu, parked off screen until it opens.</summary>
@@ -366,9 +372,9 @@ public static partial class Scenes
         Obj("Leaderboard", menu.transform, 0, -3f);
     }
 
-    static void MainCover()
+    static void MainCover(float y = MainCentreY)
     {
-        GameObject cover = Obj("GameOverCover", null, 0, MainCentreY, -1.9f);
+        GameObject cover = Obj("GameOverCover", null, 0, y, -1.9f);
         tk2dSlicedSprite sprite = cover.AddComponent<tk2dSlicedSprite>();
         sprite.color = new Color(0, 0, 0, 0);
         cover.AddComponent<intermediateAnimatorSliced>().sprite = sprite;
@@ -421,31 +427,8 @@ public static partial class Scenes
         unlock.AddComponent<SimpleButton>().touchRect = new Rect(0, 0, 6f, 6f);
         NewCharacterUnlock script = unlock.AddComponent<NewCharacterUnlock>();
 
-        GameObject team = Obj("group", unlock.transform);
-        team.AddComponent<CharacterSliderCharacter>().characterSet = "basic";
-        Animation picked = team.AddComponent<Animation>();
-        picked.playAutomatically = false;
-        picked.AddClip("SelectGroupTapped", 0.3f);
-        picked.AddClip("SelectGroupFlicked", 0.3f);
-        Obj("Stripes", team.transform, 0, 0, 0.2f).AddComponent<MeshRenderer>();
-        Obj("graybg", team.transform, 0, 0, 0.3f).AddComponent<tk2dSprite>();
-        GameObject blocks = Obj("Blocks", team.transform);
-        for (int c = 0; c < 4; c++)
-        {
-            GameObject block = Obj("Block" + c, blocks.transform, c % 2 == 0 ? -1f : 0f, c < 2 ? 1f : 0f);
-            Obj("StunCount", block.transform).SetActive(false);
-            GameObject pivot = Obj("Pivot", block.transform, 0.5f, -0.5f);
-            tk2dSlicedSprite sprite = pivot.AddComponent<tk2dSlicedSprite>();
-            pivot.AddComponent<intermediateAnimatorSliced>().sprite = sprite;
-            tk2dSlice slice = pivot.AddComponent<tk2dSlice>();
-            slice.character = c;
-            slice.nineslice = sprite;
-            Set(slice, "buttonBase", Obj("ButtonBase", block.transform, 0, 0, 0.1f).AddComponent<tk2dSlicedSprite>());
-            GameObject faceSprite = Obj("faceSprite", Obj("face", pivot.transform, 0, 0, -0.1f).transform);
-            faceSprite.AddComponent<SpriteRenderer>();
-            faceSprite.AddComponent<Animator>();
-            faceSprite.AddComponent<FaceController>();
-        }
+        GameObject team = Team(Obj("group", unlock.transform));
+        team.GetComponent<CharacterSliderCharacter>().characterSet = "basic";
         Set(script, "group", team.GetComponent<CharacterSliderCharacter>());
 
         GameObject lockSprite = Obj("lock", unlock.transform, 0, 0, -0.5f);

@@ -46,7 +46,7 @@ public static partial class Scenes
 
             Transform pause = PauseButton();
             Menu(pause);
-            Cover();
+            MainCover(0);
 
             GameObject score = Obj("Score", null, 0, BoardTop + 0.8f, -1);
             score.AddComponent<TextMesh>();
@@ -72,16 +72,8 @@ public static partial class Scenes
             GameObject boardObject = Obj("Board", null, BoardLeft, BoardTop, 0);
             Board board = boardObject.AddComponent<Board>();
             board.mode = "survival";
-            board.SlotsRoot = Obj("SlotsRoot", boardObject.transform).transform;
-            board.BlocksRoot = Obj("BlocksRoot", boardObject.transform).transform;
+            MainBoardParts(board);
             MainFloor(board.BlocksRoot, 1, -15f);
-            GameObject slot = Engine.CreatePrefab("Slot");
-            slot.AddComponent<SlotBehavior>();
-            board.SlotPrefab = slot;
-            board.BlockPrefab = MainBlockAsset("Block", 0);
-            board.BlockPlaceholderPrefab = MainBlockAsset("BlockPlaceholder", -1);
-            board.poofEffect = MainFx("poof");
-            board.explosionClip = new AudioClip("explosion", 1.5f);
 
             SurvivalMode survival = boardObject.AddComponent<SurvivalMode>();
             Set(survival, "levelText", level);
@@ -126,22 +118,6 @@ public static partial class Scenes
             return go.transform;
         }
 
-        static GameObject MenuItem(Transform menu, string name, float x, float y = 0)
-        {
-            GameObject item = Obj(name, menu, x, y);
-            item.AddComponent<tk2dSprite>();
-            item.AddComponent<SimpleButton>().touchRect = new Rect(0, 0, 2f, 2f);
-            item.AddComponent<GenericButtonBehavior>();
-            return item;
-        }
-
-        static void LevelButton(GameObject item, string loadLevel)
-        {
-            MenuButton button = item.AddComponent<MenuButton>();
-            button.loadLevel = loadLevel;
-            button.gameMode = GameMode.Survival;
-        }
-
         /// <summary>The pause and game-over menu, parked off screen until it opens at the camera.</summary>
         static void Menu(Transform pauseButton)
         {
@@ -150,27 +126,18 @@ public static partial class Scenes
             MenuManager manager = menu.AddComponent<MenuManager>();
             manager.pauseButtons = new Transform[] { null, pauseButton };
 
-            GameObject play = MenuItem(menu.transform, "play", 0);
+            GameObject play = MainMenuItem(menu.transform, "play", 0);
             Obj("arrow", play.transform, 0.07f, 0);
             play.AddComponent<PauseButton>();
-            LevelButton(MenuItem(menu.transform, "main menu", -2.5f), "title");
-            GameObject rematch = MenuItem(menu.transform, "rematch", 2.5f);
-            LevelButton(rematch, "reset");
+            MainMenuButton(MainMenuItem(menu.transform, "main menu", -2.5f), "title", GameMode.Survival);
+            GameObject rematch = MainMenuItem(menu.transform, "rematch", 2.5f);
+            MainMenuButton(rematch, "reset", GameMode.Survival);
             Obj("sprite", rematch.transform).AddComponent<tk2dSprite>();
-            MenuItem(menu.transform, "share image", 0, -2.5f).AddComponent<ShareButton>();
+            MainMenuItem(menu.transform, "share image", 0, -2.5f).AddComponent<ShareButton>();
             Obj("Ads Buttons", menu.transform, 0, -4.5f);
             Obj("finalscore", menu.transform, 0, 3f).AddComponent<TextMesh>();
             Obj("highscore", menu.transform, 0, 2f).AddComponent<TextMesh>();
             Obj("Leaderboard", menu.transform, 2.5f, -2.5f);
-        }
-
-        static void Cover()
-        {
-            GameObject cover = Obj("GameOverCover", null, 0, 0, -1.9f);
-            tk2dSlicedSprite sprite = cover.AddComponent<tk2dSlicedSprite>();
-            sprite.color = new Color(0, 0, 0, 0);
-            cover.AddComponent<intermediateAnimatorSliced>().sprite = sprite;
-            cover.AddComponent<MeshRenderer>().enabled = false;
         }
     }
 }
