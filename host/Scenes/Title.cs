@@ -136,14 +136,22 @@ public static partial class Scenes
         }
     }
 
-    /// <summary>Help pages: "howtoplayscreen" at x=20 (back, close) and "howtoplaypage" at x=10 (next).</summary>
+    /// <summary>Help pages, opened at camera x=20 by htpNext: "howtoplaypage" at x=10 (back to the
+    /// title, next) and "howtoplaypage2" at x=20 (back); "howtoplayscreen" covers page 2 until its
+    /// close moves it off to x=-15.</summary>
     static void TitleHelp()
     {
-        GameObject screen = Obj("howtoplayscreen", null, 20f, 0);
-        TitleButton("htpBack", screen.transform, -3f, -6f).AddComponent<MenuButton>().loadLevel = "htpBack";
-        TitleButton("howtoplayclose", screen.transform, 3f, 6f).AddComponent<MenuButton>().loadLevel = "howtoplayclose";
-        GameObject page = Obj("howtoplaypage", null, 10f, 0);
-        TitleButton("htpNext", page.transform, 3f, -6f).AddComponent<MenuButton>().loadLevel = "htpNext";
+        Transform first = Obj("howtoplaypage", null, 10f, 0).transform;
+        HelpButton("htpBack", first, -3f, -6f);
+        HelpButton("htpNext", first, 3f, -6f);
+        HelpButton("htpBack", Obj("howtoplaypage2", null, 20f, 0).transform, -3f, -6f);
+        HelpButton("howtoplayclose", Obj("howtoplayscreen", null, 20f, 0).transform, 3f, 6f);
+    }
+
+    /// <summary>A help button whose MenuButton's loadLevel is its name.</summary>
+    static void HelpButton(string name, Transform page, float x, float y)
+    {
+        TitleButton(name, page, x, y).AddComponent<MenuButton>().loadLevel = name;
     }
 
     /// <summary>"Title Blocks": eight keys (ids 0-7; 0 and 7 hidden), their notes, the easter egg.</summary>

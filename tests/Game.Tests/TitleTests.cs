@@ -43,6 +43,17 @@ public class TitleTests
         Assert.Equal(x, Camera.main.transform.position.x, 2);
     }
 
+    /// <summary>Taps buttons in turn, each after checking that it stands in the camera's view.</summary>
+    static void Tap(params string[] paths)
+    {
+        foreach (string path in paths)
+        {
+            Vector3 v = Camera.main.WorldToViewportPoint(GameObject.Find(path).transform.position);
+            Assert.True(v.x > 0 && v.x < 1 && v.y > 0 && v.y < 1, path + " is out of view");
+            World.Run("tap " + path, "wait 1.1");
+        }
+    }
+
     [Fact]
     public void ModeChoice()
     {
@@ -70,14 +81,19 @@ public class TitleTests
     public void HowToPlay()
     {
         List<string> lines = Title();
-        World.Run("tap TitleMenu/mainButtons/howtoplay", "wait 1.1");
+        Tap("TitleMenu/mainButtons/howtoplay");
         CameraAt(20f);
-        World.Run("tap howtoplayscreen/htpBack", "wait 1.1");
+        Tap("howtoplaypage2/htpBack");
         CameraAt(10f);
-        World.Run("tap howtoplaypage/htpNext", "wait 1.1");
+        Tap("howtoplaypage/htpNext");
         CameraAt(20f);
-        World.Run("tap howtoplayscreen/howtoplayclose");
+        Tap("howtoplaypage2/htpBack", "howtoplaypage/htpBack");
+        CameraAt(0f);
+        Tap("TitleMenu/mainButtons/howtoplay", "howtoplayscreen/howtoplayclose");
         Assert.Equal(-15f, At("howtoplayscreen").transform.position.x);
+        Tap("howtoplaypage2/htpBack", "howtoplaypage/htpBack", "TitleMenu/mainButtons/onePlayer");
+        CameraAt(0f);
+        Assert.True(At("TitleMenu/1player/match").activeSelf);
 
         lines = Title();
         World.Run("tap TitleMenu/mainButtons/tutorial");
