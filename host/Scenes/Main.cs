@@ -363,10 +363,11 @@ public static partial class Scenes
         Obj("sprite", rematch.transform).AddComponent<tk2dSprite>();
         MainMenuButton(MainMenuItem(menu.transform, "character select", 2.5f), "charSelectv2");
         MainMenuItem(menu.transform, "nextLevel", 0).AddComponent<NextLevelButton>();
-        // The share buttons sit below the row of the other items (MenuManager keeps their height).
+        // The share buttons sit below the row of the other items (MenuManager keeps their height),
+        // the ad offer below them.
         MainMenuItem(menu.transform, "share image", 0).AddComponent<ShareButton>().transform.localPosition = new Vector3(0, -2.5f, 0);
         MainMenuItem(menu.transform, "share video", 0).transform.localPosition = new Vector3(0, -2.5f, 0);
-        Obj("Ads Buttons", menu.transform, 0, -3f);
+        WatchAdButton(Obj("Ads Buttons", menu.transform, 0, -4.5f).transform);
         Obj("finalscore", menu.transform, 0, 2f).AddComponent<TextMesh>();
         Obj("highscore", menu.transform, 0, 3f).AddComponent<TextMesh>();
         Obj("Leaderboard", menu.transform, 0, -3f);

@@ -2,6 +2,7 @@
 // from the top; sent groups fly off the top for points. The score, the level, the finger hint,
 // the pull listener over the board, one pause button and the pause / game-over menu.
 using System.Reflection;
+using Trollpants.CloudOnce.QuickStart;
 using UnityEngine;
 
 public static partial class Scenes
@@ -134,10 +135,10 @@ public static partial class Scenes
             MainMenuButton(rematch, "reset", GameMode.Survival);
             Obj("sprite", rematch.transform).AddComponent<tk2dSprite>();
             MainMenuItem(menu.transform, "share image", 0, -2.5f).AddComponent<ShareButton>();
-            Obj("Ads Buttons", menu.transform, 0, -4.5f);
+            WatchAdButton(Obj("Ads Buttons", menu.transform, 0, -4.5f).transform);
             Obj("finalscore", menu.transform, 0, 3f).AddComponent<TextMesh>();
             Obj("highscore", menu.transform, 0, 2f).AddComponent<TextMesh>();
-            Obj("Leaderboard", menu.transform, 2.5f, -2.5f);
+            TitleButton("Leaderboard", menu.transform, 2.5f, -2.5f).AddComponent<LeaderboardVoButton>();
         }
     }
 }

@@ -50,7 +50,7 @@ public static partial class Scenes
         GameObject ads = Obj("adsMenu", root.transform, 0, -1f);
         ads.tag = "AdObject";
         ads.AddComponent<AdObjectState>();
-        TitleButton("watchAd", ads.transform, 0, 0).AddComponent<WatchAd>();
+        WatchAdButton(ads.transform);
 
         TitleMenu menu = root.AddComponent<TitleMenu>();
         Set(menu, "mainscreenGOs", new GameObject[] { logo, main });
@@ -188,6 +188,12 @@ public static partial class Scenes
         GameObject go = Obj(name, parent, x, y);
         go.AddComponent<SimpleButton>().touchRadius = 0.6f;
         return go;
+    }
+
+    /// <summary>The ad offer: "watchAd", whose tap asks the ad stand-in for a rewarded ad.</summary>
+    static void WatchAdButton(Transform parent)
+    {
+        TitleButton("watchAd", parent, 0, 0).AddComponent<WatchAd>();
     }
 
     static GameObject TitleMode(string name, Transform parent, float x, float y, ModeSelect mode)

@@ -206,6 +206,9 @@ public class SurvivalTests
         Assert.Null(GameObject.Find("Menu/play"));
         World.Run("tap Menu/share image", "wait 0.1");
         Assert.Contains(lines, l => l.Contains("I scored " + Text("Menu/finalscore") + " in @bitbitblocks survival mode!"));
+        World.Run("tap Menu/Leaderboard");
+        Assert.Contains("cloudonce: signed in", lines);
+        Assert.Contains("cloudonce: leaderboard overlay: SurvivalHighScore best " + first, lines);
 
         // The second run sends 40 blocks for level 2 (the next colours, a higher factor) and beats the best.
         World.Run("tap Menu/rematch", "wait 0.5");
@@ -218,7 +221,11 @@ public class SurvivalTests
         Assert.Equal("2", Text("Level"));
         Assert.Equal("icecream", board.players[1].characterSet);
         AssertPoints(SendAnyGroup(board), 1.5f);
+        ZPlayerPrefs.SetInt("PlaysLeft", 0);
         PullToTheEnd(board);
+        World.Run("tap Menu/Ads Buttons/watchAd");
+        Assert.Single(lines.FindAll(l => l == "ads: show rewardedVideo -> Skipped"));
+        Assert.Equal(0, ZPlayerPrefs.GetInt("PlaysLeft"));
         Assert.True(Score() > first);
         Assert.Equal(Score(), PlayerPrefs.GetInt("HighScore"));
         Assert.Equal(2, PlayerPrefs.GetInt("highest level survival"));
