@@ -110,7 +110,8 @@ public static partial class Scenes
     }
 
     /// <summary>The arcade's win screen: clear badge, tier, run time, best time, new record,
-    /// meteors; its clip's events count the time up, launch the meteors and shake the camera.</summary>
+    /// meteors; its clip's keys show the badge, the clear text and the time, and its events count
+    /// the time up, launch the meteors and shake the camera.</summary>
     static void ArcadeWinScreen(Transform arcade)
     {
         GameObject win = Obj("ArcadeWinScreen", arcade, 0, 1.55f, -1f);
@@ -146,6 +147,13 @@ public static partial class Scenes
         Animation clip = win.AddComponent<Animation>();
         clip.playAutomatically = false;
         clip.AddClip("ArcadeWinScreen", 3f);
+        // The badge is shown and scales in, then the clear text and the time show before they count up.
+        for (int i = 1; i <= 4; i++)
+        {
+            clip.AddKey("ArcadeWinScreen", 0.1f * i, "clearBadge", Vector3.one * (i / 4f));
+        }
+        clip.AddKey("ArcadeWinScreen", 0.4f, "clear");
+        clip.AddKey("ArcadeWinScreen", 0.4f, "time");
         clip.AddEvent("ArcadeWinScreen", 0.5f, "animateTime");
         clip.AddEvent("ArcadeWinScreen", 1.5f, "launchMeteors");
         clip.AddEvent("ArcadeWinScreen", 2f, "camShake");

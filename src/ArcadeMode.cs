@@ -38,6 +38,7 @@ public class ArcadeMode : MonoBehaviour
 		// board is looked up, and the lives placed, only for an arcade match in the scene named "main".
 		if(Application.loadedLevelName != "main" || GameData.gameMode != GameMode.Arcade) return;
 			board = GameObject.Find("Board").GetComponent<Board>();
+		initArcade();
 		
 		Lives.transform.parent = board.menu.transform;
 		Lives.transform.localPosition = new Vector3(0.0f, -2.0f, 0.0f);
@@ -66,9 +67,35 @@ public class ArcadeMode : MonoBehaviour
 	public GameObject LineTick;
 	public tk2dSlicedSprite Line;
 	
+	GameObject livesRow;
+	
 	public void initArcade()
 	{
+		round = 0;
+		lives = maxLives;
+		playTime = 0.0f;
+		Win = false;
 		
+		// take away the last run's challengers (and the blocks they broke into) and ticks
+		var children = new List< Transform >();
+		foreach (Transform child in transform)
+		{
+			children.Add( child );
+		}
+		foreach (Transform child in children)
+		{
+			if(child.GetComponent<Block>() != null)
+				child.gameObject.Recycle();
+			else if(child.name == LineTick.name + "(Clone)")
+				Destroy(child.gameObject);
+		}
+		
+		// The lives row goes with the board's menu, so each run gets a whole copy of the arcade's own row.
+		if(livesRow == null)
+			livesRow = Lives;
+		Lives = (GameObject)Instantiate(livesRow);
+		Lives.SetActive(true);
+		livesRow.SetActive(false);
 	}
 	
 	public void startArcade()

@@ -70,8 +70,9 @@ public static class ObjectPoolExtensions
         GameObject obj;
         if (pool.idle.Count > 0)
         {
-            obj = pool.idle[pool.idle.Count - 1];
-            pool.idle.RemoveAt(pool.idle.Count - 1);
+            // The one recycled longest ago goes out first.
+            obj = pool.idle[0];
+            pool.idle.RemoveAt(0);
             obj.transform.parent = null;
             obj.transform.localPosition = position;
             obj.transform.localRotation = prefab.transform.localRotation;

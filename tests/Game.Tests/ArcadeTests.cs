@@ -88,9 +88,9 @@ public class ArcadeTests
     }
 
     [Fact]
-    public void AWonLadderShowsTheTimeAndKeepsTheBestOnTheTierButton()
+    public void AWonLadderShowsTheTimeAndKeepsTheBestOnTheTierButtonAndANewRunStartsAfresh()
     {
-        StartRun("beginner");
+        List<string> lines = StartRun("beginner");
         World.Run("wait 4.5");
         Board board = TheBoard();
         for (int round = 0; round < 7; round++)
@@ -106,10 +106,28 @@ public class ArcadeTests
         float best = PlayerPrefs.GetFloat("ArcadeHighScore0");
         Assert.InRange(best, 70f, 75f);
         // The win screen counts up to the run's time (minutes:seconds), the sum of the seven rounds.
-        Assert.Equal("01:1" + ((int)best % 10), GameManager.manager.arcade.transform.Find("ArcadeWinScreen/time/text").GetComponent<TextMesh>().text);
+        Transform win = GameManager.manager.arcade.transform.Find("ArcadeWinScreen");
+        Assert.Equal("01:1" + ((int)best % 10), win.Find("time/text").GetComponent<TextMesh>().text);
+        Assert.True(win.Find("clear").gameObject.activeSelf && win.Find("time").gameObject.activeSelf);
+        Assert.True(win.Find("clearBadge").gameObject.activeSelf);
+        Assert.Equal(Vector3.one, win.Find("clearBadge").localScale);
 
         World.Run("tap Menu/main menu", "wait 1", "tap TitleMenu/mainButtons/onePlayer", "wait 1", "tap TitleMenu/1player/beginner", "wait 1");
         Assert.Equal("1:1" + ((int)best % 10), GameObject.Find("TitleMenu/1player/beginner/best/time").GetComponent<TextMesh>().text);
+
+        // A second run: the first challenger, seven of them, three lives in the new board's menu.
+        World.Run("tap TitleMenu/1player/arcade", "wait 0.5");
+        Assert.Equal(17f, Camera.main.transform.position.x);
+        Assert.Equal(7, GameObject.Find("GameManager/ArcadeMode").GetComponentsInChildren<Block>().Length);
+        World.Run("wait 4.5");
+        board = TheBoard();
+        Assert.False(GameManager.manager.arcade.Win);
+        Assert.Equal(GameData.challengers[0, 0].difficulty, CpuDifficulty(board));
+        Assert.Equal(3, board.menu.GetComponentsInChildren<ArcadeLivesManager>()[0].transform.childCount);
+        board.startGameOver(1);
+        World.Run("wait 4");
+        Assert.NotNull(GameObject.Find("Menu/rematch"));
+        Assert.DoesNotContain(lines, l => l.Contains("Exception") || l.Contains("no receiver"));
     }
 
     [Fact]

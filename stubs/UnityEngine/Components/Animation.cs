@@ -13,17 +13,29 @@ namespace UnityEngine
         }
     }
 
-    // One host-given clip event: at Time seconds the owner's GameObject gets SendMessage(Function[, Arg]).
+    // One host-given clip event: at Time seconds the owner's GameObject gets SendMessage(Function[, Arg]);
+    // or a key: the child at Path is set active and, when Scale is given, scaled.
     internal sealed class ClipEvent
     {
         public string Key;
         public float Time;
         public string Function;
         public object Arg;
+        public string Path;
+        public Vector3? Scale;
 
         public void Send(GameObject target)
         {
-            if (Arg == null)
+            if (Path != null)
+            {
+                Transform child = target.transform.Find(Path);
+                child.gameObject.SetActive(true);
+                if (Scale.HasValue)
+                {
+                    child.localScale = Scale.Value;
+                }
+            }
+            else if (Arg == null)
             {
                 target.SendMessage(Function);
             }
@@ -222,6 +234,19 @@ namespace UnityEngine
 
         public void AddEvent(string clip, float time, string function, object arg = null)
         {
+            AddClipEvent(new ClipEvent { Key = clip, Time = time, Function = function, Arg = arg });
+        }
+
+        // A key of the clip: at time the child at path is set active and, when scale is given, scaled.
+        public void AddKey(string clip, float time, string path, Vector3? scale = null)
+        {
+            AddClipEvent(new ClipEvent { Key = clip, Time = time, Path = path, Scale = scale });
+        }
+
+        private void AddClipEvent(ClipEvent e)
+        {
+            string clip = e.Key;
+            float time = e.Time;
             ClipData data = clips.Find(c => c.Name == clip);
             if (data == null)
             {
@@ -231,7 +256,7 @@ namespace UnityEngine
             {
                 data.Length = time;
             }
-            clipEvents.Add(new ClipEvent { Key = clip, Time = time, Function = function, Arg = arg });
+            clipEvents.Add(e);
         }
 
         public bool isPlaying
