@@ -165,15 +165,24 @@ public static partial class Scenes
     {
         GameObject block = Obj(name, parent, x, y);
         Obj("StunCount", block.transform).SetActive(false);
-        GameObject pivot = Obj("Pivot", block.transform, 0.5f, -0.5f);
+        tk2dSlice slice = SlicePivot(block.transform);
+        slice.character = character;
+        Set(slice, "buttonBase", Obj("ButtonBase", block.transform, 0, 0, 0.1f).AddComponent<tk2dSlicedSprite>());
+        return slice;
+    }
+
+    /// <summary>A block's "Pivot": the sliced body and its slice, and the face. Its place is the anchor
+    /// that resize scales by the block's size (0.5, -0.5: the centre); the face rests at the pivot,
+    /// where FaceController leans it from.</summary>
+    static tk2dSlice SlicePivot(Transform block)
+    {
+        GameObject pivot = Obj("Pivot", block, 0.5f, -0.5f);
         tk2dSlicedSprite sprite = pivot.AddComponent<tk2dSlicedSprite>();
         intermediateAnimatorSliced animator = pivot.AddComponent<intermediateAnimatorSliced>();
         animator.sprite = sprite;
         tk2dSlice slice = pivot.AddComponent<tk2dSlice>();
         slice.nineslice = sprite;
         slice.intermediate = animator;
-        slice.character = character;
-        Set(slice, "buttonBase", Obj("ButtonBase", block.transform, 0, 0, 0.1f).AddComponent<tk2dSlicedSprite>());
         GameObject faceSprite = Obj("faceSprite", Obj("face", pivot.transform, 0, 0, -0.1f).transform);
         faceSprite.AddComponent<SpriteRenderer>();
         faceSprite.AddComponent<Animator>();

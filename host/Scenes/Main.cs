@@ -194,28 +194,17 @@ public static partial class Scenes
         script.shatterEffect = MainFx("shatter");
         script.shatterEffect.AddComponent<ParticleController>();
 
-        // Pivot: the sliced body, its face, drag trail and highlight (tk2dSlice.Awake). Its place
-        // is the anchor that resize scales by the block's size (0.5, -0.5: the centre); the face
-        // rests at the pivot, where FaceController leans it from.
-        GameObject pivot = Obj("Pivot", block.transform, 0.5f, -0.5f);
-        tk2dSlicedSprite sprite = pivot.AddComponent<tk2dSlicedSprite>();
-        intermediateAnimatorSliced animator = pivot.AddComponent<intermediateAnimatorSliced>();
-        animator.sprite = sprite;
-        tk2dSlice slice = pivot.AddComponent<tk2dSlice>();
-        slice.nineslice = sprite;
+        // Pivot: the sliced body, its face, drag trail and highlight (tk2dSlice.Awake).
+        tk2dSlice slice = SlicePivot(block.transform);
+        Transform pivot = slice.transform;
         if (character < 0)
         {
             // The placeholder is never coloured by the board; its slice still needs a set to darken.
             slice.characterSet = "basic";
             slice.character = 0;
         }
-        GameObject face = Obj("face", pivot.transform, 0, 0, -0.1f);
-        GameObject faceSprite = Obj("faceSprite", face.transform);
-        faceSprite.AddComponent<SpriteRenderer>();
-        faceSprite.AddComponent<Animator>();
-        faceSprite.AddComponent<FaceController>();
-        MainParticles("BlockDragTrail", pivot.transform);
-        Obj("highlight", pivot.transform, 0, 0, 0.05f).AddComponent<Animator>();
+        MainParticles("BlockDragTrail", pivot);
+        Obj("highlight", pivot, 0, 0, 0.05f).AddComponent<Animator>();
 
         GameObject buttonBase = Obj("ButtonBase", block.transform, 0, 0, 0.1f);
         Set(slice, "buttonBase", buttonBase.AddComponent<tk2dSlicedSprite>());
