@@ -18,7 +18,6 @@ namespace Trollpants.CloudOnce
 
         public T Result { get; }
         public string Error { get; }
-        public bool HasError => Error.Length > 0;
     }
 
     public interface IAchievementsWrapper

@@ -10,8 +10,6 @@ namespace UnityEngine
         public static void LoadLevel(string name) => Engine.RequestLoad(name);
         public static int loadedLevel => Engine.loadedIndex;
         public static string loadedLevelName => Engine.loadedName;
-        public static int levelCount => Engine.SceneCount;
-        public static bool isLoadingLevel => false;
         public static int targetFrameRate { get; set; } = -1;
         public static bool isEditor => false;
         public static bool isPlaying => true;
@@ -36,10 +34,6 @@ namespace UnityEngine
 
     public static class Resources
     {
-        public static Object Load(string path) => Load(path, typeof(Object));
-
-        public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
-
         public static Object Load(string path, Type systemTypeInstance)
         {
             Object asset = Engine.FindResource(path);

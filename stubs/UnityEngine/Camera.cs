@@ -10,14 +10,6 @@ namespace UnityEngine
         DepthNormals = 2
     }
 
-    public enum CameraClearFlags
-    {
-        Skybox = 1,
-        SolidColor = 2,
-        Depth = 3,
-        Nothing = 4
-    }
-
     public class Camera : Behaviour
     {
         private static readonly List<Camera> all = new List<Camera>();
@@ -32,16 +24,8 @@ namespace UnityEngine
         // Orthographic by default: the stand-in projects only orthographic views.
         public bool orthographic { get; set; } = true;
         public float orthographicSize { get; set; } = 5f;
-        public float fieldOfView { get; set; } = 60f;
-        public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
-        public float depth { get; set; }
-        public int cullingMask { get; set; } = -1;
         public Color backgroundColor { get; set; } = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0.019607844f);
-        public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
         public DepthTextureMode depthTextureMode { get; set; }
-        public int pixelWidth => Screen.width;
-        public int pixelHeight => Screen.height;
 
         public float aspect
         {
@@ -52,8 +36,6 @@ namespace UnityEngine
                 aspectSet = true;
             }
         }
-
-        public void ResetAspect() => aspectSet = false;
 
         public static Camera main
         {
@@ -68,22 +50,6 @@ namespace UnityEngine
                     }
                 }
                 return null;
-            }
-        }
-
-        public static int allCamerasCount
-        {
-            get
-            {
-                int n = 0;
-                foreach (Camera c in all)
-                {
-                    if (c.IsAlive && c.isActiveAndEnabled)
-                    {
-                        n++;
-                    }
-                }
-                return n;
             }
         }
 
@@ -104,7 +70,6 @@ namespace UnityEngine
         }
 
         public Vector3 ScreenToWorldPoint(Vector3 position) => ViewToWorld(position.x / Screen.width, position.y / Screen.height, position.z);
-        public Vector3 ViewportToWorldPoint(Vector3 position) => ViewToWorld(position.x, position.y, position.z);
 
         public Vector3 WorldToScreenPoint(Vector3 position)
         {
@@ -113,8 +78,6 @@ namespace UnityEngine
         }
 
         public Vector3 WorldToViewportPoint(Vector3 position) => WorldToView(position);
-        public Vector3 ScreenToViewportPoint(Vector3 position) => new Vector3(position.x / Screen.width, position.y / Screen.height, position.z);
-        public Vector3 ViewportToScreenPoint(Vector3 position) => new Vector3(position.x * Screen.width, position.y * Screen.height, position.z);
 
         internal static void Reset() => all.Clear();
     }

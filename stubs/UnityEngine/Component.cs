@@ -1,7 +1,6 @@
 // Stand-in for Unity's Component, Behaviour and MonoBehaviour: what a component reaches through its GameObject, enabled state, coroutines.
 using System;
 using System.Collections;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -40,29 +39,14 @@ namespace UnityEngine
             }
         }
 
-        public string tag
-        {
-            get => owner.tag;
-            set => owner.tag = value;
-        }
-
-        public bool CompareTag(string tag) => owner.CompareTag(tag);
-
         // Unity-4 shortcut properties that the code still uses.
         public Rigidbody2D rigidbody2D => GetComponent<Rigidbody2D>();
         public Collider2D collider2D => GetComponent<Collider2D>();
 
         public T GetComponent<T>() => owner.GetComponent<T>();
-        public Component GetComponent(Type type) => owner.GetComponent(type);
-        public Component GetComponent(string type) => owner.GetComponent(type);
         public T[] GetComponents<T>() => owner.GetComponents<T>();
-        public Component[] GetComponents(Type type) => owner.GetComponents(type);
         public T GetComponentInChildren<T>(bool includeInactive = false) => owner.GetComponentInChildren<T>(includeInactive);
-        public Component GetComponentInChildren(Type type, bool includeInactive = false) => owner.GetComponentInChildren(type, includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => owner.GetComponentsInChildren<T>(includeInactive);
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => owner.GetComponentsInChildren(type, includeInactive);
-        public T GetComponentInParent<T>() => owner.GetComponentInParent<T>();
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) => owner.GetComponentsInParent<T>(includeInactive);
 
         public void SendMessage(string methodName) => owner.SendMessage(methodName);
         public void SendMessage(string methodName, object value) => owner.SendMessage(methodName, value);
@@ -72,14 +56,11 @@ namespace UnityEngine
         public void SendMessage(string methodName, float value) => owner.SendMessage(methodName, (object)value);
         public void SendMessage(string methodName, int value) => owner.SendMessage(methodName, (object)value);
         public void SendMessage(string methodName, object value, SendMessageOptions options) => owner.SendMessage(methodName, value, options);
-        public void BroadcastMessage(string methodName) => owner.BroadcastMessage(methodName);
         public void BroadcastMessage(string methodName, object parameter) => owner.BroadcastMessage(methodName, parameter);
         public void BroadcastMessage(string methodName, SendMessageOptions options) => owner.BroadcastMessage(methodName, options);
         public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) => owner.BroadcastMessage(methodName, parameter, options);
         public void SendMessageUpwards(string methodName) => owner.SendMessageUpwards(methodName);
         public void SendMessageUpwards(string methodName, object value) => owner.SendMessageUpwards(methodName, value);
-        public void SendMessageUpwards(string methodName, SendMessageOptions options) => owner.SendMessageUpwards(methodName, options);
-        public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) => owner.SendMessageUpwards(methodName, value, options);
 
         // Hooks for the stand-in's own components (see the session contract).
         protected internal virtual void EngineAwake()
@@ -119,16 +100,12 @@ namespace UnityEngine
                 }
             }
         }
-
-        public bool isActiveAndEnabled => enabledFlag && (object)owner != null && owner.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
     {
         internal Action updateCall;
         internal Action lateUpdateCall;
-
-        public bool useGUILayout { get; set; } = true;
 
         public static void print(object message) => Debug.Log(message);
 
@@ -141,10 +118,5 @@ namespace UnityEngine
             IEnumerator routine = Messaging.CallForRoutine(this, methodName, value);
             return routine == null ? null : Coroutines.Start(this, routine, methodName);
         }
-
-        public void StopCoroutine(IEnumerator routine) => Coroutines.Stop(this, routine);
-        public void StopCoroutine(Coroutine routine) => Coroutines.Stop(routine);
-        public void StopCoroutine(string methodName) => Coroutines.Stop(this, methodName);
-        public void StopAllCoroutines() => Coroutines.StopAll(this);
     }
 }

@@ -22,10 +22,6 @@ namespace UnityEngine
     {
     }
 
-    public sealed class WaitForFixedUpdate : YieldInstruction
-    {
-    }
-
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
@@ -187,36 +183,6 @@ namespace UnityEngine
             inEndOfFramePhase = false;
         }
 
-        internal static void Stop(Coroutine co)
-        {
-            if (co != null)
-            {
-                co.done = true;
-            }
-        }
-
-        internal static void Stop(MonoBehaviour mb, IEnumerator routine)
-        {
-            foreach (Coroutine co in running)
-            {
-                if (ReferenceEquals(co.owner, mb) && co.routine == routine)
-                {
-                    co.done = true;
-                }
-            }
-        }
-
-        internal static void Stop(MonoBehaviour mb, string methodName)
-        {
-            foreach (Coroutine co in running)
-            {
-                if (ReferenceEquals(co.owner, mb) && co.methodName == methodName)
-                {
-                    co.done = true;
-                }
-            }
-        }
-
         internal static void StopAll(MonoBehaviour mb)
         {
             foreach (Coroutine co in running)
@@ -239,8 +205,6 @@ namespace UnityEngine
                 }
             }
         }
-
-        internal static int Count => running.Count;
 
         internal static void Reset()
         {

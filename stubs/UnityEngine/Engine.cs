@@ -128,10 +128,6 @@ namespace UnityEngine
         public static void SetScreen(int width, int height, float dpi) => Screen.Set(width, height, dpi);
 
         public static string LoadedSceneName => loadedName;
-        public static int LoadedSceneIndex => loadedIndex;
-        public static int SceneCount => scenes.Count;
-        public static int FrameCount => Time.frameCount;
-        public static bool IsBuilding => building;
 
         public static Vector3 Acceleration
         {

@@ -27,14 +27,6 @@ namespace UnityEngine
         {
         }
 
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (Type t in components)
-            {
-                AddComponent(t);
-            }
-        }
-
         // register: a root of the loaded scene; otherwise detached (a prefab asset or a clone being built).
         internal GameObject(string name, bool asset, bool register)
         {
@@ -94,8 +86,6 @@ namespace UnityEngine
             set => layerValue = value;
         }
 
-        public bool isStatic { get; set; }
-
         public bool CompareTag(string tag) => tagName == tag;
 
         public void SetActive(bool value)
@@ -125,12 +115,9 @@ namespace UnityEngine
             }
             foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (Type t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
+                if (!req.m_Type0.IsAbstract && (object)GetComponent(req.m_Type0) == null)
                 {
-                    if (t != null && !t.IsAbstract && (object)GetComponent(t) == null)
-                    {
-                        AddComponent(t);
-                    }
+                    AddComponent(req.m_Type0);
                 }
             }
             Component c = CreateComponent(componentType);
@@ -188,18 +175,6 @@ namespace UnityEngine
             return null;
         }
 
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in components)
-            {
-                if ((c.GetType().Name == type || c.GetType().FullName == type) && !c.destroyed)
-                {
-                    return c;
-                }
-            }
-            return null;
-        }
-
         public T[] GetComponents<T>()
         {
             List<T> list = new List<T>();
@@ -212,8 +187,6 @@ namespace UnityEngine
             }
             return list.ToArray();
         }
-
-        public Component[] GetComponents(Type type) => GetComponentsInChildren(type, true, false);
 
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
@@ -231,12 +204,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        public Component GetComponentInChildren(Type type, bool includeInactive = false)
-        {
-            Component[] all = GetComponentsInChildren(type, includeInactive, true);
-            return all.Length > 0 ? all[0] : null;
-        }
-
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             List<T> list = new List<T>();
@@ -245,56 +212,6 @@ namespace UnityEngine
                 if (includeInactive || go.ActiveChain)
                 {
                     list.AddRange(go.GetComponents<T>());
-                }
-            }
-            return list.ToArray();
-        }
-
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => GetComponentsInChildren(type, includeInactive, true);
-
-        private Component[] GetComponentsInChildren(Type type, bool includeInactive, bool children)
-        {
-            List<Component> list = new List<Component>();
-            foreach (GameObject go in children ? Subtree() : new List<GameObject> { this })
-            {
-                if (includeInactive || go.ActiveChain)
-                {
-                    foreach (Component c in go.components)
-                    {
-                        if (type.IsInstanceOfType(c) && !c.destroyed)
-                        {
-                            list.Add(c);
-                        }
-                    }
-                }
-            }
-            return list.ToArray();
-        }
-
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = tr; (object)t != null; t = t.parentTransform)
-            {
-                if (t.owner.ActiveChain)
-                {
-                    T found = t.owner.GetComponent<T>();
-                    if (found != null)
-                    {
-                        return found;
-                    }
-                }
-            }
-            return default(T);
-        }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            List<T> list = new List<T>();
-            for (Transform t = tr; (object)t != null; t = t.parentTransform)
-            {
-                if (includeInactive || t.owner.ActiveChain)
-                {
-                    list.AddRange(t.owner.GetComponents<T>());
                 }
             }
             return list.ToArray();
@@ -327,8 +244,6 @@ namespace UnityEngine
         public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) => Messaging.Broadcast(this, methodName, parameter, options);
         public void SendMessageUpwards(string methodName) => Messaging.Upwards(this, methodName, null, SendMessageOptions.RequireReceiver);
         public void SendMessageUpwards(string methodName, object value) => Messaging.Upwards(this, methodName, value, SendMessageOptions.RequireReceiver);
-        public void SendMessageUpwards(string methodName, SendMessageOptions options) => Messaging.Upwards(this, methodName, null, options);
-        public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) => Messaging.Upwards(this, methodName, value, options);
 
         // Finds an active object by name, or by a path "a/b/c" (a leading '/' means a root object).
         public static GameObject Find(string name)
@@ -407,13 +322,5 @@ namespace UnityEngine
             }
             return list.ToArray();
         }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            GameObject[] all = FindGameObjectsWithTag(tag);
-            return all.Length > 0 ? all[0] : null;
-        }
-
-        public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
     }
 }

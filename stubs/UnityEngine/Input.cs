@@ -78,25 +78,18 @@ namespace UnityEngine
         public static Touch[] touches => (Touch[])frameTouches.Clone();
         public static int touchCount => frameTouches.Length;
         public static Touch GetTouch(int index) => frameTouches[index];
-        public static bool touchSupported => true;
         public static bool multiTouchEnabled { get; set; } = true;
         public static bool simulateMouseWithTouches { get; set; }
         public static Vector3 acceleration => accel;
         public static DeviceOrientation deviceOrientation => DeviceOrientation.Portrait;
         public static Vector3 mousePosition => Vector3.zero;
-        public static bool anyKeyDown => keysDown.Count > 0;
-        public static bool anyKey => keysDown.Count > 0;
 
         public static bool GetMouseButton(int button) => false;
         public static bool GetMouseButtonDown(int button) => false;
         public static bool GetMouseButtonUp(int button) => false;
 
         public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
-        public static bool GetKey(KeyCode key) => keysDown.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => keysUp.Contains(key);
         public static bool GetKeyDown(string name) => GetKeyDown(KeyFromName(name));
-        public static bool GetKey(string name) => GetKey(KeyFromName(name));
-        public static bool GetKeyUp(string name) => GetKeyUp(KeyFromName(name));
 
         internal static KeyCode KeyFromName(string name)
         {

@@ -1,12 +1,10 @@
-// Stand-in for Unity's LayerMask: the project's layer names and numbers, and masks built from them.
-using System.Collections.Generic;
+// Stand-in for Unity's LayerMask: the project's layer names and numbers.
 
 namespace UnityEngine
 {
     public struct LayerMask
     {
         private static readonly string[] names = BuildNames();
-        private int mask;
 
         private static string[] BuildNames()
         {
@@ -23,17 +21,6 @@ namespace UnityEngine
             return n;
         }
 
-        public int value { get => mask; set => mask = value; }
-
-        public static implicit operator int(LayerMask m) => m.mask;
-
-        public static implicit operator LayerMask(int intVal)
-        {
-            LayerMask m;
-            m.mask = intVal;
-            return m;
-        }
-
         public static int NameToLayer(string layerName)
         {
             for (int i = 0; i < names.Length; i++)
@@ -44,22 +31,6 @@ namespace UnityEngine
                 }
             }
             return -1;
-        }
-
-        public static string LayerToName(int layer) => layer >= 0 && layer < 32 ? names[layer] ?? "" : "";
-
-        public static int GetMask(params string[] layerNames)
-        {
-            int m = 0;
-            foreach (string n in layerNames)
-            {
-                int layer = NameToLayer(n);
-                if (layer >= 0)
-                {
-                    m |= 1 << layer;
-                }
-            }
-            return m;
         }
     }
 }

@@ -39,12 +39,6 @@ namespace UnityEngine
 
         public static void Destroy(Object obj) => Engine.QueueDestroy(obj, 0f);
 
-        public static void Destroy(Object obj, float t) => Engine.QueueDestroy(obj, t);
-
-        public static void DestroyImmediate(Object obj) => Lifecycle.DestroyNow(obj, true);
-
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => Lifecycle.DestroyNow(obj, true);
-
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;

@@ -1,5 +1,4 @@
 // Stand-in for Unity's Random: a seedable generator (Engine.Reset reseeds it with 0).
-using System;
 
 namespace UnityEngine
 {
@@ -17,8 +16,6 @@ namespace UnityEngine
                 rng = new System.Random(value);
             }
         }
-
-        public static void InitState(int newSeed) => seed = newSeed;
 
         // Uniform in [0, 1], both ends included (as Unity's value and float Range).
         private static double Unit() => rng.Next() / (double)(int.MaxValue - 1);
@@ -58,22 +55,5 @@ namespace UnityEngine
                 }
             }
         }
-
-        public static Vector3 onUnitSphere
-        {
-            get
-            {
-                while (true)
-                {
-                    Vector3 v = insideUnitSphere;
-                    if (v.sqrMagnitude > 1e-6f)
-                    {
-                        return v.normalized;
-                    }
-                }
-            }
-        }
-
-        public static Quaternion rotation => Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f));
     }
 }

@@ -18,36 +18,10 @@ namespace UnityEngine
             heightValue = height;
         }
 
-        public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y)
-        {
-        }
-
-        public static Rect zero => new Rect(0f, 0f, 0f, 0f);
-
         public float x { get => xMinValue; set => xMinValue = value; }
         public float y { get => yMinValue; set => yMinValue = value; }
         public float width { get => widthValue; set => widthValue = value; }
         public float height { get => heightValue; set => heightValue = value; }
-
-        public Vector2 position
-        {
-            get => new Vector2(xMinValue, yMinValue);
-            set
-            {
-                xMinValue = value.x;
-                yMinValue = value.y;
-            }
-        }
-
-        public Vector2 size
-        {
-            get => new Vector2(widthValue, heightValue);
-            set
-            {
-                widthValue = value.x;
-                heightValue = value.y;
-            }
-        }
 
         public Vector2 center
         {
@@ -58,9 +32,6 @@ namespace UnityEngine
                 yMinValue = value.y - heightValue / 2f;
             }
         }
-
-        public Vector2 min => new Vector2(xMin, yMin);
-        public Vector2 max => new Vector2(xMax, yMax);
 
         public float xMin
         {
@@ -103,14 +74,6 @@ namespace UnityEngine
 
         public bool Contains(Vector3 point) => Contains(new Vector2(point.x, point.y));
 
-        public bool Overlaps(Rect other)
-        {
-            return other.xMax > xMin && other.xMin < xMax && other.yMax > yMin && other.yMin < yMax;
-        }
-
-        public static bool operator ==(Rect a, Rect b) => a.Equals(b);
-        public static bool operator !=(Rect a, Rect b) => !a.Equals(b);
-
         public bool Equals(Rect other) => x.Equals(other.x) && y.Equals(other.y) && width.Equals(other.width) && height.Equals(other.height);
         public override bool Equals(object other) => other is Rect r && Equals(r);
         public override int GetHashCode() => x.GetHashCode() ^ (width.GetHashCode() << 2) ^ (y.GetHashCode() >> 2) ^ (height.GetHashCode() >> 1);
@@ -138,29 +101,6 @@ namespace UnityEngine
         {
             extentsValue = (max - min) * 0.5f;
             centerValue = min + extentsValue;
-        }
-
-        public void Encapsulate(Vector3 point) => SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point));
-
-        public void Encapsulate(Bounds bounds)
-        {
-            Encapsulate(bounds.min);
-            Encapsulate(bounds.max);
-        }
-
-        public void Expand(float amount) => extentsValue += new Vector3(amount, amount, amount) * 0.5f;
-        public void Expand(Vector3 amount) => extentsValue += amount * 0.5f;
-
-        public bool Contains(Vector3 p)
-        {
-            Vector3 lo = min, hi = max;
-            return p.x >= lo.x && p.x <= hi.x && p.y >= lo.y && p.y <= hi.y && p.z >= lo.z && p.z <= hi.z;
-        }
-
-        public bool Intersects(Bounds other)
-        {
-            Vector3 lo = min, hi = max, olo = other.min, ohi = other.max;
-            return lo.x <= ohi.x && hi.x >= olo.x && lo.y <= ohi.y && hi.y >= olo.y && lo.z <= ohi.z && hi.z >= olo.z;
         }
 
         public static bool operator ==(Bounds a, Bounds b) => a.center == b.center && a.extents == b.extents;

@@ -14,15 +14,11 @@ namespace UnityEngine
 
         public static float time => (float)scaledNow;
         public static float deltaTime => delta;
-        public static float smoothDeltaTime => delta;
-        public static float unscaledTime => (float)unscaledNow;
         public static float unscaledDeltaTime => FrameSeconds;
         public static float realtimeSinceStartup => (float)unscaledNow;
         public static float timeSinceLevelLoad => (float)(scaledNow - levelLoadedAt);
         public static int frameCount => frames;
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedTime => (float)scaledNow;
-        public static float maximumDeltaTime { get; set; } = 0.33333334f;
 
         public static float timeScale
         {

@@ -38,9 +38,7 @@ public class iTween : MonoBehaviour
     public static void MoveBy(GameObject target, Hashtable args) => Launch(target, Kind.MoveBy, args);
     public static void ScaleTo(GameObject target, Vector3 scale, float time) => ScaleTo(target, Hash("scale", scale, "time", time));
     public static void ScaleTo(GameObject target, Hashtable args) => Launch(target, Kind.Scale, args);
-    public static void RotateTo(GameObject target, Vector3 rotation, float time) => RotateTo(target, Hash("rotation", rotation, "time", time));
     public static void RotateTo(GameObject target, Hashtable args) => Launch(target, Kind.Rotate, args);
-    public static void RotateBy(GameObject target, Vector3 amount, float time) => RotateBy(target, Hash("amount", amount, "time", time));
     public static void RotateBy(GameObject target, Hashtable args) => Launch(target, Kind.RotateBy, args);
     public static void ValueTo(GameObject target, Hashtable args) => Launch(target, Kind.Value, args);
 

@@ -3,7 +3,6 @@ using UnityEngine;
 
 public class tk2dSpriteDefinition
 {
-    public string name = "sprite";
     public Vector2 texelSize = new Vector2(0.01f, 0.01f);
 }
 

@@ -259,11 +259,6 @@ namespace UnityEngine
             clipEvents.Add(e);
         }
 
-        public bool isPlaying
-        {
-            get { return Player.Playing; }
-        }
-
         public bool Play()
         {
             return clips.Count > 0 && Play(clips[0].Name);
@@ -282,11 +277,6 @@ namespace UnityEngine
             }
             Player.Start(animation, clipEvents.FindAll(e => e.Key == animation), data.Length);
             return true;
-        }
-
-        public void Stop()
-        {
-            Player.Stop();
         }
 
         public void Stop(string animation)

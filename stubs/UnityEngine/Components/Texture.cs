@@ -6,14 +6,6 @@ using System.Text;
 
 namespace UnityEngine
 {
-    public enum TextureFormat
-    {
-        Alpha8 = 1,
-        RGB24 = 3,
-        RGBA32 = 4,
-        ARGB32 = 5
-    }
-
     public class Texture : Object
     {
         public int width { get; protected set; }
@@ -26,10 +18,6 @@ namespace UnityEngine
         {
             this.width = width;
             this.height = height;
-        }
-
-        public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height)
-        {
         }
 
         public void ReadPixels(Rect source, int destX, int destY)

@@ -28,31 +28,6 @@ namespace UnityEngine.Advertisements
             isInitialized = true;
         }
 
-        public static bool IsReady()
-        {
-            return isInitialized;
-        }
-
-        public static bool IsReady(string placementId)
-        {
-            return isInitialized;
-        }
-
-        public static void Show()
-        {
-            Show(null, null);
-        }
-
-        public static void Show(string placementId)
-        {
-            Show(placementId, null);
-        }
-
-        public static void Show(ShowOptions options)
-        {
-            Show(null, options);
-        }
-
         public static void Show(string placementId, ShowOptions options)
         {
             ShowResult result = NextResultForTest ?? ShowResult.Skipped;
