@@ -75,6 +75,7 @@ public class ArcadeMode : MonoBehaviour
 		lives = maxLives;
 		playTime = 0.0f;
 		Win = false;
+		winScreen.SendMessage("resetWinScreen");
 		
 		// take away the last run's challengers (and the blocks they broke into) and ticks
 		var children = new List< Transform >();

@@ -45,6 +45,12 @@ public class ArcadeWinScreenController : MonoBehaviour
 	// Use this for initialization
 	void Start () 
 	{
+		resetWinScreen();
+	}
+	
+	// Each arcade run puts the screen back as a new one: this run's tier, the clear pieces hidden, the time at zero.
+	void resetWinScreen()
+	{
 		difficultyText.text = GameData.arcadeLevelStrings[GameData.arcadeLevel];
 		
 		newRecordTextMesh = newRecordGameObject.GetComponent<TextMesh>();
@@ -57,6 +63,9 @@ public class ArcadeWinScreenController : MonoBehaviour
 		meteorRoot.SetActive(false);
 		
 		timeRoot.SetActive(false);
+		newRecordGameObject.SetActive(false);
+		bestTimeIcon.SetActive(false);
+		displayTime = 0.0f;
 	}
 	
 	// Update is called once per frame

@@ -115,14 +115,18 @@ public class ArcadeTests
         World.Run("tap Menu/main menu", "wait 1", "tap TitleMenu/mainButtons/onePlayer", "wait 1", "tap TitleMenu/1player/beginner", "wait 1");
         Assert.Equal("1:1" + ((int)best % 10), GameObject.Find("TitleMenu/1player/beginner/best/time").GetComponent<TextMesh>().text);
 
-        // A second run: the first challenger, seven of them, three lives in the new board's menu.
-        World.Run("tap TitleMenu/1player/arcade", "wait 0.5");
+        // A second run, at easy: the first challenger, seven of them, three lives in the new board's menu,
+        // and a win screen that names this tier and holds none of the last clear.
+        World.Run("tap TitleMenu/1player/easy", "wait 1", "tap TitleMenu/1player/arcade", "wait 0.5");
         Assert.Equal(17f, Camera.main.transform.position.x);
+        Assert.Equal("easy", win.Find("difficulty").GetComponent<TextMesh>().text);
+        foreach (string piece in new[] { "clearBadge", "clear", "time", "newRecord", "bestTime", "meteors" })
+            Assert.False(win.Find(piece).gameObject.activeSelf, piece);
         Assert.Equal(7, GameObject.Find("GameManager/ArcadeMode").GetComponentsInChildren<Block>().Length);
         World.Run("wait 4.5");
         board = TheBoard();
         Assert.False(GameManager.manager.arcade.Win);
-        Assert.Equal(GameData.challengers[0, 0].difficulty, CpuDifficulty(board));
+        Assert.Equal(GameData.challengers[1, 0].difficulty, CpuDifficulty(board));
         Assert.Equal(3, board.menu.GetComponentsInChildren<ArcadeLivesManager>()[0].transform.childCount);
         board.startGameOver(1);
         World.Run("wait 4");
