@@ -8,6 +8,7 @@ public class GenericButtonBehavior : MonoBehaviour {
 
 	private Vector3 savedScale;
 	private Color savedColor;
+	private bool dimmed;
 	private bool enabled=true;
 
 	private Transform trans;
@@ -48,7 +49,9 @@ public class GenericButtonBehavior : MonoBehaviour {
 				s *= PressedScaleMultiplier;
 				trans.localScale = s;
 			}
-			if (sprite != null) {
+			if (dimmed) {
+				// Still dimmed from an activeOnUp release; savedColor keeps the original color.
+			} else if (sprite != null) {
 				savedColor = sprite.color;
 				Color temp = sprite.color;
 				temp.a *= PressedOpacityMultiplier;
@@ -69,7 +72,7 @@ public class GenericButtonBehavior : MonoBehaviour {
 				temp.a *= PressedOpacityMultiplier;
 				textmeshpro.color = temp;
 			}
-
+			dimmed = true;
 		}
 	}
 
@@ -104,6 +107,7 @@ public class GenericButtonBehavior : MonoBehaviour {
 		}
 
 		if (resetColor) {
+			dimmed = false;
 			if (sprite != null) {
 				sprite.color = savedColor;
 			} else if (slicedSprite != null) {

@@ -106,7 +106,7 @@ public class OpeningButton : MonoBehaviour {
             {
                 DontDestroyOnLoad(a.gameObject);
 
-                a.GetComponent<AudioListener>().enabled = false;
+                a.GetComponent<AudioListener>().enabled = !opening.activeSelf;
             }
         }
 

@@ -8,14 +8,14 @@ public class VolumeChecker : MonoBehaviour {
         switch (checkType)
         {
             case "BgOff":
-                // This only runs while already enabled, so SetActive(true) has no effect here.
+                // The off indicator hides itself while the sound it stands for is on.
                 if (GameData.BgOn) {
-                    gameObject.SetActive(true);
+                    gameObject.SetActive(false);
                 }
                 break;
             case "SfxOff":
                 if (GameData.SfxOn) {
-                    gameObject.SetActive(true);
+                    gameObject.SetActive(false);
                 }
                 break;
             default:

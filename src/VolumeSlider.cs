@@ -40,6 +40,10 @@ public class VolumeSlider : MonoBehaviour {
         mouseManager.OnSave += surrenderVolume;
     }
 
+    void OnDestroy() {
+        mouseManager.OnSave -= surrenderVolume;
+    }
+
     // Update is called once per frame
     void Update() {
 
@@ -96,8 +100,7 @@ public class VolumeSlider : MonoBehaviour {
             GameObject.Find("Speakers").GetComponent<AudioSource>().volume = (GameData.BgOn == true ? sig.getVol() : 0);
             Debug.Log("Actual: " + GameObject.Find("Speakers").GetComponent<randomSpeaker>().audioStore[0].length);
             Debug.Log("AVERAGE: " + AverageVols());
-            // The music source volume follows the average clip length, not the slider.
-            sig.mainbg.volume = Mathf.InverseLerp(26, 67, AverageVols());
+            sig.mainbg.volume = (GameData.BgOn == true ? sig.getVol() : 0);
             GameData.BgVol = sig.getVol();
         }
     }

@@ -13,6 +13,10 @@ public class VolumeUpdater : MonoBehaviour {
         mouseManager.OnSave += surrenderVolume;
 	}
 
+    void OnDestroy () {
+        mouseManager.OnSave -= surrenderVolume;
+    }
+
     private void surrenderVolume() {
         // The cast to int truncates rather than rounds.
         meshText.text = "" + ((int)(transform.parent.GetComponent<UISignal>().Volume*100));

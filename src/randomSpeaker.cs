@@ -32,7 +32,7 @@ public class randomSpeaker : MonoBehaviour
 
     public void EndParty()
     {
-        for (int h = 0; h < 4; h++)
+        for (int h = 0; h < transform.childCount; h++)
         {
             //Start a reducing volume fade coroutine
             StartCoroutine(VolumeChange((GameData.BgOn ? aveVol : 0), 0, 0.5f, h));
@@ -57,8 +57,9 @@ public class randomSpeaker : MonoBehaviour
         {
             randomNumber = Random.Range(0, audioStore.Count);
 
-            // The clip index mod 4 picks the speaker, so a clip always plays on the same speaker.
-            int i = randomNumber % 4;
+            // The clip index mod the speaker count picks the speaker, so a clip always plays on the
+            // same speaker.
+            int i = randomNumber % transform.childCount;
 
             //check if the speaker is free
             if (!speaker[i].GetComponent<AudioSource>().isPlaying)
