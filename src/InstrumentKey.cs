@@ -28,6 +28,7 @@ public class InstrumentKey : MonoBehaviour {
 		trueRect.center -= new Vector2(touchRect.width, touchRect.height) * 0.5f;
 		TouchArray slides = VoInput.GetSlides();
 		int slidesCount = slides.Count();
+		bool keyTouched = false;
 		for(int i=0; i<slidesCount; i++) {
 			Slide thisSlide = (Slide)slides.Get(i);
 			// Both the start and the current point must lie in the key, and flicks never count, so
@@ -35,8 +36,9 @@ public class InstrumentKey : MonoBehaviour {
 			bool tapIsInKey = trueRect.Contains(VoInput.WorldPos(thisSlide.startPos)) && trueRect.Contains(VoInput.WorldPos(thisSlide.curPos)) && !thisSlide.flick;
 			if (tapIsInKey) {
 				thisSlide.consumed = true;
-				// pressing keeps a held touch from replaying the note every frame; it resets only
-				// when a slide inside the key is released.
+				keyTouched = true;
+				// pressing keeps a held touch from replaying the note every frame; it resets when a
+				// slide inside the key is released, or when no slide is in the key any more.
 				if (!pressing) {
 					pressing = true;
 					sound.Play();
@@ -50,6 +52,7 @@ public class InstrumentKey : MonoBehaviour {
 				}
 			}
 		}
+		pressing = pressing && keyTouched;
 	}
 	
 	void OnDrawGizmos() {

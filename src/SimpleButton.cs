@@ -105,7 +105,7 @@ public class SimpleButton : MonoBehaviour {
 				// Lower slideWasUsed down because it's less safe than buttonWasTouched.
 				// Lower setting the button to touched, because once high
 				// the boolean buttonWasTouched remains high.
-				if (slideTouchesButton) {
+				if (slideTouchesButton && !disabled) {
 					// Every slide over the button is consumed, but only the first one sets the
 					// button's state.
 					slide.consumed = true;
@@ -143,7 +143,7 @@ public class SimpleButton : MonoBehaviour {
 			}
 		}
 		// Disabled buttons cannot be touched.
-		touched = touched && !disabled;
+		buttonWasTouched = buttonWasTouched && !disabled;
 		if (touched != buttonWasTouched) {
 			touched = buttonWasTouched;
 			Refresh();

@@ -91,6 +91,8 @@ public class TitleMenu : MonoBehaviour {
 
 				//This resets params when the ad sucessfully completes
 				transform.FindChild("1player/survival").SendMessage("resetParams", true);
+				// The one-player menu stays open, so the mode stays one-player for the back key.
+				return;
 			}
 			else
 			{
@@ -102,7 +104,6 @@ public class TitleMenu : MonoBehaviour {
 			}
 		}
 
-		// This is set even when survival showed an ad instead of loading.
 		currentMode = modeIn;
 	}
 
