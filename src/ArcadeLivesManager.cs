@@ -33,19 +33,19 @@ public class ArcadeLivesManager : MonoBehaviour
 		livesObjects[numLives].BroadcastMessage("setNumBlocks", 44);
 		
 		// this is hardcoded a bit to play nice with the BIG text animation
-		StartCoroutine(delayStartAnimation(delay+0.5f));
+		StartCoroutine(delayStartAnimation(delay+0.5f, numLives));
 		
 	}
 	
 	/// <summary>
-	/// Reads numLives after the wait, so a second LostLife inside the delay would make both
-	/// coroutines animate the same, newer slot.
+	/// Animates the slot that its LostLife used up, so a second LostLife inside the delay animates
+	/// its own slot.
 	/// </summary>
-	IEnumerator delayStartAnimation(float delay)
+	IEnumerator delayStartAnimation(float delay, int slot)
 	{
 		
 		yield return new WaitForSeconds(delay);
 		
-		livesObjects[numLives].GetComponent<Animation>().Play();
+		livesObjects[slot].GetComponent<Animation>().Play();
 	}
 }

@@ -126,7 +126,7 @@ public class CharacterDictionary : MonoBehaviour {
         D_BeerP2[6] = new KeyValuePair<Vector2, Vector2>(new Vector2(1792, 0), new Vector2(256, 256));
         D_BeerP2[7] = new KeyValuePair<Vector2, Vector2>(new Vector2(2048, 2176), new Vector2(256, 256));
         D_BeerP2[8] = new KeyValuePair<Vector2, Vector2>(new Vector2(1024, 1024), new Vector2(256, 256));
-        D_BeerP2[9] = new KeyValuePair<Vector2, Vector2>(new Vector2(1040, 2048), new Vector2(256, 256));
+        D_BeerP2[9] = new KeyValuePair<Vector2, Vector2>(new Vector2(1024, 2048), new Vector2(256, 256));
     }
 
 }

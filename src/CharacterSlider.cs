@@ -249,6 +249,7 @@ public class CharacterSlider : MonoBehaviour {
 									// The next finger's position is rebased so the row does not
 									// jump to it.
 									inputPos = screenPointInputPos;
+									newInput = screenPointInputPos;
 									break;
 								}
 							}

@@ -15,6 +15,7 @@ public class LerpToScale : MonoBehaviour {
 	//internal light things
 	private float t;
 	private Vector3 originalScale;
+	private Vector3 startScale;
 	/// <summary>
 	/// An x of positive infinity is the sentinel for "no target"; Update skips all easing until
 	/// SetTarget stores a real value.
@@ -60,23 +61,24 @@ public class LerpToScale : MonoBehaviour {
 				else
 				{
 					// Without a duration, t runs 0..1 at speed per second, so speed 5 finishes in
-					// 0.2 s. Duration stays -1 here and is still passed as d, so t/d is negative.
+					// 0.2 s, and the easing is given a d of 1.
 					float interval = ignoreTimeScale?(thisInterval - lastInterval) * speed:Time.deltaTime * speed;
 					
 					t = Mathf.Clamp01(t + interval);
 				}
 				
+				float d = duration > 0.0f ? duration : 1.0F;
 				if (lerpType == LerpType.OutBack)
 				{
-					scale = BackEaseOut(t, originalScale, targetScale, duration);
+					scale = BackEaseOut(t, startScale, targetScale - startScale, d);
 				}
 				else if (lerpType == LerpType.Linear)
 				{
-					scale = Linear(t, originalScale, targetScale, duration);
+					scale = Linear(t, startScale, targetScale - startScale, d);
 				}
 				else
 				{
-					scale = QuadEaseOut(t, originalScale, targetScale, duration);
+					scale = QuadEaseOut(t, startScale, targetScale - startScale, d);
 				}
 			}
 			
@@ -105,8 +107,8 @@ public class LerpToScale : MonoBehaviour {
 	public void SetTarget( Vector3 target ) 
 	{
 		// Easing starts from the current scale, so retargeting mid-tween carries on from where the
-		// object is now.
-		originalScale = transform.localScale;
+		// object is now; the origin stays the scale recorded at Start.
+		startScale = transform.localScale;
 		t = 0.0F;
 		
 		targetScale = target;
@@ -117,8 +119,7 @@ public class LerpToScale : MonoBehaviour {
 	Vector3 BackEaseOut(float t, Vector3 b, Vector3 c, float d)
 	{
 	    float s = 1.70158F;
-	    // The c argument is the end scale itself, not the change from b, so at t = d this returns
-	    // b + c rather than c.
+	    // The c argument is the change from b, so at t = d this returns b + c, the end scale.
 	    return c*(((t=t/d-1)*t*(s*t + s) + 1)) + b;
 	}
 	

@@ -73,8 +73,9 @@ public class ParticleManager : MonoBehaviour {
 
 	private void newBurst( BlockParticleGroup grp ){
 		grp.setIndex( currentIndex );
-		// Wraps the ring start index, e.g. with 256 slots, index 250 plus 12 gives 6.
-		currentIndex += grp.getCount();
+		// A burst takes twice its count in slots (see blockBreakAnim). Wraps the ring start index,
+		// e.g. with 256 slots, index 250 plus a 12-slot burst gives 6.
+		currentIndex += grp.getCount()*2;
 		if( currentIndex >= particleTransforms.Length){
 			currentIndex = currentIndex - particleTransforms.Length;
 		}

@@ -287,12 +287,12 @@ public class VersusBar : MonoBehaviour {
 				slider.position = pos;
 
 				float timer = Time.time - shakeStartTime;
-				// Shrinks from 1 to 0.7 over shakeLength. The scale is computed into ls, but ls is
-				// not written back here.
+				// Shrinks from 1 to 0.7 over shakeLength.
 				float scale = Mathf.Clamp(Mathfx.map(timer, 0, shakeLength, 1, 0.7f), 0.7f, 1);				
 				Vector3 ls = slider.localScale;
 				ls.x = scale;
 				ls.y = scale;
+				slider.localScale = ls;
 
 				if(timer >= shakeLength){
 					// Reaching loseNum ends the game with 0, anything else with 1.
@@ -523,6 +523,7 @@ public class VersusBar : MonoBehaviour {
 		winNum = 20;
 		loseNum = 44;
 		currentNum = 32;
+		truncated = 0;
 		
 		intermediateAnimator anim = GameObject.Find("slider_ping").GetComponent<intermediateAnimator>();
 		stretchLine.transform.localScale = new Vector3(1,0,1);

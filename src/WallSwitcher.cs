@@ -35,12 +35,12 @@ public class WallSwitcher : MonoBehaviour {
         if (IsOff) {
             uCol.a = 0;
             unsafeSprite.color = uCol;
-            toggler = false;
+            toggler = true;
             transform.eulerAngles = new Vector3(0, 0, transform.eulerAngles.z);
         } else {
             sCol.a = 0;
             safeSprite.color = sCol;
-            toggler = true;
+            toggler = false;
             transform.eulerAngles = new Vector3(0, 0, transform.eulerAngles.z);
         }
     }

@@ -40,11 +40,11 @@ public class intermediateAnimator : MonoBehaviour {
 		if (targetColor.a != 0.0f)
 		{
 			color = Color.Lerp(color, targetColor, Time.deltaTime * lerpSpeed);
-			// Lerp only nears the target, so it snaps once each channel is within 0.01. Alpha is
-			// not compared.
+			// Lerp only nears the target, so it snaps once each channel, alpha too, is within 0.01.
 			if (Mathf.Abs(targetColor.r - color.r) < 0.01f &&
 				Mathf.Abs(targetColor.g - color.g) < 0.01f &&
-				Mathf.Abs(targetColor.b - color.b) < 0.01f)
+				Mathf.Abs(targetColor.b - color.b) < 0.01f &&
+				Mathf.Abs(targetColor.a - color.a) < 0.01f)
 			{
 				color = targetColor;
 				targetColor = Color.clear;

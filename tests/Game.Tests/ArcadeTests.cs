@@ -135,6 +135,24 @@ public class ArcadeTests
     }
 
     [Fact]
+    public void ARematchAfterAnOvertimeTruncateStartsTheBarAfresh()
+    {
+        StartRun("beginner");
+        World.Run("wait 4.5");
+        Board board = TheBoard();
+        // The overtime truncate that the bar makes after one play of its music.
+        board.versusBar.Truncate();
+        World.Run("wait 1");
+        board.startGameOver(1);
+        World.Run("wait 4", "tap Menu/rematch", "wait 4");
+        Assert.False(board.gameOver);
+        // The CPU pushes the bar to its end: the stretch line reaches the untruncated bar's length.
+        World.Run("wait 50");
+        Assert.True(board.gameOver);
+        Assert.Equal(-9.5f, board.versusBar.slider.Find("StretchLine").localScale.y, 3);
+    }
+
+    [Fact]
     public void WithVideoSharingAnArcadeMatchRecordsUntilTwoSecondsAfterItsEnd()
     {
         StartRun("beginner", true);
