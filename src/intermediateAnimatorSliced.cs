@@ -35,7 +35,8 @@ public class intermediateAnimatorSliced : MonoBehaviour {
 			color = Color.Lerp(color, targetColor, Time.deltaTime * lerpSpeed);
 			if (Mathf.Abs(targetColor.r - color.r) < 0.01f &&
 				Mathf.Abs(targetColor.g - color.g) < 0.01f &&
-				Mathf.Abs(targetColor.b - color.b) < 0.01f)
+				Mathf.Abs(targetColor.b - color.b) < 0.01f &&
+				Mathf.Abs(targetColor.a - color.a) < 0.01f)
 			{
 				color = targetColor;
 				targetColor = Color.clear;
