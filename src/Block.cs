@@ -789,7 +789,7 @@ public class Block : MonoBehaviour {
             stunRing.setAngle(1f - stunTime / unStunMaxTime);
         }
 
-        nineSlice.SetDarken(1f);
+        nineSlice.SetDarken(stunVal);
         nineSlice.setFaceActive(false);
         buttonBase.SetActive(true);
         nineSlice.buttonPress(player, false);
@@ -965,7 +965,7 @@ public class Block : MonoBehaviour {
                     switchingSides = false;
 
                     GameObject hit = CFX_SpawnSystem.GetNextObject(hitEffect, true);
-                    hit.GetComponent<ParticleSystem>().startColor = new Color(241f, 241f, 241f);
+                    hit.GetComponent<ParticleSystem>().startColor = new Color(0.94509804f, 0.94509804f, 0.94509804f);
                     hit.GetComponent<ParticleSystem>().startSize = 0.25f;
                     float hitY = player == 0 ? transform.position.y : transform.position.y - height + 0.1f;
                     hit.transform.position = new Vector3(transform.position.x + (width * 0.5f - 0.1f), hitY, transform.position.z - 1f);
@@ -1008,7 +1008,7 @@ public class Block : MonoBehaviour {
             switchingSides = false;
 
             GameObject hit = CFX_SpawnSystem.GetNextObject(hitEffect, true);
-            hit.GetComponent<ParticleSystem>().startColor = new Color(241f, 241f, 241f);
+            hit.GetComponent<ParticleSystem>().startColor = new Color(0.94509804f, 0.94509804f, 0.94509804f);
             float hitY = player == 0 ? transform.position.y : transform.position.y - 1f;
             hit.transform.position = new Vector3(transform.position.x + 0.5f, hitY, transform.position.z - 1f);
             stun(groupSize);

@@ -367,12 +367,12 @@ public class BlockDragGesture{
 				//Constrain axis up/down
 				if(thisSlice.anchor == "bottom" || thisSlice.anchor == "top")
 				{
-					limitAxis = 0;
+					limitAxis = 1;
 				}
 				//constrain axis left/right
 				else if(thisSlice.anchor == "left" || thisSlice.anchor == "right")
 				{
-					limitAxis = 1;
+					limitAxis = 0;
 				} 
 				
 			}
@@ -530,9 +530,8 @@ public class BlockDragGesture{
 	void setPlacholder(int indexIn, float xIn, float yIn, float zIn){
 		board.players[player].BlockPlaceholder[indexIn].transform.localPosition = new Vector3(xIn, yIn, zIn);
 
-		// The grid cell always receives the first placeholder of this gesture (index*2), whatever
-		// indexIn is passed.
-		board.grid[-(int)yIn, (int)xIn].setCurrentBlock(board.players[player].BlockPlaceholder[index*2].gameObject);
+		// The grid cell receives the placeholder that was placed there.
+		board.grid[-(int)yIn, (int)xIn].setCurrentBlock(board.players[player].BlockPlaceholder[indexIn].gameObject);
 		board.updateLowest(false);
 	}
 	

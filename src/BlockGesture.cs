@@ -425,7 +425,7 @@ public class BlockGesture
 
 		
 		//if the next block is a valid block, switch on it
-		if(addX==-1 && l==1 || addX==1 && r==1 || addY==-1 && u==1 || addY==1 && d==1)
+		if(addX==-1 && l==-1 || addX==1 && r==1 || addY==-1 && u==1 || addY==1 && d==-1)
 		{
 			switchBlock=board.grid[y+addY,x+addX].getCurrentBlock(true).transform;
 			switchx=x+addX;
@@ -738,6 +738,7 @@ public class BlockGesture
 			isActive=false;
 			thisBlock.SendMessage("setHighlight",false);
 			fingerId = -1;		
+			returnPlaceholders();
 			player=-1;
 			axis=string.Empty;
 			switchBlock=null;

@@ -1675,7 +1675,7 @@ public class Board : MonoBehaviour {
         k++;
         // A block is marked as the front of its column only on the leading row, and only if that
         // row is not already the column's lowest opening.
-        if (tlY+i == direction && tlY + i != players[player].lowestOpening[j]) {
+        if (tlY+i == direction && tlY + i != players[player].lowestOpening[tlX + j]) {
           newGroup[j,i].startForefrontBlock();
         }
 
@@ -1695,7 +1695,7 @@ public class Board : MonoBehaviour {
     for (int p = 0; p < w; p++) {
 
       // Columns already at the opening get no followers, because they stun in place.
-      if (direction == players[player].lowestOpening[p]) {
+      if (direction == players[player].lowestOpening[tlX + p]) {
         continue;
       }
 
@@ -1715,8 +1715,7 @@ public class Board : MonoBehaviour {
 
         for (int b = 0; b < h; b++) {
 
-          // Here the opening is read at tlX+a, while the forefront test above reads it at j
-          // without tlX.
+          // The opening is read at the board column tlX+a, as in the tests above.
           if (direction != players[player].lowestOpening[tlX + a]) {
             newGroup[a,b].setGroupSize(w*h);
             newGroup[a,b].continueFall(speedIn);

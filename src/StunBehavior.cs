@@ -32,7 +32,9 @@ public class StunBehavior : MonoBehaviour
                 setAngle(targetArcVal);
             }
             else {
-                setAngle(val);
+                // Not setAngle, which would also make this step the target.
+                arcVal = val;
+                arcMat.SetFloat("_Clip", arcVal);
             }
         }
     }

@@ -167,8 +167,7 @@ public sealed class VoInput : VoSingleton<VoInput>
                 continue;
             }
 
-            // If all slots are busy, gi stays -1, which the assert does not catch because -1 is
-            // below MAX_TOUCHES.
+            // If all slots are busy, gi stays -1: the assert reports it and the touch is skipped.
             if (gi == -1)
             {
                 // we have a new touch.
@@ -181,7 +180,11 @@ public sealed class VoInput : VoSingleton<VoInput>
                         break;
                     }
                 }
-                VoHelp.Assert(gi < VoInput.MAX_TOUCHES, "Ran out of touches!");
+                VoHelp.Assert(gi != -1, "Ran out of touches!");
+                if (gi == -1)
+                {
+                    continue;
+                }
             }
             else if (t.phase == TouchPhase.Began)
             {
@@ -321,7 +324,7 @@ public sealed class VoInput : VoSingleton<VoInput>
     {
         for (int i = 0; i < VoInput.MAX_TOUCHES; i++)
         {
-            if (gestures[i].touchID == touchID)
+            if (gestures[i].active && gestures[i].touchID == touchID)
             {
                 return i;
             }
@@ -622,6 +625,8 @@ public sealed class VoInput : VoSingleton<VoInput>
         /// </summary>
         public void End(bool released)
         {
+            // The flick or tap below reports the finger that made it, even as the slot is freed.
+            int id = touchID;
             if (released)
             {
                 if (touchID < 0)
@@ -651,7 +656,7 @@ public sealed class VoInput : VoSingleton<VoInput>
                     f.dir = outV.normalized;
                     f.onRelease = released;
                     f.startPos = startPos;
-                    f.touchID = touchID;
+                    f.touchID = id;
 
                     canFlick = false;
                     return;
@@ -671,7 +676,7 @@ public sealed class VoInput : VoSingleton<VoInput>
                 {
                     // tap
                     Tap i = VoInput.AddTouch(VoInput.I.taps) as Tap;
-                    i.touchID = this.touchID;
+                    i.touchID = id;
                     i.pos = saveCurPos;
 
                     if (tDiff < VoInput.DOUBLE_TAP_TIME && pmag < VoInput.DOUBLE_TAP_DIST)

@@ -207,6 +207,10 @@ public class tk2dSlice : MonoBehaviour {
 		stunCount.transform.localPosition = new Vector3(0, 0.015f, stunCount.transform.localPosition.z);
 		stunCount.transform.localEulerAngles = new Vector3(0,0,0);
 		
+		// A block may have no stun ring (Awake allows it).
+		if (stunRing == null) {
+			return;
+		}
 		stunRing.transform.parent = face.transform;
 		stunRing.transform.localPosition = new Vector3(0, 0, stunCount.transform.localPosition.z);
 		stunRing.transform.localEulerAngles = new Vector3(0,0,-90f);
@@ -218,6 +222,10 @@ public class tk2dSlice : MonoBehaviour {
 	}
 	
 	private void Highlight (bool on) {
+		// A block may have no highlight (Awake allows it).
+		if (highlight == null) {
+			return;
+		}
 		if (on) {
 			highlight.SetActive(true);
 			highlight.transform.localScale = new Vector3(1.25f, 1.25f, 1.25f);
@@ -226,6 +234,9 @@ public class tk2dSlice : MonoBehaviour {
 		}
 	}
 	private void deactivateHighlight () {
+		if (highlight == null) {
+			return;
+		}
 		highlight.transform.localScale = new Vector3(0.7f, 0.7f, 0.7f);
 		highlight.SetActive(false);
 	}
