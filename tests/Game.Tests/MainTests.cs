@@ -335,4 +335,63 @@ public class MainTests
         World.Run("tilt -1 0 0", "wait 1");
         Assert.True(fallen.transform.position.x < x - 5f);
     }
+
+    [Fact]
+    public void ABlockSquishedAgainstTheFloorSwapsOnlyUpOrDown()
+    {
+        StartMatch("versus");
+        Board board = TheBoard();
+        int row = board.getGridLength(0) - 1, x = 2;
+        Block block = board.getGridBlock(row, x), right = board.getGridBlock(row, x + 1);
+        // Pressed 1 below the floor, then 0.9 to the right: still squished down, it stays put.
+        int finger = Engine.FingerDown(Screen(Cell(board, x, row)));
+        for (int i = 1; i <= 20; i++)
+        {
+            Engine.Step();
+            Engine.FingerMove(finger, Screen(Cell(board, x, row) + new Vector3(i < 10 ? 0 : 0.09f * (i - 10), -0.1f * System.Math.Min(i, 10), 0)));
+        }
+        Engine.FingerUp(finger);
+        World.Run("wait 0.5");
+        Assert.Same(block, board.getGridBlock(row, x));
+        Assert.Same(right, board.getGridBlock(row, x + 1));
+    }
+
+    [Fact]
+    public void EachFingerKeepsItsOwnTouchSlotAndOneMoreThanTheSlotsIsLeftOut()
+    {
+        List<string> lines = StartMatch("versus");
+        Vector2 aside = Screen(new Vector3(6.5f, 0, 0)), button = Screen(GameObject.Find("PauseButton1").transform.position);
+        // Finger 0 lifts; finger 1 takes its slot and a new finger 0 a later one; then finger 1 lifts.
+        int first = Engine.FingerDown(aside);
+        Engine.Step();
+        Engine.FingerUp(first);
+        Engine.Step();
+        int other = Engine.FingerDown(aside);
+        Engine.Step();
+        int finger = Engine.FingerDown(button);
+        Engine.Step();
+        Engine.FingerUp(other);
+        Engine.Step();
+        for (int i = 1; i <= 20; i++)
+        {
+            Engine.FingerMove(finger, button + new Vector2(10f * i, 0));
+            Engine.Step();
+        }
+        Engine.FingerUp(finger);
+        World.Run("wait 0.5");
+        // It slid off the pause button, so the button does nothing.
+        Assert.Equal(1f, Time.timeScale);
+
+        // One finger more than there are slots: it is left out.
+        List<int> fingers = new List<int>();
+        for (int i = 0; i <= VoInput.MAX_TOUCHES; i++)
+        {
+            fingers.Add(Engine.FingerDown(aside + new Vector2(0, 20f * i)));
+        }
+        Engine.Step();
+        fingers.ForEach(Engine.FingerUp);
+        World.Run("wait 0.5");
+        Assert.DoesNotContain(lines, line => line.Contains("Exception"));
+        Assert.Contains("Error: Assertion failed: Ran out of touches!", lines);
+    }
 }
