@@ -105,6 +105,7 @@ public class SimpleButton : MonoBehaviour {
 				// Lower slideWasUsed down because it's less safe than buttonWasTouched.
 				// Lower setting the button to touched, because once high
 				// the boolean buttonWasTouched remains high.
+				// Disabled buttons cannot be touched.
 				if (slideTouchesButton && !disabled) {
 					// Every slide over the button is consumed, but only the first one sets the
 					// button's state.
@@ -142,8 +143,6 @@ public class SimpleButton : MonoBehaviour {
 				}
 			}
 		}
-		// Disabled buttons cannot be touched.
-		buttonWasTouched = buttonWasTouched && !disabled;
 		if (touched != buttonWasTouched) {
 			touched = buttonWasTouched;
 			Refresh();
