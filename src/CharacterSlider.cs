@@ -300,9 +300,7 @@ public class CharacterSlider : MonoBehaviour {
 
 			transform.position = temp;
 		} else if (targetX == 99) {
-			Vector3 temp = transform.position;
-			float tempx = getNearestX(transform.position.x, true);
-			targetX = tempx;
+			targetX = getNearestX(transform.position.x, true);
 
 		}
 
@@ -433,19 +431,19 @@ public class CharacterSlider : MonoBehaviour {
 	/// no entry, so it is not excluded.
 	/// </summary>
 	void setOpponentCharacter () {
-		List<string> tempList = new List<string> (loadCharacters);
-		for (int i = 0; i < tempList.Count; i++) {
-			if (tempList[i] == GameData.playerSelects[player]) {
-				tempList.RemoveAt(i);
+		List<string> otherSets = new List<string> (loadCharacters);
+		for (int i = 0; i < otherSets.Count; i++) {
+			if (otherSets[i] == GameData.playerSelects[player]) {
+				otherSets.RemoveAt(i);
 				break;
 			}
 		}
-		string[] characters = tempList.ToArray();
-		int rand = Random.Range (0, characters.Length);
+		string[] choices = otherSets.ToArray();
+		int rand = Random.Range (0, choices.Length);
 
 
-		int oppent = (player == 0 ? 1 : 0);
-		monitor.setCharacter (oppent, characters [rand]);
+		int opponent = (player == 0 ? 1 : 0);
+		monitor.setCharacter (opponent, choices [rand]);
 
 	}
 
