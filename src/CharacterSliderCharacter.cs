@@ -71,8 +71,7 @@ public class CharacterSliderCharacter : MonoBehaviour {
 			GetComponent<Animation>().Play("SelectGroupFlicked");
 			// Only a selected slot reports its new name, so flicking an unselected one changes its
 			// look but not the player's pick.
-			string s = (selected ? characterSet : string.Empty);
-			return s;
+			return (selected ? characterSet : string.Empty);
 		}
 		return string.Empty;
 	}

@@ -209,8 +209,7 @@ public class DifficultySliderMKII : MonoBehaviour {
 	/// </summary>
 	private float difficultyToPosition(float difficultyIn)
 	{
-		float posOut = ((difficultyIn-1) * tickIncrement) + tickSidePadding;
-		return posOut;
+		return ((difficultyIn-1) * tickIncrement) + tickSidePadding;
 	}
 
 	/// <summary>
@@ -218,7 +217,6 @@ public class DifficultySliderMKII : MonoBehaviour {
 	/// </summary>
 	private float sliderPosToDifficulty(float xPosIn)
 	{
-		float difOut = ((xPosIn - tickSidePadding) / tickIncrement) + 1;
-		return difOut;
+		return ((xPosIn - tickSidePadding) / tickIncrement) + 1;
 	}
 }
