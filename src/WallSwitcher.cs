@@ -16,13 +16,13 @@ public class WallSwitcher : MonoBehaviour {
 
     SpriteRenderer unsafeSprite;
     SpriteRenderer safeSprite;
-    Vector3 untouchedAngle;
+    Vector3 touchedAngle;
 
 	// Use this for initialization
 	void Start () {
         // The target angle while touched is the starting z plus changeoffset; on exit it returns
         // to the starting angle.
-        untouchedAngle = new Vector3(0, 0, transform.eulerAngles.z + changeoffset);
+        touchedAngle = new Vector3(0, 0, transform.eulerAngles.z + changeoffset);
         
         unsafeSprite = this.transform.Find("wallUnsafe").GetComponent<SpriteRenderer>();
         Color uCol = unsafeSprite.color;
@@ -80,7 +80,7 @@ public class WallSwitcher : MonoBehaviour {
             // other.
             iTween.Stop(gameObject);
             iTween.ValueTo(gameObject, iTween.Hash("from", transform.eulerAngles.z,
-                                "to", untouchedAngle.z,
+                                "to", touchedAngle.z,
                                "time", 0.3f,
                 "onupdatetarget", gameObject,
                  "onupdate", "AnimateWalls"));
@@ -93,7 +93,7 @@ public class WallSwitcher : MonoBehaviour {
         {
             iTween.Stop(gameObject);
             iTween.ValueTo(gameObject, iTween.Hash("from", transform.eulerAngles.z,
-                                "to", untouchedAngle.z - changeoffset,
+                                "to", touchedAngle.z - changeoffset,
                                "time", 0.3f,
                 "onupdatetarget", gameObject,
                  "onupdate", "AnimateWalls"));
