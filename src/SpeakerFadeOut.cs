@@ -13,16 +13,16 @@ public class SpeakerFadeOut : MonoBehaviour {
 
     private float AverageVols()
     {
-        float temp = 0;
+        float totalLength = 0;
         AudioSource[] speakers = GetComponentsInChildren<AudioSource>();
 
         for (int j = 0; j <speakers.Length; j++)
         {
-            temp += speakers[j].clip.length;
+            totalLength += speakers[j].clip.length;
         }
 
         // With no child sources, this divides by zero.
-        return temp / speakers.Length;
+        return totalLength / speakers.Length;
     }
 
     IEnumerator DecreaseVolumeCo(float newState, float time, int speakerNum) {

@@ -108,14 +108,14 @@ public class VolumeSlider : MonoBehaviour {
 
     private float AverageVols()
     {
-        float temp = 0;
-        List<AudioClip> speakers = GameObject.Find("Speakers").GetComponent<randomSpeaker>().audioStore;
+        float totalLength = 0;
+        List<AudioClip> clips = GameObject.Find("Speakers").GetComponent<randomSpeaker>().audioStore;
 
-        for (int j = 0; j < speakers.Count; j++)
+        for (int j = 0; j < clips.Count; j++)
         {
-            temp += speakers[j].length;
+            totalLength += clips[j].length;
         }
 
-        return temp / speakers.Count;
+        return totalLength / clips.Count;
     }
 }

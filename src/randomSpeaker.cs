@@ -41,14 +41,14 @@ public class randomSpeaker : MonoBehaviour
 
     private float AverageVols()
     {
-        float temp = 0;
+        float totalLength = 0;
 
         for (int j = 0; j < audioStore.Count; j++)
         {
-            temp += audioStore[j].length;
+            totalLength += audioStore[j].length;
         }
 
-        return temp / audioStore.Count;
+        return totalLength / audioStore.Count;
     }
 
     IEnumerator startAud()
