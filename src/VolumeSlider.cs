@@ -10,7 +10,7 @@ public class VolumeSlider : MonoBehaviour {
     private GameObject mainSignal;
     //Get a reference to the attached signal controller  
     private UISignal sig;
-    private bool slideBool;
+    private bool sliding;
 
     void OnEnable() {
         iTween.MoveTo(gameObject, iTween.Hash("easetype", "easeOutQuint",
@@ -48,10 +48,10 @@ public class VolumeSlider : MonoBehaviour {
     void Update() {
 
         // Dragging is toggled by clicking, and follows the pointer only while the button is held.
-        if (slideBool && Input.GetMouseButton(0)) {
-            Vector3 nGoal = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+        if (sliding && Input.GetMouseButton(0)) {
+            Vector3 pointerPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 
-            float newY = Mathf.Clamp(nGoal.y, sig.minY, sig.maxY);
+            float newY = Mathf.Clamp(pointerPos.y, sig.minY, sig.maxY);
 
             float newVolume = sig.convertTo_0_1(newY);
             sig.setVol(newVolume);
@@ -81,9 +81,9 @@ public class VolumeSlider : MonoBehaviour {
     }
 
     void OnMouseUpAsButton() {
-        slideBool = !slideBool;
+        sliding = !sliding;
 
-        if (slideBool) {
+        if (sliding) {
             sig.entirelyOnOff(true);
         } else {
             sig.entirelyOnOff(false);
