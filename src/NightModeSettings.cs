@@ -72,21 +72,21 @@ public class NightModeSettings : MonoBehaviour
 	
 	void doSwitch(){
 		if( PlayerPrefs.GetInt("nightMode") == 1 ){
-			Color tempC = cols[(int)newColor];
+			Color nightCol = cols[(int)newColor];
 			// Keeps the original alpha so faded or transparent objects stay that way.
-			tempC.a = originalCol.a;
+			nightCol.a = originalCol.a;
 			if (type == NightModeObjectType.Camera)
-				this.gameObject.GetComponent<Camera> ().backgroundColor = tempC;
+				this.gameObject.GetComponent<Camera> ().backgroundColor = nightCol;
 			else if (type == NightModeObjectType.TextMeshPro)
-				this.gameObject.GetComponent<TextMeshPro> ().color = tempC;
+				this.gameObject.GetComponent<TextMeshPro> ().color = nightCol;
 			else if (type == NightModeObjectType.TK2DSprite)
-				this.gameObject.GetComponent<tk2dSprite> ().color = tempC;
+				this.gameObject.GetComponent<tk2dSprite> ().color = nightCol;
 			else if (type == NightModeObjectType.TK2DSlicedSprite)
-				this.gameObject.GetComponent<tk2dSlicedSprite> ().color = tempC;
+				this.gameObject.GetComponent<tk2dSlicedSprite> ().color = nightCol;
 			else if (type == NightModeObjectType.Shader)
-				this.gameObject.GetComponent<MeshRenderer> ().material.SetColor ("_Color", tempC );
+				this.gameObject.GetComponent<MeshRenderer> ().material.SetColor ("_Color", nightCol );
 			else if (type == NightModeObjectType.TextMesh)
-				this.gameObject.GetComponent<TextMesh>().color = tempC;
+				this.gameObject.GetComponent<TextMesh>().color = nightCol;
 			switched = true;
 		} else if (switched) {
 			if (type == NightModeObjectType.Camera)

@@ -30,10 +30,10 @@ public class OpeningButton : MonoBehaviour {
         }
 
         //This breaks  when the program is first loaded up, so check if anything is found first.
-        GameObject temp = GameObject.Find("AchievementManager");
-        if (temp != null)
+        GameObject managerObject = GameObject.Find("AchievementManager");
+        if (managerObject != null)
         {
-            achievementManager = temp.GetComponent<AchievementManager>();
+            achievementManager = managerObject.GetComponent<AchievementManager>();
         }
     }
 
@@ -102,11 +102,11 @@ public class OpeningButton : MonoBehaviour {
 
         if (!GameData.SfxOn)
         {
-            foreach (AudioListener a in fxArray)
+            foreach (AudioListener listener in fxArray)
             {
-                DontDestroyOnLoad(a.gameObject);
+                DontDestroyOnLoad(listener.gameObject);
 
-                a.GetComponent<AudioListener>().enabled = !opening.activeSelf;
+                listener.GetComponent<AudioListener>().enabled = !opening.activeSelf;
             }
         }
 
@@ -119,11 +119,11 @@ public class OpeningButton : MonoBehaviour {
 
         if (!GameData.SfxOn)
         {
-            foreach (AudioListener a in fxArray)
+            foreach (AudioListener listener in fxArray)
             {
-                DontDestroyOnLoad(a.gameObject);
+                DontDestroyOnLoad(listener.gameObject);
 
-                a.GetComponent<AudioListener>().enabled = true;
+                listener.GetComponent<AudioListener>().enabled = true;
             }
         }
     }
