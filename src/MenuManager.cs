@@ -249,9 +249,9 @@ public class MenuManager : MonoBehaviour {
 	/// </summary>
 	public void setPauseRotation(int playerIn)
 	{
-		Vector3 temp = playArrow.localEulerAngles;
-		temp.z = playerIn == 0 ? 180.0F : 0.0F;
-		playArrow.localEulerAngles = temp;
+		Vector3 arrowAngles = playArrow.localEulerAngles;
+		arrowAngles.z = playerIn == 0 ? 180.0F : 0.0F;
+		playArrow.localEulerAngles = arrowAngles;
 		Vector3 playPos = playArrow.localPosition;
 		playPos.x = playerIn == 0 ? -0.07f : 0.07f;
 		playArrow.localPosition = playPos;
@@ -375,14 +375,14 @@ public class MenuManager : MonoBehaviour {
 		
 	void activateSurvivalShare(string scoreIn)
 	{
-		ShareButton temp = menuItems["share image"].GetComponent<ShareButton>();
-		temp.setShareText("I scored " + scoreIn + " in @bitbitblocks survival mode!");
+		ShareButton shareButton = menuItems["share image"].GetComponent<ShareButton>();
+		shareButton.setShareText("I scored " + scoreIn + " in @bitbitblocks survival mode!");
 	}
 	
 	void activateOnePlayerShare()
 	{
-		ShareButton temp = menuItems["share image"].GetComponent<ShareButton>();
-		temp.setShareText("I just beat level " + Mathf.RoundToInt(GameData.CPUdifficulty) + " in @bitbitblocks!");
+		ShareButton shareButton = menuItems["share image"].GetComponent<ShareButton>();
+		shareButton.setShareText("I just beat level " + Mathf.RoundToInt(GameData.CPUdifficulty) + " in @bitbitblocks!");
 	}
 
 }

@@ -117,7 +117,7 @@ public class ModeManager : MonoBehaviour
 	/// <summary>
 	/// Index -1 means the slider has no label; index 1 slides to y -1.26, anything else to 1.26.
 	/// </summary>
-	private void SetCharSelectActive( GameObject go, bool active, int index = -1 )
+	private void SetCharSelectActive( GameObject slider, bool active, int index = -1 )
 	{
 		if( active )
 		{
@@ -125,9 +125,9 @@ public class ModeManager : MonoBehaviour
 			{
 				CharacterSliderLabel[index].gameObject.SetActive( true );
 			}
-			go.SetActive( true );
+			slider.SetActive( true );
 			float y = index == 1 ? -1.26f : 1.26f;
-			go.SendMessage( "SetTarget", new Vector3(0, y, 0) );
+			slider.SendMessage( "SetTarget", new Vector3(0, y, 0) );
 		}
 		else
 		{
@@ -137,8 +137,8 @@ public class ModeManager : MonoBehaviour
 			}
 			// The slider is sent home before deactivation, because an inactive object does not
 			// receive the message.
-			go.SendMessage( "ReturnToOrigin", false );
-			go.SetActive( false );
+			slider.SendMessage( "ReturnToOrigin", false );
+			slider.SetActive( false );
 		}
 	}
 

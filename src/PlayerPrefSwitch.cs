@@ -51,8 +51,8 @@ public class PlayerPrefSwitch : MonoBehaviour {
 		}
 	}
 	
-	private void SetValue(int flag){
-		currentValue = flag;
+	private void SetValue(int value){
+		currentValue = value;
 		SetCheck();
 		PlayerPrefs.SetInt(pref,currentValue);
 	}
