@@ -163,8 +163,7 @@ public class CharacterSlider : MonoBehaviour {
 
 		Vector3 inputTemp = transform.InverseTransformPoint(hit2D.Point);
 
-		// The hit is mapped to a slot index, clamped to the valid range; for example x 6.86 with
-		// increment 3.43 gives slot 2.
+		// The hit is mapped to a slot index, clamped to the valid range.
 		int inputted = Mathf.RoundToInt( Mathf.Clamp(invert * getNearestX(inputTemp.x, false) / xIncrements, 0, characters.Length-1) );
 		
 		// Taps are ignored while the row is still coasting fast, so a fling is not read as a pick.
@@ -347,8 +346,7 @@ public class CharacterSlider : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Average speed over the history window, at most about 0.1 seconds. For example, 0.5 units
-	/// over 0.05 seconds gives 10 units per second.
+	/// Average speed over the history window, at most about 0.1 seconds.
 	/// </summary>
 	float getHistoryVelocity () {
 		if (inputHistory.Count > 1) {
@@ -377,7 +375,6 @@ public class CharacterSlider : MonoBehaviour {
 
 	/// <summary>
 	/// Rounds to the nearest multiple of the increment in magnitude, then applies the side's sign.
-	/// For example, with increment 3.43, 5.0 rounds to 6.86 and 5.1 rounds to 6.86.
 	/// </summary>
 	float getNearestX (float xIn, bool localize) {
 		float inc; 

@@ -144,8 +144,7 @@ public class DifficultySliderMKII : MonoBehaviour {
 		colliderSize.x = (width * widthIn) + 1f;
 		collider.size = colliderSize;
 
-		// Ten ticks span nine gaps; for example, a width of 8 gives (8 − 0.32) / 9, about 0.853
-		// per tick.
+		// Ten ticks span nine gaps.
 		tickIncrement = ((widthIn * width) - (tickSidePadding * 2)) / (difficultyTicks.Length - 1);
 		for (int i = 0; i < difficultyTicks.Length; i++) 
 		{

@@ -42,7 +42,7 @@ public class DifficultySliderMKIIBlock : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Size grows by half a cell per level; for example, difficulty 3 gives 2. Level 12 goes back
+	/// Size grows by half a cell per level. Level 12 goes back
 	/// to size 1 and gets a distinct face instead.
 	/// </summary>
 	private float getTargetSize()

@@ -133,8 +133,7 @@ public class InstrumentManager : MonoBehaviour {
 		if (trackedKeyCount < sequenceCheck.Length) {
 			return false;
 		}
-		// Compares only the newest taps: with 10 tracked and a 4-note tune, offset is 6 and
-		// indices 6 to 9 are checked.
+		// Compares only the newest taps.
 		int offset = trackedKeyCount > sequenceCheck.Length ? trackedKeyCount - sequenceCheck.Length : 0;
 		for(int i=0; i<sequenceCheck.Length; i++) {
 			if (sequenceCheck[i] != trackedKeys[i + offset].key) {

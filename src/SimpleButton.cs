@@ -74,8 +74,7 @@ public class SimpleButton : MonoBehaviour {
 	public virtual void Update() {
 		if (!touchable) { return; }
 		Rect rect = touchRect;
-		// Moves the rect to world space and then back by half its size. Example: a 2x2 rect at
-		// (0,0) on a button at (5,5) ends up centred on (5,5).
+		// Moves the rect to world space and then back by half its size.
 		rect.center += (Vector2)trans.position;
 		// Position is referring to the center of the button.
 		rect.center -= new Vector2(touchRect.width, touchRect.height) * .5f;

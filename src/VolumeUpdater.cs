@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Shows the parent signal's volume as a whole percentage on save; for example, 0.456 shows 45.
+/// Shows the parent signal's volume as a whole percentage on save.
 /// </summary>
 public class VolumeUpdater : MonoBehaviour {
 

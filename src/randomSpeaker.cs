@@ -23,8 +23,7 @@ public class randomSpeaker : MonoBehaviour
             speaker[i] = gameObject.transform.GetChild(i);
         }
 
-        // The average clip length mapped from the 26 to 67 s range to 0 to 1, then scaled by 0.8;
-        // an average of 46.5 s gives 0.4.
+        // The average clip length mapped from the 26 to 67 s range to 0 to 1, then scaled by 0.8.
         aveVol = Mathf.InverseLerp(26, 67, AverageVols()) * 0.8f;
 
         StartCoroutine(startAud());
