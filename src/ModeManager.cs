@@ -126,7 +126,7 @@ public class ModeManager : MonoBehaviour
 				CharacterSliderLabel[index].gameObject.SetActive( true );
 			}
 			slider.SetActive( true );
-			float y = index == 1 ? -1.26f : 1.26f;
+			float y = index == 1 ? -charSliderY : charSliderY;
 			slider.SendMessage( "SetTarget", new Vector3(0, y, 0) );
 		}
 		else
