@@ -25,7 +25,7 @@ public class SpeakerFadeOut : MonoBehaviour {
         return totalLength / speakers.Length;
     }
 
-    IEnumerator DecreaseVolumeCo(float newState, float time, int speakerNum) {
+    IEnumerator DecreaseVolumeCo(float targetVolume, float time, int speakerNum) {
         float t = 0;
         float start = (GameData.BgOn ? aveVol : 0);
         GetComponentInChildren<AudioSource>().volume = start;
@@ -33,7 +33,7 @@ public class SpeakerFadeOut : MonoBehaviour {
         while (t < time) {
             t += Time.deltaTime;
             float n = t/time;
-            GetComponentInChildren<AudioSource>().volume = Mathf.Lerp(start, newState, n);
+            GetComponentInChildren<AudioSource>().volume = Mathf.Lerp(start, targetVolume, n);
 
             yield return null;
         }

@@ -160,10 +160,10 @@ public class TitleMenu : MonoBehaviour {
 			showBackButtonNow();
 	}
 
-	void setMainscreenGOsActive(bool flag)
+	void setMainscreenGOsActive(bool active)
 	{
 		for(int i = 0; i < mainscreenGOs.Length; i++)
-			mainscreenGOs[i].SetActive(flag);
+			mainscreenGOs[i].SetActive(active);
 	}
 
 	IEnumerator animateCoverOut()
