@@ -44,9 +44,9 @@ public class PlayerPrefSwitch : MonoBehaviour {
 		if (pref == "nightMode"){
 			// Night mode objects read the pref themselves, so it must be saved before this
 			// broadcast.
-			NightModeSettings[] arr = FindObjectsOfType<NightModeSettings> ();
-			for (int i = 0; i < arr.Length; i++ ){
-				arr[i].SendMessage("doSwitch");
+			NightModeSettings[] nightModeObjects = FindObjectsOfType<NightModeSettings> ();
+			for (int i = 0; i < nightModeObjects.Length; i++ ){
+				nightModeObjects[i].SendMessage("doSwitch");
 			}
 		}
 	}
