@@ -149,12 +149,12 @@ public class ParticleManager : MonoBehaviour {
 		obj.SetActive(false);
 	}
 
-	IEnumerator updateSlider(int adjusment, float delay){
+	IEnumerator updateSlider(int adjustment, float delay){
 		// Delay of 0.6 s is the 0.2 s burst plus the 0.4 s flight, so the bar moves as particles
 		// arrive.
 		yield return new WaitForSeconds(delay);
-		versusBar.SendMessage("updateSlider",adjusment);
-		if (adjusment != 0){
+		versusBar.SendMessage("updateSlider",adjustment);
+		if (adjustment != 0){
 			for( int i = 0; i < 2; i++ ){
 				GameObject effect = CFX_SpawnSystem.GetNextObject(hitFX,true);
 				effect.transform.position = sliderTarget[i].position;
