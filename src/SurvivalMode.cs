@@ -74,7 +74,7 @@ public class SurvivalMode : MonoBehaviour
 	float timeSinceLastGestureForHint = 5f;
 	float timeLastGestureEnded = 20f;
 	float timeOfLastPull = -20f;
-	float pullHintThreshhold = 30f;
+	float pullHintThreshold = 30f;
 	
 	void Awake()
 	{
@@ -122,13 +122,13 @@ public class SurvivalMode : MonoBehaviour
 			    Time.timeSinceLevelLoad - timeLastGroupWasMade > timeSinceLastGroupForHint &&
 			    Time.timeSinceLevelLoad - timeLastGestureEnded > timeSinceLastGestureForHint &&
 			    !fingerAnim.GetBool("swipedown") &&
-			    Time.timeSinceLevelLoad - timeOfLastPull > pullHintThreshhold)
+			    Time.timeSinceLevelLoad - timeOfLastPull > pullHintThreshold)
 			{
 				fingerAnim.SetBool("swipedown", true);
 			} else if (board.players[1].numGroupBlocks > maxNumBlocksForHint ||
 			           Time.timeSinceLevelLoad - timeLastGroupWasMade < timeSinceLastGroupForHint ||
 			           Time.timeSinceLevelLoad - timeLastGestureEnded < timeSinceLastGestureForHint ||
-			           Time.timeSinceLevelLoad - timeOfLastPull < pullHintThreshhold)
+			           Time.timeSinceLevelLoad - timeOfLastPull < pullHintThreshold)
 			{
 				if (fingerAnim.GetBool("swipedown"))
 				{
