@@ -180,20 +180,20 @@ public class SurvivalMode : MonoBehaviour
 			// The column with the lowest lowestOpening value in this range gets the forefront
 			// flag.
 			int forefrontIndex = startIndex;
-			for (int i1 = startIndex; i1 < endIndex; i1++)
+			for (int column = startIndex; column < endIndex; column++)
 			{
-				if (board.players[1].lowestOpening[i1] < board.players[1].lowestOpening[forefrontIndex])
+				if (board.players[1].lowestOpening[column] < board.players[1].lowestOpening[forefrontIndex])
 				{
-					forefrontIndex = i1;
+					forefrontIndex = column;
 				}
 			}
 
-			for (int i1 = startIndex; i1 < endIndex; i1++)
+			for (int column = startIndex; column < endIndex; column++)
 			{
 				Block block = board.BlockPrefab.Spawn ().GetComponent<Block> ();
-				block.returnToBoard(i1, -0.99f, 1);
+				block.returnToBoard(column, -0.99f, 1);
 				block.resize(1, 1);
-				if (i1 == forefrontIndex)
+				if (column == forefrontIndex)
 					block.isForefrontBlock = true;
 				block.setCharacter(UnityEngine.Random.Range(0, 4));
 				block.switchingSides = true;
@@ -277,13 +277,13 @@ public class SurvivalMode : MonoBehaviour
 			// Blocks farther from the block that caused the loss turn gray later, 0.1 s per world
 			// unit, which gives a wave out from that block.
 			Vector2 loserBlockPos = (Vector2)loserBlock.position;
-			for (int i1 = 0; i1 < allBlocks.Length; i1++)
+			for (int i = 0; i < allBlocks.Length; i++)
 			{
 				float distance =
 					Vector2.Distance(loserBlockPos,
-					                 (Vector2)allBlocks[i1].transform.position);
+					                 (Vector2)allBlocks[i].transform.position);
 				
-				Transform pivot = allBlocks[i1].transform.FindChild("Pivot");
+				Transform pivot = allBlocks[i].transform.FindChild("Pivot");
 				if (pivot != null)
 				{
 					GameObject pivotSprite = pivot.gameObject;
@@ -388,9 +388,9 @@ public class SurvivalMode : MonoBehaviour
 	void unSetColumnsPanic()
 	{
 		// columnBG must hold at least one animator per board column.
-		for (int i1 = 0; i1 < board.grid.GetLength(1); i1++)
+		for (int column = 0; column < board.grid.GetLength(1); column++)
 		{
-			columnBG[i1].SetInteger("panic", 0);
+			columnBG[column].SetInteger("panic", 0);
 		}
 	}
 
