@@ -31,11 +31,11 @@ public class SurvivalColors : MonoBehaviour
 
 	void UpdateSprites()
 	{
-		for (int i1 = 0; i1 < sprites.Length; i1++)
+		for (int i = 0; i < sprites.Length; i++)
 		{
 			// Uses set and not index, so a saved name that is not in the list still has to be a
 			// key in charactercol.
-			sprites [i1].color = spriteDictionary.charactercol [set] [i1];
+			sprites [i].color = spriteDictionary.charactercol [set] [i];
 		}
 	}
 
