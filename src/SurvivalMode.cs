@@ -304,8 +304,8 @@ public class SurvivalMode : MonoBehaviour
 	public void explodedGroup(int groupSize, Block blockSent)
 	{
 		float pointsGiven =
-			UnityEngine.Mathf.Pow((float)groupSize, 2f);
-		float levelMultiplier = 1f + ((float)level-1f) * 0.5f;
+			UnityEngine.Mathf.Pow(groupSize, 2f);
+		float levelMultiplier = 1f + (level-1f) * 0.5f;
 		pointsGiven *= levelMultiplier;
 		timer.SendMessage("explodedGroup", Mathf.RoundToInt(pointsGiven));
 
