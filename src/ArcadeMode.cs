@@ -147,7 +147,7 @@ public class ArcadeMode : MonoBehaviour
 				// The first block is shifted left by half its width less 0.1, so it is centred on
 				// the origin; e.g. width 3 gives x = -1.45.
 				newBlock.transform.localPosition
-					= new Vector3(-((challengerSize.x-0.1f)/2.0f), (float)challengerSize.y, 0.0f);
+					= new Vector3(-((challengerSize.x-0.1f)/2.0f), challengerSize.y, 0.0f);
 				newTick.transform.localPosition
 					= new Vector3(-((challengerSize.x-0.1f)/2.0f) + (challengerSize.x-0.1f)/2.0f - 0.225f, -0.5f, 0.0f);
 				
@@ -160,7 +160,7 @@ public class ArcadeMode : MonoBehaviour
 				float endPosOfLast = (challengers[level,i-1].transform.localPosition.x + challengers[level,i-1].size.x);
 				
 				newBlock.transform.localPosition
-					= new Vector3(endPosOfLast + 1.7f, (float)challengerSize.y, 0.0f);
+					= new Vector3(endPosOfLast + 1.7f, challengerSize.y, 0.0f);
 				newTick.transform.localPosition
 					= new Vector3(endPosOfLast + 1.7f + (challengerSize.x-0.1f)/2.0f - 0.225f, -0.5f, 0.0f);
 			}
@@ -401,7 +401,7 @@ public class ArcadeMode : MonoBehaviour
 					// it tips as it falls.
 					newBlock.transform.rigidbody2D.AddForceAtPosition(new Vector2(0.0f, 300.0f), 
 						new Vector2(originalPosReal.x+(thisSize.x-0.1f)/2.0f+UnityEngine.Random.Range(0.05f, 0.15f), 
-							originalPosReal.y-(float)thisSize.y));
+							originalPosReal.y-thisSize.y));
 				}
 			}
 			else
@@ -417,12 +417,12 @@ public class ArcadeMode : MonoBehaviour
 				IntVector2 thisSize = challengers[level,round].size;
 				challengers[level,round].transform.rigidbody2D.AddForceAtPosition(new Vector2(0.0f, 400.0f), 
 					new Vector2(challengers[level,round].transform.position.x+(thisSize.x-0.1f)/2.0f+UnityEngine.Random.Range(0.05f, 0.15f), 
-						challengers[level,round].transform.position.y-(float)thisSize.y));
+						challengers[level,round].transform.position.y-thisSize.y));
 				
 				Debug.DrawLine(new Vector3(challengers[level,round].transform.position.x+(thisSize.x-0.1f)/2.0f, 
-						challengers[level,round].transform.position.y-(float)thisSize.y, 0), 
+						challengers[level,round].transform.position.y-thisSize.y, 0), 
 					new Vector3(challengers[level,round].transform.position.x+(thisSize.x-0.1f)/2.0f+0.1f, 
-						challengers[level,round].transform.position.y-(float)thisSize.y+0.1f, 0f ), Color.red, 3.0f);
+						challengers[level,round].transform.position.y-thisSize.y+0.1f, 0f ), Color.red, 3.0f);
 			}
 			
 			
