@@ -211,12 +211,12 @@ public class TutorialManager : MonoBehaviour
                     // Player 0 reads chars from the front and player 1 from the back, so the two
                     // zones mirror each other. chars must hold at least 4 rows times the grid
                     // width.
-                    int zNum = (player == 0) ? chars[index] : chars[chars.Length - 1 - index];
+                    int character = (player == 0) ? chars[index] : chars[chars.Length - 1 - index];
 
                     GameObject blockObj = board.BlockPrefab.Spawn(); // cover the Board
                     var theBlock = blockObj;
                     theBlock.GetComponent<Block>().returnToBoard(x, y, player);
-                    board.grid[y, x].getCurrentBlock().setCharacter(zNum);
+                    board.grid[y, x].getCurrentBlock().setCharacter(character);
 
                     theBlock.BroadcastMessage("forceScaleTo", new Vector3(0, 0, 0));
 
