@@ -214,11 +214,10 @@ public class TutorialManager : MonoBehaviour
                     int character = (player == 0) ? chars[index] : chars[chars.Length - 1 - index];
 
                     GameObject blockObj = board.BlockPrefab.Spawn(); // cover the Board
-                    var theBlock = blockObj;
-                    theBlock.GetComponent<Block>().returnToBoard(x, y, player);
+                    blockObj.GetComponent<Block>().returnToBoard(x, y, player);
                     board.grid[y, x].getCurrentBlock().setCharacter(character);
 
-                    theBlock.BroadcastMessage("forceScaleTo", new Vector3(0, 0, 0));
+                    blockObj.BroadcastMessage("forceScaleTo", new Vector3(0, 0, 0));
 
                     index++;
                 }
