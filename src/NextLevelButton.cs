@@ -3,7 +3,6 @@ using System;
 using UnityEngine;
 
 public class NextLevelButton : MonoBehaviour {
-public NextLevelButton() : base() {}
 	
 	void Start () {}
 	
