@@ -116,8 +116,7 @@ public class ParticleManager : MonoBehaviour {
 		
 	}
 	
-	private void animToTarget( Hashtable obj ){
-		Hashtable data = obj;
+	private void animToTarget( Hashtable data ){
 		GameObject gobj = (GameObject)data["particle"];
 		BlockParticleGroup grp = (BlockParticleGroup)data["particleData"];
 		int target = (int)data["target"];
