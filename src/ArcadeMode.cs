@@ -145,7 +145,7 @@ public class ArcadeMode : MonoBehaviour
 			if(i==0)
 			{
 				// The first block is shifted left by half its width less 0.1, so it is centred on
-				// the origin; e.g. width 3 gives x = -1.45.
+				// the origin.
 				newBlock.transform.localPosition
 					= new Vector3(-((challengerSize.x-0.1f)/2.0f), challengerSize.y, 0.0f);
 				newTick.transform.localPosition
@@ -350,7 +350,7 @@ public class ArcadeMode : MonoBehaviour
 			
 			
 			// A challenger wider than one is recycled and replaced by size.x * size.y single
-			// blocks with physics, so it breaks apart as it falls; e.g. 2x2 becomes four blocks.
+			// blocks with physics, so it breaks apart as it falls.
 			if(challengers[level,round].size.x>1)
 			{
 				Vector3 originalPos = challengers[level,round].transform.localPosition;
@@ -429,7 +429,7 @@ public class ArcadeMode : MonoBehaviour
 			
 			enableCamShake();
 			
-			// Shake strength grows with the challenger's area; e.g. 3x2 gives 0.4 * 6 = 2.4.
+			// Shake strength grows with the challenger's area.
 			Camera.main.transform.SendMessage("Shake", 0.4f * (challengers[level,round].size.x * challengers[level,round].size.y));
 			
 			yield return new WaitForSeconds(2.0f);
