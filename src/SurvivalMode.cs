@@ -104,8 +104,7 @@ public class SurvivalMode : MonoBehaviour
 		// Half the number of columns; with an odd count the middle column is covered only through
 		// the one-column shifts in dropRow.
 		offsetRowWidth = board.grid.GetLength(1) / 2;
-		// Halving makes each drop fill half a row as often as a full row used to, for example
-		// every 4 s instead of every 8 s.
+		// Halving makes each drop fill half a row as often as a full row used to.
 		startTimeSpace *= 0.5f; //i.e. 4f
 		timeSpace *= 0.5f;
 		minTime *= 0.5f;
@@ -199,8 +198,7 @@ public class SurvivalMode : MonoBehaviour
 				block.switchingSides = true;
 				
 				block.fall ();
-				// Speed grows with level only up to level 20; for example level 1 gives max speed
-				// 10 and start speed 0, level 20 gives 60 and -36.
+				// Speed grows with level only up to level 20.
 				float modLevel = 
 					Mathf.Clamp (level, 1, 20);
 				float newDefaultMaxSpeed = Mathfx.map (modLevel,

@@ -20,8 +20,7 @@ public class SurvivalPointsEffect : MonoBehaviour {
 
 	public void Trigger (int size, int points, Color bgColor, Color blockColor)
 	{
-		// Formats with thousands separators, for example 12345 becomes "12,345"; blockColor is not
-		// used here.
+		// Formats with thousands separators; blockColor is not used here.
 		tmpText.text = string.Format("{0:n0}", points);
 		ps.GetComponent<Renderer>().material.SetColor("_Color1", bgColor);
 		// Size thresholds choose the animation: 36 and above, 20 to 35, 5 to 19, and 4 or fewer.
