@@ -82,8 +82,7 @@ public class MeterManager : MonoBehaviour {
 		}
 		
 		
-		// Each side's warning threshold moves inward with every truncation, e.g. after one
-		// truncation player 0 panics at yIn 3 or less and player 1 at 9 or more.
+		// Each side's warning threshold moves inward with every truncation.
 		if(yIn <= 2 + truncated )
 			exclamation[0].SetBool("panic",true);
 		else

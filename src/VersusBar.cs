@@ -679,9 +679,8 @@ public class VersusBar : MonoBehaviour {
 		if(allowPanic){
 			float beat = playBossMusic ? 0.5f : 0.7058823529411764705882352941176f;
 			float numBeats = 1;
-			// Waits until the next beat boundary so the music swap lands on the beat. With beat
-			// 0.7058... (85 BPM) and time 10.0, 10.0 % 0.7058 is about 0.118, so the delay is
-			// about 0.588 s. numBeats 1 adds no extra beats.
+			// Waits until the next beat boundary so the music swap lands on the beat; 0.7058... s
+			// is a beat at 85 BPM. numBeats 1 adds no extra beats.
 			float delay = beat - (bgmAudio.time % beat) + (beat * (numBeats-1));
 			yield return new WaitForSeconds(delay);
 			if(panic){
@@ -773,8 +772,7 @@ public class VersusBar : MonoBehaviour {
 				TruncateComplete();
 			}
 			// Each truncate moves the targets 1 unit inward and narrows the number range by 2 at
-			// each end. After two truncates, winNum/loseNum are 24/40, so the same currentNum sits
-			// closer to an end.
+			// each end, so the same currentNum sits closer to an end.
 			maxY++;
 			minY--;
 			winNum += 2;
