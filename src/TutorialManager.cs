@@ -87,9 +87,7 @@ public class TutorialManager : MonoBehaviour
 
         // find lanes locations for alert icons
         boardWidth = (PlayerPrefs.GetInt("mobileMode", 0) == 1) ? 6.0f : 8.0f;
-        // Lanes sit a quarter of the spare width in from each edge. Desktop width 8 gives (8-4)/4
-        // = 1, so leftLane is x+0.9 and rightLane is x+7. Mobile width 6 gives 0.5, so x+0.4 and
-        // x+5.5.
+        // Lanes sit a quarter of the spare width in from each edge.
         leftLane = (this.transform.position.x + ((boardWidth - 4) / 4)) - 0.1f;
         rightLane = this.transform.position.x + boardWidth - ((boardWidth - 4) / 4);
 
@@ -414,7 +412,7 @@ public class TutorialManager : MonoBehaviour
                     Vector3 pos = groupIn.transform.position;
                     pos.z = -2.8f;
                     // Player 1 sees the board rotated, so the hint moves to the group's far
-                    // corner. A 2x2 group for player 1 shifts 1.45 in x and 1.45 down in y.
+                    // corner.
                     pos.x = (player == 0) ? pos.x + 0.45f : pos.x + ((groupIn.getSize().x - 1) + 0.45f);
                     pos.y = (player == 0) ? pos.y - 0.45f : pos.y - ((groupIn.getSize().y - 1) + 0.45f);
                     StartCoroutine(activateTapForStep(pos, player, playerSteps[player], 1));
@@ -903,8 +901,7 @@ public class TutorialManager : MonoBehaviour
             diagram1[player].SetActive(true);
             Vector3 toPos = this.transform.position;
             toPos.x += (PlayerPrefs.GetInt("mobileMode", 0) == 1) ? 2 : 3;
-            // Subtracting -0.257 adds 0.257. On desktop with x=0 this gives 3.257, and player 0 is
-            // mirrored to -3.257.
+            // Subtracting -0.257 adds 0.257, and player 0's x is then mirrored.
             toPos.x -= -(0.257f);
             if (player == 0) toPos.x *= -1;
             int yOffset = (PlayerPrefs.GetInt("mobileMode", 0) == 1) ? 11 : 14;
