@@ -17,9 +17,8 @@ public class CameraResize : MonoBehaviour {
 		left = (PlayerPrefs.GetInt ("mobileMode") == 1 && transform.Find ("mobile left") != null ? transform.Find ("mobile left").transform : transform.Find ("left").transform);
 		right = (PlayerPrefs.GetInt ("mobileMode") == 1 && transform.Find ("mobile right") != null ? transform.Find ("mobile right").transform : transform.Find ("right").transform);
 
-		// Spans are in viewport units, so 1 means the anchors exactly fill the screen. For
-		// example, a width of 1.2 grows the orthographic size by 20% to fit; the larger axis
-		// decides.
+		// Spans are in viewport units, so 1 means the anchors exactly fill the screen; the larger
+		// axis decides.
 		float w = Camera.main.WorldToViewportPoint (right.position).x - Camera.main.WorldToViewportPoint (left.position).x;
 		float h = Camera.main.WorldToViewportPoint (top.position).y - Camera.main.WorldToViewportPoint (bottom.position).y;
 		float scale = w > h ? w : h;

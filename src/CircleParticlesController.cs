@@ -53,7 +53,7 @@ public class CircleParticlesController : MonoBehaviour {
 			float vel = ps.startSpeed;
 			float angle = Mathf.PI * 2;
 			// The step uses the array length, so particles are spaced evenly around the full
-			// circle; with 8 particles each is 45 degrees apart.
+			// circle.
 			float angleStep = angle / particles.Length;
 			
 			// manipulate the particle

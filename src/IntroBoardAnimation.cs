@@ -68,8 +68,7 @@ public class IntroBoardAnimation : MonoBehaviour {
 		for(int i=0; i<stripeHalfCircs.Length; i++) {
 			stripeHalfCircs[i].transform.localScale = new Vector3(0.0f, 0.0f, 0.0f);
 			if (!GameData.StartTutorial) {
-				// Half circles start at 75% of the stripes' end time; outside the tutorial that is
-				// (1.0 + 1.2) * 0.75 = 1.65 s.
+				// Half circles start at 75% of the stripes' end time.
 				iTween.ScaleTo(stripeHalfCircs[i], iTween.Hash("scale", new Vector3(0.8f, 0.8f, 0.8f), "time", 0.4f, "easeType", iTween.EaseType.easeOutExpo, "delay", (demoDelayScaleFactor2 + addDelay) * 0.75f));
 			}
 		}

@@ -68,8 +68,7 @@ public class LerpToTarget : MonoBehaviour {
 			else
 			{
 				// Lerp takes a fixed fraction of the remaining gap each frame, an exponential
-				// approach. At speed 5 and 60 fps each frame covers about 8% of the gap, and the
-				// move ends only when it falls within snapDist.
+				// approach, and the move ends only when it falls within snapDist.
 				float interval = ignoreTimeScale?(thisInterval - lastInterval) * speed:Time.deltaTime * speed;
 	
 				// The interval is not clamped, so a frame gap of 1/speed or more makes Lerp land

@@ -73,8 +73,7 @@ public class ParticleManager : MonoBehaviour {
 
 	private void newBurst( BlockParticleGroup grp ){
 		grp.setIndex( currentIndex );
-		// A burst takes twice its count in slots (see blockBreakAnim). Wraps the ring start index,
-		// e.g. with 256 slots, index 250 plus a 12-slot burst gives 6.
+		// A burst takes twice its count in slots (see blockBreakAnim). Wraps the ring start index.
 		currentIndex += grp.getCount()*2;
 		if( currentIndex >= particleTransforms.Length){
 			currentIndex = currentIndex - particleTransforms.Length;

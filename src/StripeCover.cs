@@ -121,8 +121,7 @@ public class StripeCover : MonoBehaviour {
 	{
 		Vector3 curRotation = this.transform.localEulerAngles;
 		curRotation.z += 180;
-		// Keeps the angle within 0 to 360 after adding 180, for example 270 + 180 = 450 becomes
-		// 90.
+		// Keeps the angle within 0 to 360 after adding 180.
 		if (curRotation.z > 360)
 			curRotation.z -= 360;
 		this.transform.localEulerAngles = curRotation;
