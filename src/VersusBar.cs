@@ -303,7 +303,7 @@ public class VersusBar : MonoBehaviour {
 					}	
 					GameObject explode = CFX_SpawnSystem.GetNextObject(explodeFX, true);
 					explode.transform.position = slider.position;
-					explode.GetComponent<Renderer>().material.color = new Color(.8f,.13333333333333333333333333333333f,.26666666666666666666666666666667f);				
+					explode.GetComponent<Renderer>().material.color = barRed;				
 					setPanic(false);
 				}
 				shaking = true;
