@@ -90,8 +90,8 @@ public class SurvivalPullListener : MonoBehaviour {
 	
 	bool PlayerHasActiveGestures()
 	{
-		BlockDragGesture[] players = board.players[1].blockGesture;
-		foreach(BlockDragGesture gesture in players)
+		BlockDragGesture[] gestures = board.players[1].blockGesture;
+		foreach(BlockDragGesture gesture in gestures)
 			if(gesture.isActive)
 				return true;
 		return false;
