@@ -492,8 +492,8 @@ public class VersusBar : MonoBehaviour {
 		}
 	}
 	
-	public void setPlayBossMusic(bool flag){
-		playBossMusic = flag;
+	public void setPlayBossMusic(bool play){
+		playBossMusic = play;
 		if(playBossMusic){
 			bgmAudio.clip = bossBgm;
 			bgmAudio.time = GameData.bossBgmStartTime;
