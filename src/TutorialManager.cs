@@ -745,16 +745,16 @@ public class TutorialManager : MonoBehaviour
         }
     }
 
-    IEnumerator setPlayGameMusic(float delay, bool flag)
+    IEnumerator setPlayGameMusic(float delay, bool play)
     {
         yield return new WaitForSeconds(delay);
-        playGameMusic = flag;
+        playGameMusic = play;
     }
 
-    IEnumerator setCPUenabled(float delay, bool flag)
+    IEnumerator setCPUenabled(float delay, bool enable)
     {
         yield return new WaitForSeconds(delay);
-        CPU.enabled = flag;
+        CPU.enabled = enable;
     }
 
     IEnumerator animateArrows(float delay)
