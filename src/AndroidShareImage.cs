@@ -56,7 +56,6 @@ public class AndroidShareImage : MonoBehaviour {
 		// Reads android.os.Build.VERSION.SDK_INT through raw JNI, the device's API level.
 		System.IntPtr clazz = AndroidJNI.FindClass("android.os.Build$VERSION");
 		System.IntPtr fieldID = AndroidJNI.GetStaticFieldID(clazz, "SDK_INT", "I");
-		int sdkLevel = AndroidJNI.GetStaticIntField(clazz, fieldID);
-		return sdkLevel;
+		return AndroidJNI.GetStaticIntField(clazz, fieldID);
 	}
 }
