@@ -608,8 +608,7 @@ public class VersusBar : MonoBehaviour {
 	/// Counts single-size blocks on layers 14 and 16 for each player. Larger blocks add half their
 	/// area to player 0's position only.
 	/// </summary>
-	void updateScore(Vector2 playerScoreIn){		
-		Vector2 playerScore = playerScoreIn;
+	void updateScore(Vector2 playerScore){		
 		float totalPartialBlockVolume = 0;
 		GameObject[] blocks = GameObject.FindGameObjectsWithTag("Block");
 		for (int i = 0; i < blocks.Length; i++){	
