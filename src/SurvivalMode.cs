@@ -54,7 +54,7 @@ public class SurvivalMode : MonoBehaviour
 	//point effect spawn
 	public GameObject pointsEffectPrefab;
 
-	//prawn new blocks
+	//spawn new blocks
 	float startTimeSpace = 8f;
 	float timeSpace = 8f;
 	bool offsetDrops = false;
