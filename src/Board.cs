@@ -55,7 +55,7 @@ public class Board : MonoBehaviour {
 
 	int winner = -1;
 
-	string characerToUnlock = string.Empty;
+	string characterToUnlock = string.Empty;
 	bool lookingToUnlockCharacter = false;
 
 
@@ -121,7 +121,7 @@ public class Board : MonoBehaviour {
 		   	  // unlocked.
 		   	  p1char = GameData.characterSetUnlockConditions[i].characterUnlocked;
 		  		}
-		  		characerToUnlock = GameData.characterSetUnlockConditions[i].characterUnlocked;
+		  		characterToUnlock = GameData.characterSetUnlockConditions[i].characterUnlocked;
 		  		lookingToUnlockCharacter = true;
           break;
         }
@@ -908,10 +908,10 @@ public class Board : MonoBehaviour {
       unlockRoot.transform.eulerAngles = new Vector3(0f, 0f, -180f);
     }
     NewCharacterUnlock newCharUnlock = unlockRoot.GetComponent<NewCharacterUnlock>();
-    newCharUnlock.Initialize(characerToUnlock);
+    newCharUnlock.Initialize(characterToUnlock);
 
     string ourCharacters = PlayerPrefs.GetString("our characters", "basic,icecream,ice,fire");
-    ourCharacters += ","+characerToUnlock;
+    ourCharacters += ","+characterToUnlock;
 
     PlayerPrefs.SetString("our characters", ourCharacters);
     string[] ourCharsArr = ourCharacters.Split(',');
