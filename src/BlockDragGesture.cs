@@ -143,7 +143,7 @@ public class BlockDragGesture{
 		returnPlaceholders();
 		
 		// The placeholder claims the grabbed cell in the grid while the block itself moves freely.
-		setPlacholder(index*2, x, -y, -1.1f);
+		setPlaceholder(index*2, x, -y, -1.1f);
 		
 		//update nearby
 		if(x-1>=0){
@@ -435,7 +435,7 @@ public class BlockDragGesture{
 				}
 				
 				//switch placeholder
-				setPlacholder(index*2, nextX, -nextY, -1.1f);
+				setPlaceholder(index*2, nextX, -nextY, -1.1f);
 				
 				//point grid to switched block
 				board.grid[y, x].setCurrentBlock(switchableBlocks[switchIndex].gameObject);
@@ -483,7 +483,7 @@ public class BlockDragGesture{
 		}
 		thisBlock.GetComponent<Block>().setSwitching(false, new Vector3(x+addX, -y-addY, 0));
 		// The switch placeholder marks the target cell the block is sent to.
-		setPlacholder(index*2+1, x+addX, -y-addY, -1.1f);
+		setPlaceholder(index*2+1, x+addX, -y-addY, -1.1f);
 		
 		cancelGesture();
 	}
@@ -527,7 +527,7 @@ public class BlockDragGesture{
 		board.players[player].BlockPlaceholder[index*2+1].transform.localPosition = new Vector3(-9f, 0f, 0f);
 	}
 	
-	void setPlacholder(int indexIn, float xIn, float yIn, float zIn){
+	void setPlaceholder(int indexIn, float xIn, float yIn, float zIn){
 		board.players[player].BlockPlaceholder[indexIn].transform.localPosition = new Vector3(xIn, yIn, zIn);
 
 		// The grid cell receives the placeholder that was placed there.

@@ -105,7 +105,7 @@ public class BlockGesture
 		returnPlaceholders();
 
 
-		setPlacholder(index*2, x, -y, -1.1f);
+		setPlaceholder(index*2, x, -y, -1.1f);
 
 		board.grid[y,x].getOverlap();
 		if(x-1>=0)board.grid[y,x-1].getOverlap();
@@ -209,7 +209,7 @@ public class BlockGesture
 
 					}
 
-					if(switchBlock!=null)setPlacholder(index*2+1,switchx,-switchy,-1.1f);
+					if(switchBlock!=null)setPlaceholder(index*2+1,switchx,-switchy,-1.1f);
 				
 
 					direction="left";
@@ -261,7 +261,7 @@ public class BlockGesture
 
 					}
 				
-					if(switchBlock!=null)setPlacholder(index*2+1,switchx,-switchy,-1.1f);
+					if(switchBlock!=null)setPlaceholder(index*2+1,switchx,-switchy,-1.1f);
 				
 
 					direction="right";
@@ -319,7 +319,7 @@ public class BlockGesture
 					}
 
 				
-					if(switchBlock!=null)setPlacholder(index*2+1,switchx,-switchy,-1.1f);
+					if(switchBlock!=null)setPlaceholder(index*2+1,switchx,-switchy,-1.1f);
 
 					direction="down";
 				}
@@ -365,7 +365,7 @@ public class BlockGesture
 						switchBlock.GetComponent<Block>().setSwitching(true);
 					}
 				
-					if(switchBlock!=null)setPlacholder(index*2+1,switchx,-switchy,-1.1f);
+					if(switchBlock!=null)setPlaceholder(index*2+1,switchx,-switchy,-1.1f);
 
 					direction="up";
 				}
@@ -410,7 +410,7 @@ public class BlockGesture
 		x+=addX;
 		y+=addY;
 		
-		setPlacholder(index*2,x,-y,-1.1f);
+		setPlaceholder(index*2,x,-y,-1.1f);
 
 		
 		// Resetting both start positions to the current input makes the next drag distance
@@ -431,7 +431,7 @@ public class BlockGesture
 			switchx=x+addX;
 			switchy=y+addY;
 			switchBlock.GetComponent<Block>().setSwitching(true);
-			setPlacholder(index*2+1,switchx,-switchy,-1.1f);
+			setPlaceholder(index*2+1,switchx,-switchy,-1.1f);
 		}
 	}
 
@@ -479,7 +479,7 @@ public class BlockGesture
 		thisBlock.GetComponent<Block>().setSwitching(false, new Vector3(x + addX, -y - addY, 0));
 		
 		
-		setPlacholder(index * 2 + 1, x + addX, -y - addY, -1.1f);
+		setPlaceholder(index * 2 + 1, x + addX, -y - addY, -1.1f);
 		
 		cancelGesture();
 		
@@ -543,7 +543,7 @@ public class BlockGesture
 		board.players[player].updateInputs(index);
 	}
 
-	private void setPlacholder(int indexIn, float xIn, float yIn, float zIn)
+	private void setPlaceholder(int indexIn, float xIn, float yIn, float zIn)
 	{
 
 
