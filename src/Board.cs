@@ -1573,10 +1573,9 @@ public class Board : MonoBehaviour {
     Vector3 originalPos = groupBlock.transform.localPosition;
 
     bool falling = true;
-    int thisPlayer = player;
-    // Despite its name, this is the row on the group's leading edge: the bottom row for player 1
-    // and the top row for player 0.
-    int direction = thisPlayer == 1 ? tlY+h-1 : tlY;
+    // The row on the group's leading edge: the bottom row for player 1 and the top row for
+    // player 0.
+    int leadingRow = player == 1 ? tlY+h-1 : tlY;
 
 
     //generate the array for character colors.
@@ -1675,7 +1674,7 @@ public class Board : MonoBehaviour {
         k++;
         // A block is marked as the front of its column only on the leading row, and only if that
         // row is not already the column's lowest opening.
-        if (tlY+i == direction && tlY + i != players[player].lowestOpening[tlX + j]) {
+        if (tlY+i == leadingRow && tlY + i != players[player].lowestOpening[tlX + j]) {
           newGroup[j,i].startForefrontBlock();
         }
 
@@ -1695,7 +1694,7 @@ public class Board : MonoBehaviour {
     for (int p = 0; p < w; p++) {
 
       // Columns already at the opening get no followers, because they stun in place.
-      if (direction == players[player].lowestOpening[tlX + p]) {
+      if (leadingRow == players[player].lowestOpening[tlX + p]) {
         continue;
       }
 
@@ -1716,7 +1715,7 @@ public class Board : MonoBehaviour {
         for (int b = 0; b < h; b++) {
 
           // The opening is read at the board column tlX+a, as in the tests above.
-          if (direction != players[player].lowestOpening[tlX + a]) {
+          if (leadingRow != players[player].lowestOpening[tlX + a]) {
             newGroup[a,b].setGroupSize(w*h);
             newGroup[a,b].continueFall(speedIn);
             if(a == 0) {
