@@ -1585,9 +1585,9 @@ public class Board : MonoBehaviour {
     //CHARACTER SET IS FIRST LOADED HERE
     int lowBound = (int)Mathf.Ceil(w*h*0.25f); //for an at least 2x3 group, character count range is [2, ... ,1 ],[4, ... ,2], [6, ... ,3], [9, ... ,4], etc.
 										  //because count of seed colors remains 3 independent of player
-	float thresh = 0.4f;
-	float thresh2 = 0.6f;
-	float speed = 30f;
+	float leadWeight = 0.4f;
+	float speedWeight = 0.6f;
+	float balanceTime = 30f;
 
   // this is only done if the player hasn't reached 1.8 * the speed threshold
   // it determines the probability of additional blocks matching the exploded block
@@ -1599,24 +1599,24 @@ public class Board : MonoBehaviour {
 	// Player 0 is mapped toward 42 and player 1 toward 22 (64-42), so each side's limit lies
 	// toward the other side from the midpoint of 32.
 	float limit = (player == 0) ? maxSpeedAdvantage : (64-maxSpeedAdvantage);
-	bool mvo = false;
+	bool pastHalfMeter = false;
 	if (GameData.gameMode != GameMode.Survival) {
 		// Balancing only applies to a player whose side of the versus meter is past the midpoint
 		// of 32.
-		mvo = (player == 0 && versusBar.currentNum > 32f) || (player == 1 && versusBar.currentNum < 32f)  ? true : false; //true if across half of meter
+		pastHalfMeter = (player == 0 && versusBar.currentNum > 32f) || (player == 1 && versusBar.currentNum < 32f)  ? true : false; //true if across half of meter
 	}
 	float match = 0;
 	// Balancing runs only in the first 30 seconds, only against a human opponent, and only when
 	// the autoBalancing pref is on, which it is by default.
-	if (PlayerPrefs.GetInt("autoBalancing", 1) == 1 && !CPUisActive() && timeSinceGameStart < speed && mvo) {
+	if (PlayerPrefs.GetInt("autoBalancing", 1) == 1 && !CPUisActive() && timeSinceGameStart < balanceTime && pastHalfMeter) {
 		// speedAdv falls from 1 at 2 seconds to 0 at 30 seconds, so at 16 seconds it is 0.5.
-		float speedAdv = Mathfx.map(timeSinceGameStart, 2, speed, 1, 0);
+		float speedAdv = Mathfx.map(timeSinceGameStart, 2, balanceTime, 1, 0);
 		float blocksAdv = (player == 0) ? -players[0].numGroupBlocks : players[1].numGroupBlocks;
 		float bangForBuck = Mathfx.map(versusBar.currentNum+blocksAdv, 32f, limit, 0, 1);
 		// The weights are 0.6 for speed and 0.4 for meter lead. Example: speedAdv 0.5 and
 		// bangForBuck 0.5 give match 0.5, so each cell past lowBound takes the group colour with a
 		// 50% chance.
-		match = Mathf.Clamp01((speedAdv*thresh2) + (bangForBuck*thresh));
+		match = Mathf.Clamp01((speedAdv*speedWeight) + (bangForBuck*leadWeight));
 	}
 
      //cycle through the array to assign character types
