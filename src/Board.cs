@@ -1096,9 +1096,9 @@ public class Board : MonoBehaviour {
           pos.z = -0.7f;
           thisBlock.localPosition = pos;
 
-		  Rigidbody2D b = thisBlock.GetComponent<Rigidbody2D>();
-		  Vector2 a = new Vector2(0, -200*inc);
-          b.AddForceAtPosition(a, new Vector2(floor.position.x, floor.position.y));
+		  Rigidbody2D body = thisBlock.GetComponent<Rigidbody2D>();
+		  Vector2 push = new Vector2(0, -200*inc);
+          body.AddForceAtPosition(push, new Vector2(floor.position.x, floor.position.y));
 				countloserblocks++;
       // lit state, same for both players
       } else {
