@@ -1457,10 +1457,10 @@ public class Board : MonoBehaviour {
     if (mode == "versus") {
 
       // Particle origin at the group's centre, pulled in 0.05 from the edges.
-      float speedAdj = thisGroupBlock.transform.position.x + (thisGroupBlock.getSize().x-0.1f)*0.5f;
-      float hitAdj = thisGroupBlock.transform.position.y - (thisGroupBlock.getSize().y-0.1f)*0.5f;
+      float originX = thisGroupBlock.transform.position.x + (thisGroupBlock.getSize().x-0.1f)*0.5f;
+      float originY = thisGroupBlock.transform.position.y - (thisGroupBlock.getSize().y-0.1f)*0.5f;
 
-      BlockParticleGroup newParticle = new BlockParticleGroup(new Vector3(speedAdj, hitAdj, -1.2f), thisGroupPlayer, Mathf.RoundToInt(thisGroupBlock.getSize().x*thisGroupBlock.getSize().y), spriteDictionary.charactercol[players[thisGroupPlayer].characterSet][thisGroupBlock.getCharacter()]);
+      BlockParticleGroup newParticle = new BlockParticleGroup(new Vector3(originX, originY, -1.2f), thisGroupPlayer, Mathf.RoundToInt(thisGroupBlock.getSize().x*thisGroupBlock.getSize().y), spriteDictionary.charactercol[players[thisGroupPlayer].characterSet][thisGroupBlock.getCharacter()]);
 
 
       int blockCount = thisGroup.w * thisGroup.h;
