@@ -1218,14 +1218,14 @@ public class Board : MonoBehaviour {
       // Player 0 scatters into rows 0 to 2 and player 1 into rows height-4 to height-2. The
       // integer Random.Range excludes its max, so the top row of the range is never chosen. On a
       // 14-row board player 1 gets rows 10 to 12.
-      int twoThirdsHeight = grid[groups[i].tlY, groups[i].tlX].getCurrentBlock().player == 0 ? 3 : grid.GetLength(0)-1;
+      int scatterRowEnd = grid[groups[i].tlY, groups[i].tlX].getCurrentBlock().player == 0 ? 3 : grid.GetLength(0)-1;
       // The column max is exclusive as well, so scattered blocks never land in the last column.
-      switchBlocks(groups[i].tlX, groups[i].tlY, UnityEngine.Random.Range(0, grid.GetLength(1)-1), UnityEngine.Random.Range(twoThirdsHeight-3, twoThirdsHeight));
-      switchBlocks(groups[i].tlX+1, groups[i].tlY, UnityEngine.Random.Range(0, grid.GetLength(1)-1), UnityEngine.Random.Range(twoThirdsHeight-3, twoThirdsHeight));
+      switchBlocks(groups[i].tlX, groups[i].tlY, UnityEngine.Random.Range(0, grid.GetLength(1)-1), UnityEngine.Random.Range(scatterRowEnd-3, scatterRowEnd));
+      switchBlocks(groups[i].tlX+1, groups[i].tlY, UnityEngine.Random.Range(0, grid.GetLength(1)-1), UnityEngine.Random.Range(scatterRowEnd-3, scatterRowEnd));
 
       //switch blocks on the grid up or down by 3
-      switchBlocks(groups[i].tlX, groups[i].tlY+1, UnityEngine.Random.Range(0, grid.GetLength(1)-1), UnityEngine.Random.Range(twoThirdsHeight-3, twoThirdsHeight));
-	    switchBlocks(groups[i].tlX+1, groups[i].tlY+1, UnityEngine.Random.Range(0, grid.GetLength(1)-1), UnityEngine.Random.Range(twoThirdsHeight-3, twoThirdsHeight));
+      switchBlocks(groups[i].tlX, groups[i].tlY+1, UnityEngine.Random.Range(0, grid.GetLength(1)-1), UnityEngine.Random.Range(scatterRowEnd-3, scatterRowEnd));
+	    switchBlocks(groups[i].tlX+1, groups[i].tlY+1, UnityEngine.Random.Range(0, grid.GetLength(1)-1), UnityEngine.Random.Range(scatterRowEnd-3, scatterRowEnd));
     }
 
     //auto check for group creation
