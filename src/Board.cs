@@ -404,11 +404,11 @@ public class Board : MonoBehaviour {
       for (int j = 0; j < grid.GetLength(1); j++) {
 
 
-        GameObject thisBlock = (GameObject)BlockPrefab.Spawn();
+        GameObject thisBlock = BlockPrefab.Spawn();
         thisBlock.transform.parent = BlocksRoot;
         thisBlock.name = BlockPrefab.name;
         thisBlock.transform.localPosition = new Vector3(j, -i, 0);
-        Block thisBlockScript = (Block)thisBlock.GetComponent<Block>();
+        Block thisBlockScript = thisBlock.GetComponent<Block>();
         thisBlockScript.setPlayer(1);
         thisBlockScript.setCharacter(charTypes[k]);
         k++;
@@ -508,7 +508,7 @@ public class Board : MonoBehaviour {
       int groupPlayerIndex = i < grid.GetLength(0)/2 ? 0 : 1;
 			if (i < 4 || i >= grid.GetLength(0)-4) {
 				for (int j = 0; j < grid.GetLength(1); j++) {
-					GameObject thisBlock = (GameObject)BlockPrefab.Spawn();
+					GameObject thisBlock = BlockPrefab.Spawn();
 		          thisBlock.transform.parent = BlocksRoot;
 		          thisBlock.name = BlockPrefab.name;
 		          thisBlock.transform.localPosition = new Vector3(j, -i, 0);
@@ -1351,7 +1351,7 @@ public class Board : MonoBehaviour {
 	      }
 
 	      //create a new block in pool and return it to game, at the new top left to match the group grid size
-				Block newTopLeftBlock = ((GameObject)BlockPrefab.Spawn()).GetComponent<Block>();
+				Block newTopLeftBlock = BlockPrefab.Spawn().GetComponent<Block>();
 
 	      newTopLeftBlock.returnToBoard(newTlX, newTlY, thisPlayerIndex);
 	      // This reads the slot right after returnToBoard, so the spawned block must already be
@@ -1664,7 +1664,7 @@ public class Board : MonoBehaviour {
 	  groupBlock.playParticleTrail(false);
           newGroup[j,i] = groupBlock;
         } else {
-          Block newBlock = ((GameObject)BlockPrefab.Spawn()).GetComponent<Block>();
+          Block newBlock = BlockPrefab.Spawn().GetComponent<Block>();
           // The y is negated because the board's local y runs downward as a negative value while
           // grid rows count up.
           newBlock.returnToBoard(originalPos.x+j, -originalPos.y+i, player);
