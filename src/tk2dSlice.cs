@@ -312,7 +312,6 @@ public class tk2dSlice : MonoBehaviour {
 	
 	private Vector3 scaleFromAnchor (Vector3 scaleIn, Vector3 anchorIn) {
 		// where scaleIn is a vector3 in range 0f-1f and anchorIn is a critical point on the block. i.e. 0, 0.5, 1
-		Vector3 newScale = scaleIn;
 		// Full block size in local units. Y is negated so anchor fractions count downward from the
 		// pivot.
 		Vector3 dimensions = Vector3.Scale(nineslice.GetBounds().extents, size) * 2f;
@@ -321,12 +320,10 @@ public class tk2dSlice : MonoBehaviour {
 		Vector3 perc = Vector3.Scale(dimensions, anchorIn); 
 		
 		Vector3 offset = transform.localPosition - perc;
-		Vector3 barf = new Vector3 (newScale.x / originalScale.x, newScale.y / originalScale.y, newScale.z / originalScale.z);
+		Vector3 scaleRatio = new Vector3 (scaleIn.x / originalScale.x, scaleIn.y / originalScale.y, scaleIn.z / originalScale.z);
 		// Scales the pivot's offset from the anchor point, keeping that point fixed. With width 2,
 		// anchor x 0.5, position 0 and scale ratio 1.5: perc 1, offset -1, result -0.5.
-		Vector3 calc = Vector3.Scale(barf, offset) + perc;
-		
-		return calc;
+		return Vector3.Scale(scaleRatio, offset) + perc;
 	}
 	
 	public void resize (int xIn, int yIn, int player) {
