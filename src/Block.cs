@@ -874,8 +874,8 @@ public class Block : MonoBehaviour {
         }
     }
 
-    public void setTrackedByTutorial(bool flag) {
-        trackedByTutorial = flag;
+    public void setTrackedByTutorial(bool tracked) {
+        trackedByTutorial = tracked;
     }
 
     private void playSwipe(bool thirdSwitch) {

@@ -250,10 +250,10 @@ public class tk2dSlice : MonoBehaviour {
 		buttonBase.color = Color.Lerp(Color.black, spriteDictionary.charactercol[characterSet][character], Mathf.Clamp01(darken - 0.1f));
 	}
 	
-	public void SetGrey (bool flag) {
+	public void SetGrey (bool grey) {
 		Color c;
 		
-		if (flag) {
+		if (grey) {
 			c = new Color(0.25f, 0.25f, 0.25f);
 		} else {
 			c = spriteDictionary.charactercol[characterSet][character];
