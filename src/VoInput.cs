@@ -475,7 +475,7 @@ public sealed class VoInput : VoSingleton<VoInput>
             // at once. For example, at 400 dpi, 40 px is the limit.
             if (Screen.dpi > 0f)
             {
-            float h = ((float)Screen.height) / Screen.dpi;
+            float h = Screen.height / Screen.dpi;
             Vector2 pos = startPos / Screen.dpi;
             if (pos.y <= VoInput.EDGE_BUFFER || pos.y >= h - VoInput.EDGE_BUFFER)
             {
@@ -641,7 +641,7 @@ public sealed class VoInput : VoSingleton<VoInput>
                 return;
             }
 
-            float size = (float)Mathf.Max(Screen.width, Screen.height);
+            float size = Mathf.Max(Screen.width, Screen.height);
 
             if (canFlick || released)
             {
@@ -665,10 +665,10 @@ public sealed class VoInput : VoSingleton<VoInput>
 
             if(released && saveLifeTime < VoInput.TAP_TIME)
             {
-                float dist = ((float)(saveStartPos - saveCurPos).magnitude) / size;
+                float dist = (saveStartPos - saveCurPos).magnitude / size;
 
                 float tDiff = Time.time - VoInput.lastTapTime;
-                float pmag = ((float)(saveCurPos - VoInput.lastTapPos).magnitude) / size;
+                float pmag = (saveCurPos - VoInput.lastTapPos).magnitude / size;
 
                 // At a 1920 px long side, a tap must move less than about 77 px; a second tap
                 // within 1 s and about 154 px raises the count.
@@ -708,7 +708,7 @@ public sealed class VoInput : VoSingleton<VoInput>
                 return false;
             }
 
-            float size = (float)Mathf.Max(Screen.width, Screen.height);
+            float size = Mathf.Max(Screen.width, Screen.height);
             Vector2 diff = (saveCurPos - startPos)/size;
             float mag = diff.magnitude;
             float speed = mag/lifetime;
