@@ -547,12 +547,12 @@ public sealed class VoInput : VoSingleton<VoInput>
                 if (holdTime > VoInput.HOLD_TIME)
                 {
                     // total hold
-                    Hold hi = VoInput.AddTouch(VoInput.I.holds) as Hold;
-                    hi.touchID = this.touchID;
-                    hi.pos = curPos;
-                    hi.lifetime = this.holdTime;
-                    hi.hasMoved = this.hasMoved;
-                    hi.firstHold = !hasHeld;
+                    Hold hold = VoInput.AddTouch(VoInput.I.holds) as Hold;
+                    hold.touchID = this.touchID;
+                    hold.pos = curPos;
+                    hold.lifetime = this.holdTime;
+                    hold.hasMoved = this.hasMoved;
+                    hold.firstHold = !hasHeld;
 
                     return;
                 }
@@ -675,23 +675,23 @@ public sealed class VoInput : VoSingleton<VoInput>
                 if (dist < VoInput.TAP_DIST)
                 {
                     // tap
-                    Tap i = VoInput.AddTouch(VoInput.I.taps) as Tap;
-                    i.touchID = id;
-                    i.pos = saveCurPos;
+                    Tap tap = VoInput.AddTouch(VoInput.I.taps) as Tap;
+                    tap.touchID = id;
+                    tap.pos = saveCurPos;
 
                     if (tDiff < VoInput.DOUBLE_TAP_TIME && pmag < VoInput.DOUBLE_TAP_DIST)
                     {
                         // double tap
-                        i.count = VoInput.lastTapCount + 1;
+                        tap.count = VoInput.lastTapCount + 1;
                     }
                     else
                     {
-                        i.count = 1;
+                        tap.count = 1;
                     }
 
                     VoInput.lastTapTime = Time.time;
-                    VoInput.lastTapPos = i.pos;
-                    VoInput.lastTapCount = i.count;
+                    VoInput.lastTapPos = tap.pos;
+                    VoInput.lastTapCount = tap.count;
                 }
             }
         }
@@ -712,11 +712,11 @@ public sealed class VoInput : VoSingleton<VoInput>
             Vector2 diff = (saveCurPos - startPos)/size;
             float mag = diff.magnitude;
             float speed = mag/lifetime;
-            float minSpeed = VoInput.HOLD_DIST;
+            float minDist = VoInput.HOLD_DIST;
             float curve = 1.739f * mag + 0.130f;
             
 
-            return mag >= minSpeed && speed >= curve;
+            return mag >= minDist && speed >= curve;
         }
     }
 }
