@@ -515,8 +515,7 @@ public class BlockGesture
 		float distX = (fromPos.x-inputPos.x)/ScreenUnit;
 		float distY = (fromPos.y-inputPos.y)/ScreenUnit;
 
-		Vector2 finalDist = new Vector2(distX,distY);
-		return finalDist;
+		return new Vector2(distX,distY);
 	}
 
 	private float getDist()
