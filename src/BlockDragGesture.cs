@@ -415,13 +415,13 @@ public class BlockDragGesture{
 				// updatePossibleDirections fills it.
 				int switchIndex = getSwitchableIndex(xMove, yMove);
 				
-				Vector3 somePos = switchableBlocks[switchIndex].getPivotPosition();
+				Vector3 oldPivotPos = switchableBlocks[switchIndex].getPivotPosition();
 				
 				// The neighbour is moved into the vacated cell and tweened from its old pivot, so
 				// it appears to slide across.
 				switchableBlocks[switchIndex].transform.localPosition = new Vector3(x, -y, 0);
 				
-				switchableBlocks[switchIndex].tweenPivotFromPosition(somePos, true);
+				switchableBlocks[switchIndex].tweenPivotFromPosition(oldPivotPos, true);
 				
 				timeOfLastSwitch = Time.timeSinceLevelLoad;
 				switchCounts ++;
