@@ -471,7 +471,7 @@ public class Board : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Fills the first 4 and last 4 rows. Width 8 gives 32 blocks per side and width 6 gives 24.
+	/// Fills the first 4 and last 4 rows.
 	/// </summary>
 	void setupGrid() {
 
@@ -1216,8 +1216,7 @@ public class Board : MonoBehaviour {
     //iterate over groups and move them (scatter them)
     for (int i = 0; i < groups.Length; i++) {
       // Player 0 scatters into rows 0 to 2 and player 1 into rows height-4 to height-2. The
-      // integer Random.Range excludes its max, so the top row of the range is never chosen. On a
-      // 14-row board player 1 gets rows 10 to 12.
+      // integer Random.Range excludes its max, so the top row of the range is never chosen.
       int scatterRowEnd = grid[groups[i].tlY, groups[i].tlX].getCurrentBlock().player == 0 ? 3 : grid.GetLength(0)-1;
       // The column max is exclusive as well, so scattered blocks never land in the last column.
       switchBlocks(groups[i].tlX, groups[i].tlY, UnityEngine.Random.Range(0, grid.GetLength(1)-1), UnityEngine.Random.Range(scatterRowEnd-3, scatterRowEnd));
@@ -1309,8 +1308,7 @@ public class Board : MonoBehaviour {
 
     //function to try to merge two groups together
 	void tryMergeGroups(Group thisGroup, Group overlappingGroup) {
-	    // The merged group is the bounding box of both groups. Example: 2x2 groups with corners at
-	    // (0,0) and (2,0) give a box from (0,0) to (3,1), so 4 wide and 2 high.
+	    // The merged group is the bounding box of both groups.
 	    int newTlX = thisGroup.tlX < overlappingGroup.tlX ? thisGroup.tlX : overlappingGroup.tlX;
 	    int newTlY = thisGroup.tlY < overlappingGroup.tlY ? thisGroup.tlY : overlappingGroup.tlY;
 	    int newBrX = thisGroup.tlX + thisGroup.w - 1 > overlappingGroup.tlX + overlappingGroup.w - 1 ? thisGroup.tlX+thisGroup.w - 1 : overlappingGroup.tlX + overlappingGroup.w - 1;
@@ -1609,13 +1607,12 @@ public class Board : MonoBehaviour {
 	// Balancing runs only in the first 30 seconds, only against a human opponent, and only when
 	// the autoBalancing pref is on, which it is by default.
 	if (PlayerPrefs.GetInt("autoBalancing", 1) == 1 && !CPUisActive() && timeSinceGameStart < balanceTime && pastHalfMeter) {
-		// speedAdv falls from 1 at 2 seconds to 0 at 30 seconds, so at 16 seconds it is 0.5.
+		// speedAdv falls from 1 at 2 seconds to 0 at 30 seconds.
 		float speedAdv = Mathfx.map(timeSinceGameStart, 2, balanceTime, 1, 0);
 		float blocksAdv = (player == 0) ? -players[0].numGroupBlocks : players[1].numGroupBlocks;
 		float bangForBuck = Mathfx.map(versusBar.currentNum+blocksAdv, 32f, limit, 0, 1);
-		// The weights are 0.6 for speed and 0.4 for meter lead. Example: speedAdv 0.5 and
-		// bangForBuck 0.5 give match 0.5, so each cell past lowBound takes the group colour with a
-		// 50% chance.
+		// The weights are 0.6 for speed and 0.4 for meter lead. Each cell past lowBound takes the
+		// group colour with the chance match.
 		match = Mathf.Clamp01((speedAdv*speedWeight) + (bangForBuck*leadWeight));
 	}
 
