@@ -223,7 +223,7 @@ public class Block : MonoBehaviour {
                                 (board.tutorial.playerSteps[player] == 5 || board.tutorial.playerSteps[player] == 6);
             if (!tutorialHold) {
                 stunTime -= Time.deltaTime;
-                // The ring fills as 1 - stunTime / 10; for example, 3 s left gives 0.7.
+                // The ring fills as 1 - stunTime / 10.
                 stunRing.setTarget(1f - stunTime / unStunMaxTime);
             }
             if (stunTime <= 0f || board.gameOver) {
@@ -766,8 +766,7 @@ public class Block : MonoBehaviour {
     }
 
     /// <summary>
-    /// Group sizes are clamped to 4 to 9; the stun time maps to 3 to 10 s and is rounded, so size 6
-    /// gives about 5.8, rounded to 6 s.
+    /// Group sizes are clamped to 4 to 9; the stun time maps to 3 to 10 s and is rounded.
     /// </summary>
     public void stun(int grpSize) {
         float clampedSize = Mathf.Clamp(grpSize, 4, 9);

@@ -222,8 +222,7 @@ public class BlockDragGesture{
 		}
 		
 		Vector3 newPos = new Vector3(inputBoardPos.x-blockPointerDiff.x, inputBoardPos.y-blockPointerDiff.y, -1.5f);
-		// Y is flipped because rows grow downward while local y is negative, so a block at row 3
-		// sits at y = -3 and dist.y = newPos.y + 3.
+		// Y is flipped because rows grow downward while local y is negative.
 		Vector2 dist = new Vector2(newPos.x - x, (newPos.y + y));
 		
 		// A wall side holds maxOverPull instead of ±1, so this magnitude test finds sides where
@@ -240,7 +239,7 @@ public class BlockDragGesture{
 				if(thisSlice.anchor!="left") thisSlice.setAnchor("left");
 				
 				// Pull distance maps from 0.15 to 2.5 units onto 1..0, and the cube keeps the
-				// squish small at first: a pull of 1.325 gives 0.5, then 1 - 0.125 = 0.875.
+				// squish small at first.
 				float newScale = Mathf.Clamp01(Mathfx.map(dist.x, -minthreshold, -maxthreshold, 1.0f, 0.0f));
 				newScale = 1.0f-(newScale*newScale*newScale);
 				

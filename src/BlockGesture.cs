@@ -217,8 +217,7 @@ public class BlockGesture
 
 				if(Mathf.Abs(l)==1)
 				{
-					// The partner moves opposite to the dragged block, e.g. moveDist -0.4 puts it
-					// at x-0.6, so the two meet halfway.
+					// The partner moves opposite to the dragged block, so the two meet halfway.
 					switchBlock.localPosition=new Vector3(x-1-moveDist,switchBlock.localPosition.y,switchBlock.localPosition.z);
 				}
 
@@ -269,7 +268,7 @@ public class BlockGesture
 
 				if(Mathf.Abs(r)==1)
 				{
-					// Mirror of the left case: moveDist 0.4 puts the partner at x+0.6.
+					// Mirror of the left case.
 					switchBlock.localPosition=new Vector3(x+1-moveDist,switchBlock.localPosition.y,switchBlock.localPosition.z);
 				}
 

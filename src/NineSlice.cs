@@ -141,8 +141,7 @@ public class NineSlice : MonoBehaviour {
 		bl.transform.localPosition = new Vector3(0,y*-1,0);
 		bc.transform.localPosition = new Vector3(bc.transform.localPosition.x,y*-1,0);
 		
-		// Edge pieces are 0.3334 units, so middles scale to fill the gap, e.g. w=2: x=1.9,
-		// (1.9-0.6668)/0.3334+0.01 ≈ 3.71.
+		// Edge pieces are 0.3334 units, so middles scale to fill the gap.
 		float sizedW = ((x-(2*0.3334f))/0.3334f)+0.01f;
 		float sizedH = ((y-(2*0.3334f))/0.3334f)+0.01f;
 

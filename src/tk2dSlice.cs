@@ -133,7 +133,7 @@ public class tk2dSlice : MonoBehaviour {
 				
 				float t; 
 				if (Mathf.Abs(delta.x) > Mathf.Abs(delta.y)) {
-					// 30 px dead zone, then the next 100 px maps to 0..1. An 80 px drag gives 0.5.
+					// 30 px dead zone, then the next 100 px maps to 0..1.
 					t = Mathf.Clamp01(Mathfx.map(Mathf.Abs(delta.x) - 30, 0, 100, 0, 1));
 				} else {
 					t = Mathf.Clamp01(Mathfx.map(Mathf.Abs(delta.y) - 30, 0, 100, 0, 1));
@@ -245,8 +245,7 @@ public class tk2dSlice : MonoBehaviour {
 		Color darkerColor = Color.Lerp(Color.black, spriteDictionary.charactercol[characterSet][character], darken);
 		intermediate.setColor(darkerColor);
 		faceSprite.GetComponent<SpriteRenderer>().color = new Color(darken, darken, darken);
-		// The base stays 0.1 darker than the body, clamped at black. A darken of 0.5 gives the
-		// base 0.4 of the colour.
+		// The base stays 0.1 darker than the body, clamped at black.
 		buttonBase.color = Color.Lerp(Color.black, spriteDictionary.charactercol[characterSet][character], Mathf.Clamp01(darken - 0.1f));
 	}
 	
@@ -321,16 +320,14 @@ public class tk2dSlice : MonoBehaviour {
 		
 		Vector3 offset = transform.localPosition - perc;
 		Vector3 scaleRatio = new Vector3 (scaleIn.x / originalScale.x, scaleIn.y / originalScale.y, scaleIn.z / originalScale.z);
-		// Scales the pivot's offset from the anchor point, keeping that point fixed. With width 2,
-		// anchor x 0.5, position 0 and scale ratio 1.5: perc 1, offset -1, result -0.5.
+		// Scales the pivot's offset from the anchor point, keeping that point fixed.
 		return Vector3.Scale(scaleRatio, offset) + perc;
 	}
 	
 	public void resize (int xIn, int yIn, int player) {
 		width = xIn;
 		height = yIn;
-		// Each extra cell adds 1 and the last adds blockSize, leaving a 0.1 gap. A width of 3
-		// gives 2.9.
+		// Each extra cell adds 1 and the last adds blockSize, leaving a 0.1 gap.
 		size.x = xIn - 1 + blockSize;
 		size.y = yIn - 1 + blockSize;
 		
@@ -357,7 +354,7 @@ public class tk2dSlice : MonoBehaviour {
 		
 		positionFace(player);
 		
-		// The smaller side keeps the face inside the block. A 2 by 3 block gives 1.9.
+		// The smaller side keeps the face inside the block.
 		faceScale = size.x < size.y ? size.x : size.y; // smaller of the two
 		
 		face.transform.localScale = new Vector3(faceScale, faceScale, 1);
@@ -386,14 +383,12 @@ public class tk2dSlice : MonoBehaviour {
 			float h = height - 1 + blockSize;
 			
 			if (falling) {
-				// Falling adds half a cell of height. With width 2 and height 1: size 1.9 by 1.5,
-				// offset 0.95, -0.45.
+				// Falling adds half a cell of height.
 				myCollider.size = new Vector2(w, height + 0.5f);
 				myCollider.offset = new Vector2(width/2f - 0.05f, -h / 2);
 			} else {
 				myCollider.size = new Vector2(width - 0.1f, height - 0.01f);
-				// Negative y offset hangs the collider below the parent origin. With width 2 and
-				// height 1: size 1.9 by 0.99, offset 0.95, -0.495.
+				// Negative y offset hangs the collider below the parent origin.
 				myCollider.offset = new Vector2(width/2f-0.05f, ((height / 2f) * -0.99f));
 			}
 		}
