@@ -472,7 +472,7 @@ public sealed class VoInput : VoSingleton<VoInput>
             consumed = false;
 
             // Touches that start within EDGE_BUFFER inches of the top or bottom edge are consumed
-            // at once. For example, at 400 dpi, 40 px is the limit.
+            // at once.
             if (Screen.dpi > 0f)
             {
             float h = Screen.height / Screen.dpi;
@@ -539,8 +539,6 @@ public sealed class VoInput : VoSingleton<VoInput>
 
             // test for hold
             Vector2 holdDiff = curPos - holdPos;
-            // With a 1920 px long side, staying within about 38 px for more than 0.2 s counts as a
-            // hold.
             if (holdDiff.magnitude <= VoInput.HOLD_DIST * size)
             {
                 holdTime += Time.deltaTime;
@@ -570,7 +568,7 @@ public sealed class VoInput : VoSingleton<VoInput>
                 holdTime = 0f;
                 hasMoved = true;
 
-                // Moving more than 20% of the long side from root (384 px at 1920) allows a flick.
+                // Moving more than 20% of the long side from root allows a flick.
                 if (((curPos - rootPos).magnitude > 0.2f * size))
                 {
                     canFlick = true;
@@ -670,8 +668,6 @@ public sealed class VoInput : VoSingleton<VoInput>
                 float tDiff = Time.time - VoInput.lastTapTime;
                 float pmag = (saveCurPos - VoInput.lastTapPos).magnitude / size;
 
-                // At a 1920 px long side, a tap must move less than about 77 px; a second tap
-                // within 1 s and about 154 px raises the count.
                 if (dist < VoInput.TAP_DIST)
                 {
                     // tap
@@ -698,7 +694,7 @@ public sealed class VoInput : VoSingleton<VoInput>
 
         /// <summary>
         /// Needs distance of at least 2% of the screen and speed above a curve rising with
-        /// distance. For example, 0.1 screens needs 0.304 screens per second.
+        /// distance.
         /// </summary>
         public bool DoesPassFlickThreshold()
         {
