@@ -170,8 +170,6 @@ public class GameManager : MonoBehaviour
             float vert = Screen.height / Screen.dpi;
             float diagonalInches = Mathf.Sqrt(Mathf.Pow(horz, 2) + Mathf.Pow(vert, 2));
             
-            // Example: 1080x1920 at 400 dpi gives 2.7 and 4.8 inches, about 5.5 inches diagonal,
-            // so it counts as mobile.
             if (diagonalInches <= 6.5f)
             {
             	mobileMode = 1;

@@ -16,8 +16,7 @@ public class FloatRange {
 	
 	public float length {
 		get {
-			// Becomes negative when min is greater than max. Example: FloatRange(2, 5) has length
-			// 3.
+			// Becomes negative when min is greater than max.
 			return max - min;
 		}
 	}

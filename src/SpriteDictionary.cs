@@ -45,8 +45,7 @@ public class SpriteDictionary : MonoBehaviour {
 	/// </summary>
 	void Awake()
 	{
-		// Colors are 0 to 1 floats, the 0-255 value divided by 255; for example 0.90588236 is
-		// 231/255.
+		// Colors are 0 to 1 floats, the 0-255 value divided by 255.
 		charactercol["basic"] = new Color[]{
 			new Color(1f,0.90588236f,0.4509804f),
 	        new Color(0.20784314f,0.8980392f,0.8627451f),
