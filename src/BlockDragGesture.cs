@@ -286,7 +286,7 @@ public class BlockDragGesture{
 		newPos.x = Mathf.Clamp(newPos.x, x+l, x+r);
 		newPos.y = Mathf.Clamp(newPos.y, -y+d, -y+u);
 				
-		Vector2 dist2 = new Vector2(Mathf.Abs(newPos.x - x), Mathf.Abs(newPos.y + y));
+		Vector2 clampedDist = new Vector2(Mathf.Abs(newPos.x - x), Mathf.Abs(newPos.y + y));
 		
 		if(allowSwitchAxis){
 			
@@ -299,9 +299,9 @@ public class BlockDragGesture{
 			// When the block is stuck on its locked axis and is still within 0.3 of its cell on
 			// one axis, the lock is released if the pointer has moved further along the other
 			// axis.
-			if(axis>=0 && lastDistance[axis] < 0.01f && (dist2.x < 0.3f || dist2.y < 0.3f)){
+			if(axis>=0 && lastDistance[axis] < 0.01f && (clampedDist.x < 0.3f || clampedDist.y < 0.3f)){
 				int inverseAxis = (axis==0)? 1 : 0; 
-				if(dist2[inverseAxis] > dist2[axis] && lastDistance[inverseAxis] > lastDistance[axis]){
+				if(clampedDist[inverseAxis] > clampedDist[axis] && lastDistance[inverseAxis] > lastDistance[axis]){
 					axis = -1;
 				}
 			}
@@ -316,9 +316,9 @@ public class BlockDragGesture{
 		if(axis<0){
 			// An axis is chosen only after 0.3 units of travel, so small jitter near the cell does
 			// not lock the drag.
-			if(dist2.x > 0.3f || dist2.y > 0.3f){
+			if(clampedDist.x > 0.3f || clampedDist.y > 0.3f){
 				//vertical switch
-				if(dist2.x < dist2.y){
+				if(clampedDist.x < clampedDist.y){
 					axis = 1;
 				}
 				//horizontal switch
