@@ -156,8 +156,8 @@ public class GameManager : MonoBehaviour
         }
         // The value is split on commas into the character list; a stored empty string yields one
         // empty entry, not an empty array.
-        string temp = PlayerPrefs.GetString("our characters", "basic,icecream,ice,fire");
-        string[] values = temp.Split(','); //this splits on commas
+        string ourCharacters = PlayerPrefs.GetString("our characters", "basic,icecream,ice,fire");
+        string[] values = ourCharacters.Split(','); //this splits on commas
         GameData.ourCharacters = values;
         //we calculate the screen diagonal in inches to decide if the device is 'mobile' and store it in playerprefs.
          if (!PlayerPrefs.HasKey("mobileMode"))
